@@ -1,0 +1,25 @@
+using UnityEngine;
+using System.Collections;
+
+public class AutoPlayParticles : MonoBehaviour 
+{
+	public ParticleSystem ps;
+	public float delay;
+	
+	private IEnumerator OnSpawned()
+	{
+		yield return null;
+		Invoke("Play", delay);
+	}
+	
+	private void Play()
+	{
+		ps.Play();
+	}
+	
+	private void OnDespawned()
+	{
+		delay = 0f;
+		ps.Stop();
+	}
+}

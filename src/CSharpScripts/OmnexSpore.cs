@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class MoveRing : MonoBehaviour
+{
+    public float delay;
+    public float speed;
+    public float k;
+    float deltaTime = 0f;
+    Transform tran;
+    Vector3 dir;
+    public void Init()
+    {
+        deltaTime = 0f;
+        tran = transform;
+        float kk = k * Mathf.Deg2Rad;
+        dir = new Vector3(-Mathf.Sin(kk), Mathf.Cos(kk));
+    }
+
+    void Update()
+    {
+        if (k != -1)
+        {
+            deltaTime += Time.deltaTime;
+
+            if (deltaTime > delay)
+            {
+                tran.Translate(dir * Time.deltaTime * speed);
+            }
+        }
+    }
+}

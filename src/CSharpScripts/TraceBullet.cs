@@ -1,0 +1,28 @@
+using UnityEngine;
+using System.Collections;
+
+public class TraceBullet : MonoBehaviour
+{
+    public SimpleBullet bullet;
+    public PointShooter shooter;
+
+    public float delayTrace;
+    public Vector3 tracePos;
+    public float speed;
+    
+    public int groupId;
+    
+    IEnumerator OnSpawned()
+    {
+        yield return null;
+        Invoke("Trace", delayTrace);
+    }
+
+    void Trace()
+    {
+        MediaPlayer.PlayLongSound("指向");
+        bullet.speed = speed;
+        Vector3 v3 = tracePos;
+        transform.up = (Vector2)(v3 - transform.position);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AutoShoot : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+		GetComponent<SimpleShooter>().StartShoot();
+	}
+}

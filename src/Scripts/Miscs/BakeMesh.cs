@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[RequireComponent (typeof (MeshFilter))]
+public class BakeMesh:MonoBehaviour
+{
+}

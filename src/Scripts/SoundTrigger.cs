@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class SoundTrigger : MonoBehaviour {
+
+    public string soundName;
+
+    public void Play()
+    {
+        MediaPlayer.PlaySound(soundName);
+    }
+
+    public void Trig()
+    {
+        Play();
+    }
+}

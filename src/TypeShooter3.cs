@@ -1,0 +1,187 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using PathologicalGames;
+
+public class TypeShooter3 : SimpleShooter
+{
+    public GameObject tips;
+
+    private Transform bullet;
+    private SimpleBullet sb;
+    private Type3Bullet sm;
+    
+
+    List<List<Transform>> dic = new List<List<Transform>>();
+    float lastY = 58;
+    int tmpID = -1;
+
+    protected override void Shoot()
+    {
+        StartCoroutine(ShootCoroutine());
+    }
+
+    protected override void InitPara()
+    {
+        a = aType.a;
+        o = aType.o;
+        b = aType.b * 64;
+        c = aType.c;
+        k = aType.k;
+
+        speed = aType.s;
+        dic = new List<List<Transform>>();
+    }
+
+    void RondomMine()
+    {
+        float newX = Random.Range(-32, 32);
+        float newY = lastY;
+        switch ((int)c)
+        {
+            case 1:
+                newY = Random.Range(0, 2 * b + 9.6f) + lastY;
+                break;
+            case 2:
+                newY = Random.Range(0, 1.5f * b) + lastY;
+                break;
+            case 3:
+                newY = Random.Range(0, b) + lastY;
+                break;
+        }
+        Vector3 newPos = new Vector3(newX, newY);
+
+        List<List<Transform>> overlap = new List<List<Transform>>();
+
+        for (int i = 0; i < dic.Count; i++)
+        {
+            float avY = 0;
+            for (int j = 0; j < dic[i].Count; j++)
+            {
+                avY += dic[i][j].position.y;
+            }
+            avY /= (float)dic[i].Count;
+            if (newY < avY + b + 16*0.6f)
+            {
+                overlap.Add(dic[i]);
+            }
+        }
+
+        
+
+        tmpID = GetOverlap(newPos, overlap);
+        
+        if (tmpID == -1)
+        {
+            lastY = newY;
+            tran.position = newPos;
+        }
+        else if (CanOverlap(newPos, overlap[tmpID]))
+        {
+            lastY = newY;
+            tran.position = newPos;
+        }
+        else
+        {
+            RondomMine();
+        }
+    }
+
+    int GetOverlap(Vector3 pos, List<List<Transform>> dic)
+    {
+        for (int i = 0; i < dic.Count; i++)
+        {
+            for (int j = 0; j < dic[i].Count; j++)
+            {
+                float tmp = Vector2.Distance(dic[i][j].position, pos);
+                if (tmp < 2 * b)
+                {//overlap
+                    return i;
+                }
+            }
+        }
+        return -1;
+    }
+
+    bool CanOverlap(Vector3 pos, List<Transform> dic)
+    {
+        for (int i = 0; i < dic.Count; i++)
+        {
+            float dy = Mathf.Abs(dic[i].position.x - pos.x);
+            if (dy > b)
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+
+    public void Remove(Transform mine)
+    {
+        for (int i = dic.Count - 1; i >= 0; i--)
+        {
+            if (dic[i].Contains(mine))
+            {
+                dic[i].Remove(mine);
+            }
+        }
+    }
+
+
+    IEnumerator ShootCoroutine()
+    {
+        Transform player = Player.current.transform;
+        Vector3 target = new Vector3();
+        for (int i = 0; i < a; i++)
+        {
+            switch ((int)o)
+            {
+                case 0:
+                    break;
+                case 1:
+                    //randomget
+                    RondomMine();
+                    break;
+            }
+            bullet = bulletPool.Spawn(bulletPool.prefabs[bulletName]);
+            bullet.position = tran.position;
+            bullet.eulerAngles = tran.eulerAngles;
+            if (o == 1)
+            {
+                if (tmpID == -1)
+                {
+                    List<Transform> tmp = new List<Transform>();
+                    tmp.Add(bullet);
+                    dic.Add(tmp);
+                }
+                else
+                {
+                    dic[tmpID].Add(bullet);
+                }
+            }
+            
+            sm = bullet.GetComponent<Type3Bullet>();
+            sm.b = b;
+            sm.i = this.i;
+            sm.k = k;
+            sm.s = speed;
+
+            sb = sm.sb;
+            sb.damage = damage;
+            sb.speed = GameControl.instance.mbg.GetSpeed();
+            sm.Init();
+            yield return new WaitForEndOfFrame();
+        }
+        if (callBack)
+        {
+            float delay = lastY / 12f;
+            if (o != 1)
+            {
+                delay = 0;
+            }
+            MissileSpawner.Instance.SetDelay(delay);
+        }
+        PoolManager.Pools["Shooters"].Despawn(tran);
+    }
+
+}
