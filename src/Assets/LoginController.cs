@@ -9,9 +9,9 @@ public class LoginController : MonoBehaviour {
 	private const string UserNameStr="username";
 	private const string UserPassStr="password";
 
-	private const string loginUrl="http://203.0.113.10:8008/center/passport.php";
-	private const string serverList="http://203.0.113.10:8008/center/server.php";
-	private const string registUrl="http://203.0.113.10:8008/center/register.php";
+	private static readonly string loginUrl="http://"+(System.Environment.GetEnvironmentVariable("PROGRAM_SERVER") ?? "203.0.113.10")+":8008/center/passport.php";
+	private static readonly string serverList="http://"+(System.Environment.GetEnvironmentVariable("PROGRAM_SERVER") ?? "203.0.113.10")+":8008/center/server.php";
+	private static readonly string registUrl="http://"+(System.Environment.GetEnvironmentVariable("PROGRAM_SERVER") ?? "203.0.113.10")+":8008/center/register.php";
 
 	public GameObject panel_login;
 	public GameObject login_pane;

@@ -9,7 +9,7 @@ using UnityEngine;
 
 public class FJSocket2
 {
-    public String serverIp = "203.0.113.10";
+    public String serverIp = (System.Environment.GetEnvironmentVariable("PROGRAM_SERVER") ?? "203.0.113.10");
     public int serverPort = 3001;
     /*****************************************************/
     //是否处于调试状态
@@ -244,7 +244,7 @@ public class FJSocket2
             recvArgs.RemoteEndPoint = ipEndpoint;
             recvArgs.Completed += new EventHandler<SocketAsyncEventArgs>(ReceiveAsyncCompleted);
 
-            mSocket.ReceiveAsync(recvArgs);
+            if (!mSocket.ReceiveAsync(recvArgs)) ReceiveAsyncCompleted(mSocket, recvArgs);
             if (isLogin)
             {
                 isLogin = false;
@@ -293,7 +293,7 @@ public class FJSocket2
         recvArgs.SetBuffer(new Byte[1024], 0, 1024);
         recvArgs.RemoteEndPoint = ipEndpoint;
         recvArgs.Completed += new EventHandler<SocketAsyncEventArgs>(ReceiveAsyncCompleted);
-        mSocket.ReceiveAsync(recvArgs);
+        if (!mSocket.ReceiveAsync(recvArgs)) ReceiveAsyncCompleted(mSocket, recvArgs);
 
     }
     /// <summary>

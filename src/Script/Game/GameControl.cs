@@ -16,6 +16,11 @@ public class GameControl : MonoBehaviour {
 	//遊戲模式
 	public int gameMode;
 	
+	//遊戲模式常數
+	public static class GameMode {
+		public const int Survive = 3;
+	}
+	
 	//遊戲資訊資料
 	private int _coinCount;
 	private int _jewelCount;

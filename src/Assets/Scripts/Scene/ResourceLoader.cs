@@ -5,7 +5,7 @@ public class ResourceLoader : MonoBehaviour {
 
 	private string PathURL {
 		get{
-			return "http://203.0.113.10:8008/download/";
+			return "http://"+(System.Environment.GetEnvironmentVariable("PROGRAM_SERVER") ?? "203.0.113.10")+":8008/download/";
 		}
 	}
 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using SimpleJSON;
 using PathologicalGames;
 
 public class Player : MonoBehaviour {

@@ -1,0 +1,4 @@
+public class PlaneData
+{
+    public int combination;
+}

@@ -1,0 +1,22 @@
+// 菜单界面编号: MENU first, so a fresh UIController.curViewID is the menu.
+public enum ViewID {
+	MENU,
+	NULL,
+	XINGQU,
+	GATE,
+	READY,
+	HELPER,
+	YUEQIAN,
+	ZHANSHU,
+	GENIUS,
+	ASSISTANT,
+	EQUIPUPGRADE,
+	SOCIAL,
+	ACTIVITY,
+	PLAYERINFO,
+	LOGINREWARD,
+	SHOP,
+	GRAYCOVER,
+	ITEMINFO,
+	DJTIP
+}

@@ -1,0 +1,26 @@
+// Stand-in for the Loom helper: actions queued from any thread run on the frame loop's thread at the start of the next frame.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class Loom
+{
+	static readonly List<Action> queue = new List<Action>();
+
+	public static void QueueOnMainThread(Action action)
+	{
+		lock (queue)
+		{
+			queue.Add(action);
+			FrameLoop.BeforeFrame -= RunQueued;   // once, and again after a FrameLoop.Reset
+			FrameLoop.BeforeFrame += RunQueued;
+		}
+	}
+
+	static void RunQueued()
+	{
+		Action[] actions;
+		lock (queue) { actions = queue.ToArray(); queue.Clear(); }
+		foreach (var action in actions) action();
+	}
+}

@@ -1,0 +1,122 @@
+// Stand-in for NGUI's panels and scrolling (UIPanel, UIScrollView, UIDragScrollView, SpringPanel, UICenterOnChild, UIWrapContent): a clip window whose content moves; nothing is drawn.
+using UnityEngine;
+
+public class UIPanel : MonoBehaviour
+{
+	public float alpha = 1f;
+	public int depth;
+	public Vector2 clipSize = new Vector2(640f, 960f);
+	public Vector2 clipOffset;
+
+	public Transform cachedTransform { get { return transform; } }
+
+	// Corners of the clip window in world space: bottom-left, top-left, top-right, bottom-right.
+	public Vector3[] worldCorners
+	{
+		get
+		{
+			float x0 = clipOffset.x - clipSize.x * 0.5f, x1 = clipOffset.x + clipSize.x * 0.5f;
+			float y0 = clipOffset.y - clipSize.y * 0.5f, y1 = clipOffset.y + clipSize.y * 0.5f;
+			return new Vector3[] {
+				transform.TransformPoint(new Vector3(x0, y0, 0f)), transform.TransformPoint(new Vector3(x0, y1, 0f)),
+				transform.TransformPoint(new Vector3(x1, y1, 0f)), transform.TransformPoint(new Vector3(x1, y0, 0f)) };
+		}
+	}
+
+	// Moves the content by delta while the clip window stays where it is.
+	public void MoveContent(Vector3 delta)
+	{
+		transform.localPosition += delta;
+		clipOffset -= new Vector2(delta.x, delta.y);
+	}
+}
+
+public class UIScrollView : MonoBehaviour
+{
+	public enum Movement { Horizontal, Vertical, Unrestricted }
+	public delegate void OnDragNotification();
+
+	public Movement movement = Movement.Horizontal;
+	public OnDragNotification onDragFinished;
+
+	UIPanel mPanel;
+	Vector3 mStartPos;
+	Vector2 mStartOffset;
+
+	UIPanel panel { get { if (mPanel == null) mPanel = GetComponent<UIPanel>(); return mPanel; } }
+
+	void Awake()
+	{
+		mStartPos = transform.localPosition;
+		if (panel != null) mStartOffset = panel.clipOffset;
+	}
+
+	public void Drag(Vector2 delta)
+	{
+		if (movement == Movement.Horizontal) delta.y = 0f;
+		else if (movement == Movement.Vertical) delta.x = 0f;
+		if (panel != null) panel.MoveContent(new Vector3(delta.x, delta.y, 0f));
+		else transform.localPosition += new Vector3(delta.x, delta.y, 0f);
+	}
+
+	public void Release() { if (onDragFinished != null) onDragFinished(); }
+
+	// Back to where the content started.
+	public void ResetPosition()
+	{
+		SpringPanel sp = GetComponent<SpringPanel>();
+		if (sp != null) sp.enabled = false;
+		transform.localPosition = mStartPos;
+		if (panel != null) panel.clipOffset = mStartOffset;
+	}
+}
+
+// Lets a drag on an item scroll its scroll view.
+public class UIDragScrollView : MonoBehaviour
+{
+	public UIScrollView scrollView;
+
+	void OnDrag(Vector2 delta) { if (scrollView != null) scrollView.Drag(delta); }
+	void OnPress(bool pressed) { if (!pressed && scrollView != null) scrollView.Release(); }
+}
+
+// Eases the panel's content toward target, then turns itself off.
+public class SpringPanel : MonoBehaviour
+{
+	public Vector3 target;
+	public float strength = 10f;
+
+	void Update()
+	{
+		Vector3 now = transform.localPosition;
+		Vector3 next = Vector3.Lerp(now, target, Mathf.Clamp01(strength * Time.deltaTime));
+		if ((target - next).magnitude < 0.5f) { next = target; enabled = false; }
+		UIPanel panel = GetComponent<UIPanel>();
+		if (panel != null) panel.MoveContent(next - now);
+		else transform.localPosition = next;
+	}
+}
+
+// Moves the scroll view so that a child sits at the centre of the panel.
+public class UICenterOnChild : MonoBehaviour
+{
+	public delegate void OnCenterCallback();
+
+	public OnCenterCallback onHasCenter;
+	public GameObject centeredObject { get; private set; }
+
+	public void CenterOn(Transform target)
+	{
+		UIPanel panel = NGUITools.FindInParents<UIPanel>(gameObject);
+		if (panel != null)
+		{
+			Vector3 local = panel.transform.InverseTransformPoint(target.position);
+			panel.MoveContent(new Vector3(panel.clipOffset.x - local.x, panel.clipOffset.y - local.y, 0f));
+		}
+		centeredObject = target.gameObject;
+		if (onHasCenter != null) onHasCenter();
+	}
+}
+
+// The real one recycles scrolled-out items; here the items simply stay in place.
+public class UIWrapContent : MonoBehaviour { }
