@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Net.Http;
+using System.Threading;
+using Xunit;
+
+public class ServerFixture : IDisposable
+{
+    public ServerFixture() => Server.ServerHost.Start(0, 0);
+    public void Dispose() => Server.ServerHost.Stop();
+}
+
+public class ServerTests : IClassFixture<ServerFixture>
+{
+    static bool WaitFor(Func<bool> done)
+    {
+        var clock = Stopwatch.StartNew();
+        while (!done() && clock.ElapsedMilliseconds < 5000) Thread.Sleep(10);
+        return done();
+    }
+
+    // Registers through the account centre, as LoginController does, and points FJSocket2 at the game server.
+    static string Register(string name)
+    {
+        using var http = new HttpClient();
+        var form = new FormUrlEncodedContent(new Dictionary<string, string> { ["arg"] = "1", ["username"] = name, ["password"] = "xs123456" });
+        var answer = http.PostAsync($"http://127.0.0.1:{Server.ServerHost.HttpPort}/center/register.php", form).Result.Content.ReadAsStringAsync().Result;
+        Assert.StartsWith("0,", answer);
+        if (!FJSocket2.Instance.isConnection())   // one connection serves every log-in: closing races FJSocket2's own clean-up
+        {
+            FJSocket2.Instance.serverIp = "127.0.0.1";
+            FJSocket2.Instance.serverPort = Server.ServerHost.TcpPort;
+        }
+        return name;
+    }
+
+    static void LogIn(string name)
+    {
+        int result = -1;
+        bool info = false;
+        FJSocket2.LoginResult onLogin = r => result = r;
+        FJSocket2.PlayerInfo onInfo = () => info = true;
+        FJSocket2.Instance.onLoginResult += onLogin;
+        FJSocket2.Instance.onPlayerInfo += onInfo;
+        FJSocket2.Instance.SendLogin(name, "xs123456");
+        Assert.True(WaitFor(() => info));
+        FJSocket2.Instance.onLoginResult -= onLogin;
+        FJSocket2.Instance.onPlayerInfo -= onInfo;
+        Assert.Equal(0, result);
+    }
+
+    [Fact]
+    public void LogInFillsPlayerData()
+    {
+        PlayerData.Instance.money = PlayerData.Instance.gem = PlayerData.Instance.tili = 0;
+        LogIn(Register("pilot-a"));
+        Assert.Equal(10000, PlayerData.Instance.money);
+        Assert.Equal(200, PlayerData.Instance.gem);
+        Assert.Equal(60, PlayerData.Instance.tili);
+        Assert.Equal("pilot-a", PlayerData.Instance.nickName);
+        Assert.Equal(1, PlayerData.loginDay);
+    }
+
+    [Fact]
+    public void BuyingStaminaSpendsGems()
+    {
+        LogIn(Register("pilot-b"));
+        int calls = 0;
+        FJSocket2.TiliResult onTili = () => calls++;
+        FJSocket2.Instance.onTiliResult += onTili;
+        FJSocket2.Instance.SendBuyTili();
+        Assert.True(WaitFor(() => PlayerData.Instance.hasBuyTiliCount == 1 && calls >= 2));
+        FJSocket2.Instance.onTiliResult -= onTili;
+        Assert.Equal(150, PlayerData.Instance.gem);
+        Assert.Equal(180, PlayerData.Instance.tili);
+    }
+
+    [Fact]
+    public void WrongPasswordIsRefused()
+    {
+        Register("pilot-c");
+        int result = -1;
+        FJSocket2.LoginResult onLogin = r => result = r;
+        FJSocket2.Instance.onLoginResult += onLogin;
+        FJSocket2.Instance.SendLogin("pilot-c", "wrong123");
+        Assert.True(WaitFor(() => result != -1));
+        FJSocket2.Instance.onLoginResult -= onLogin;
+        Assert.NotEqual(0, result);
+    }
+}
