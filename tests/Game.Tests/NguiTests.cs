@@ -56,4 +56,17 @@ public class NguiTests
         Assert.False(number.sprites[1].gameObject.activeSelf);
         Assert.Equal(Vector3.zero, number.sprites[1].transform.localPosition);
     }
+
+    [Fact]
+    public void TipShowsItsContentWhenTheViewsScaleTweenFinishes()
+    {
+        FrameLoop.Reset();
+        Object.Instantiate(Resources.Load("Menu/Panel_tip"));
+        TipController tip = TipController.Instance;
+        tip.Show("tip12");
+        FrameLoop.Run(25); // the tween runs 1 s (30 frames); ScaleFinish then shows the content 0.2 s later
+        Assert.False(tip.content.gameObject.activeSelf);
+        FrameLoop.Run(15);
+        Assert.True(tip.content.gameObject.activeSelf);
+    }
 }

@@ -1,16 +1,26 @@
 // Stand-in for NGUI's event parts (EventDelegate, UIEventListener, UICamera): callback lists, per-object listeners and the touch state.
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
+// A code callback, or (as set in a view file) a target script and the name of its method to call.
+[System.Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
 
+	public MonoBehaviour target;
+	public string methodName;
 	Callback mCallback;
 
+	public EventDelegate() { }
 	public EventDelegate(Callback call) { mCallback = call; }
 
-	public void Execute() { if (mCallback != null) mCallback(); }
+	public void Execute()
+	{
+		if (mCallback != null) mCallback();
+		else if (target) target.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null).Invoke(target, null);
+	}
 
 	public static void Execute(List<EventDelegate> list)
 	{

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -121,7 +120,7 @@ namespace UnityEngine
         {
             string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
             foreach (GameObject g in FrameLoop.objects.ToArray())
-                if (g.activeInHierarchy && g.name == parts[0] && (name.StartsWith("/") ? g.transform.parent == null : true))
+                if (g.activeInHierarchy && g.name == parts[0] && (!name.StartsWith("/") || g.transform.parent == null))
                 {
                     Transform t = parts.Length > 1 ? g.transform.Find(parts[1]) : g.transform;
                     if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;

@@ -42,7 +42,7 @@ namespace UnityEngine
                 object r = m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
                 if (r is IEnumerator e) StartCoroutine(e);
             }
-            catch (TargetInvocationException e) { Debug.LogError(e.InnerException.ToString()); }
+            catch (Exception e) { Debug.LogError((e.InnerException ?? e).ToString()); }
         }
 
         static MethodInfo Find(Type type, string name, bool oneArg)

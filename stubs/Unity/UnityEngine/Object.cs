@@ -27,17 +27,11 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return !IsNull(o); }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object copy = Instantiate(original);
-            Transform t = copy is GameObject g ? g.transform : ((Component)copy).transform;
-            t.position = position;
-            t.rotation = rotation;
-            return copy;
-        }
+        public static Object Instantiate(Object original) { return Instantiate(original, null, null); }
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Instantiate(original, (Vector3?)position, rotation); }
 
-        // Copies the whole GameObject tree with its components; references into the tree point into the copy.
-        public static Object Instantiate(Object original)
+        // Copies the whole GameObject tree with its components, field by field; references into the tree point into the copy.
+        static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
         {
             GameObject root = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<object, object>();
@@ -45,8 +39,8 @@ namespace UnityEngine
             GameObject copyRoot = CopyTree(root.transform, null, map, pairs);
             foreach (var p in pairs) CopyFields(p.Key, p.Value, p.Key.GetType(), map);
             copyRoot.name = root.name + "(Clone)";
-            copyRoot.transform.localPosition = root.transform.position;
-            copyRoot.transform.localRotation = root.transform.rotation;
+            copyRoot.transform.localPosition = position ?? root.transform.position;
+            copyRoot.transform.localRotation = rotation ?? root.transform.rotation;
             foreach (Transform t in copyRoot.GetComponentsInChildren<Transform>(true)) t.gameObject.AddToScene();
             copyRoot.Refresh();
             return (Object)map[original];
@@ -74,8 +68,14 @@ namespace UnityEngine
         {
             for (; type != null && type != typeof(Object); type = type.BaseType)
                 foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsDefined(typeof(NonSerializedAttribute)) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+                    if (!f.IsDefined(typeof(NonSerializedAttribute)) && !typeof(Delegate).IsAssignableFrom(f.FieldType) && !Own(f.GetValue(from)))
                         f.SetValue(to, CopyValue(f.GetValue(from), map));
+        }
+
+        // System objects other than strings, arrays and lists (dictionaries, sockets...) are not shared: the copy keeps its own.
+        static bool Own(object v)
+        {
+            return v != null && !(v is string) && !(v is IList) && !v.GetType().IsValueType && v.GetType().Namespace?.StartsWith("System") == true;
         }
 
         // Objects of the tree are remapped, lists and arrays copied, [Serializable] data classes cloned, the rest kept.

@@ -59,6 +59,7 @@ namespace UnityEngine
     }
 
     // The prefab JSON form: {"name","layer","tag","active","components":[{"type":"ClassName","field":value}],"children":[...]};
+    // A component whose class has a field named "type" gives its class as "class" instead.
     // "@path/from/root[:ComponentType]" refers to another object of the same prefab ("@" alone is the root).
     public static class Prefabs
     {
@@ -71,7 +72,7 @@ namespace UnityEngine
             GameObject root = Build(json, null, fields);
             foreach (var f in fields)
                 foreach (JProperty p in f.Value.Properties())
-                    if (p.Name != "type") Set(f.Key, p.Name, p.Value, root);
+                    if (p.Name != (f.Value["class"] != null ? "class" : "type")) Set(f.Key, p.Name, p.Value, root);
             FillReferences(root);
             return root;
         }
@@ -86,7 +87,7 @@ namespace UnityEngine
             parent?.children.Add(go.transform);
             foreach (JObject c in json["components"] ?? new JArray())
             {
-                Type type = FindType((string)c["type"]);
+                Type type = FindType((string)(c["class"] ?? c["type"]));
                 fields.Add(new KeyValuePair<Component, JObject>(type == typeof(Transform) ? go.transform : go.AddComponent(type), c));
             }
             foreach (JObject child in json["children"] ?? new JArray()) Build(child, go.transform, fields);
@@ -103,7 +104,7 @@ namespace UnityEngine
             return t;
         }
 
-        static void Set(Component c, string member, JToken value, GameObject root)
+        static void Set(object c, string member, JToken value, GameObject root)
         {
             for (Type t = c.GetType(); t != null; t = t.BaseType)
             {
@@ -125,6 +126,12 @@ namespace UnityEngine
                 if (t == null) throw new ArgumentException("No object " + s + " in prefab " + root.name);
                 if (parts.Length > 1) return t.gameObject.GetComponent(parts[1]);
                 return type == typeof(GameObject) ? (object)t.gameObject : t.gameObject.GetComponent(type);
+            }
+            if (value is JObject o && type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(type))
+            {
+                object v = Activator.CreateInstance(type, true); // a plain data class (an EventDelegate...), set field by field
+                foreach (JProperty p in o.Properties()) Set(v, p.Name, p.Value, root);
+                return v;
             }
             if (value is JArray a && type.IsArray)
             {
