@@ -6,6 +6,9 @@ using UnityEngine;
 
 public static class Scenes
 {
+    // UIController.test, ticked in the editor for a developer's run: the Menu then loads the test panel (CommandTest).
+    public static bool Test;
+
     public static void Register()
     {
         Register("Load", Load);
@@ -66,6 +69,8 @@ public static class Scenes
         loading.billingPrefabs = Add<BillingResult>(templates, "Billing").gameObject;
         Fill(templates, ui);
         ui.SetActive(true);
+        // The device's side (UnitySendMessage on Android) tells "Billing" the device id, which names the guest account.
+        GameObject.Find("Billing")?.SendMessage("SetID", Environment.MachineName);
     }
 
     // The log-in screen: LoginController with its panes, server item template, tip (woken by LoginController) and LittleLoad.
@@ -101,8 +106,29 @@ public static class Scenes
         menu.playFill = Add<PlayFillSprite>(menu, "playFill");
         var head = Add<PlayerHeadController>(uic, "panel_playerHead");
         Children(head, "headTrans/guide", "tiliTrans/guide", "moneyTrans/guide", "gemTrans/guide");
+        // The battle history chart over the main menu (AnalyzeController, DrawMap and its ten score points); nothing in src opens it.
+        var analyze = Add<AnalyzeController>(uic, "panel_analyze");
+        analyze.panel_menu = menu.gameObject;
+        analyze.panel_analyze = analyze.gameObject;
+        analyze.drawMap = Add<DrawMap>(analyze, "drawMap");
+        analyze.drawMap.scorePoints = new GameObject[10];
+        analyze.drawMap.labels = new UILabel[11];
+        // The older score ranking over the main menu (RankController: seven rows and the player's own, paged through FJSocket); nothing in src opens it.
+        var rank = Add<RankController>(uic, "panel_rank");
+        rank.panel_menu = menu.gameObject;
+        rank.panel_rank = rank.gameObject;
+        rank.lines = new GameObject[8];
+        for (int i = 0; i < rank.lines.Length; i++)
+        {
+            rank.lines[i] = Child(rank, "line" + i);
+            foreach (string n in new[] { "No", "Name", "Score" }) Add<UILabel>(rank.lines[i], n);
+            foreach (string n in new[] { "Sprite1", "rank" }) Add<UISprite>(rank.lines[i], n);
+        }
+        uic.test = Test;
         Fill(templates, ui);
-        Hide(menu.gameObject, menu.helpReward, menu.grayCover, uic.galaxyStars, uic.enemyCollider, head.pop, head.tip1, head.tip2);
+        for (int i = 0; i < 10; i++) analyze.drawMap.scorePoints[i].AddComponent<ScorePoint>().index = i;
+        Hide(menu.gameObject, menu.helpReward, menu.grayCover, uic.galaxyStars, uic.enemyCollider, head.pop, head.tip1, head.tip2,
+            analyze.gameObject, rank.gameObject);
         ui.SetActive(true);
     }
 
@@ -116,6 +142,7 @@ public static class Scenes
         gc.tm = game.AddComponent<TimeManager>();
         gc.loader = game.AddComponent<StageLoader>();
         game.AddComponent<MediaPlayer>();
+        game.AddComponent<MessageHandler>();   // saves the battle once the server takes its result (FJSocket)
         gc.mbg = bg.AddComponent<MoveBackGround>();
         var scenes = bg.AddComponent<ScenesManager>();
         scenes.mbg = gc.mbg;
@@ -146,10 +173,17 @@ public static class Scenes
         RewardControl reward = result.rewardControl = Add<RewardControl>(result, "rewardControl");
         reward.tips = new[] { Add<SimpleTips>(reward, "tips0"), Add<SimpleTips>(reward, "tips1") };
         foreach (SimpleTips tips in reward.tips) { tips.sprites = new UISprite[5]; tips.buttons = new GameObject[0]; }
+        result.intensify = Add<IntensifyController>(result, "intensify");
+        result.buyPlane = Add<BuyPlaneControl>(result, "buyPlane");
+        var pan = Add<PanControl>(ui, "assistantPanel");   // the XL run's assistant pick; StageLoader.SetAssistant closes it
+        gc.loader.assistantPanel = pan.gameObject;
+        pan.assistantHeads = new UISprite[8];
+        pan.dragPan = Add<DragPan>(pan, "dragPan");
         Fill(templates, game, bg, ui);
         Hide(gc.cdManager.gameObject, gc.tipsController.gameObject, gc.dialogController.gameObject, gc.reviveControl.gameObject,
             result.gameObject, reward.tips[0].gameObject, reward.tips[1].gameObject, gc.loader.assistantPanel, gc.buyFrmPanel,
-            gc.maxFrmTips, gc.meteoriteWarning, gc.bossWarning, gc.reviveControl.notEnoughTips);
+            gc.maxFrmTips, gc.meteoriteWarning, gc.bossWarning, gc.reviveControl.notEnoughTips, result.intensify.gameObject,
+            result.buyPlane.gameObject);
         foreach (GameObject root in new[] { game, bg, ui }) root.SetActive(true);
     }
 }

@@ -242,6 +242,7 @@ public class SocialController : MonoBehaviour {
 			
 			int i=0;
 			foreach(uint key in PlayerData.Instance.friendPowerRank.Keys){
+				if(i>=f4Powers.Length) break;	//the helper panel asks for ten friends
 				f4Powers[i].gameObject.SetActive(true);
 				f4Powers[i].SetData(PlayerData.Instance.friendPowerRank[key]);
 				f4Powers[i].score.text = "[00ff00]战力[-]" + PlayerData.Instance.friendPowerRank[key].score;

@@ -3,10 +3,18 @@ namespace Server;
 
 partial class Conn
 {
-    const int BattleTili = 5, FreeTili = 60, BoughtTili = 120, TiliGems = 50, VipTili = 50, UnlockGems = 50, SalePrice = 100;
+    const int BattleTili = 5, FreeTili = 60, BoughtTili = 120, TiliGems = 50, VipTili = 50, UnlockGems = 50, RefreshGems = 20;
     static readonly int[] MoneyGems = { 10, 50, 100, 500, 1000 };
     static readonly float[] MoneyRates = { 1f, 5.2f, 11f, 55f, 110f };
+    // what the shop pays for one of an item, as the client's item list shows it
+    static int SalePrice(uint id) => id switch { 11 or 12 => 50, 21 => 30, 22 or 51 => 100, 23 => 150, 24 or 31 => 200, 32 => 300,
+        33 => 400, 34 => 500, 41 => 80, > 100 and <= 108 => 500, _ => 0 };
     static readonly int[] TaskRewardScore = { 20, 50, 80, 100 };
+    // each achievement's reward "id-count", as the client's achievement list shows it
+    static readonly string[] AchieveRewards = ("2-20 2-30 1-5000 2-50 21-10 1-5000 1-5000 31-2 1-10000 21-20 2-60 1-10000 1-10000 2-20 21-30 " +
+        "11-20 1-8000 41-5 1-5000 21-40 2-80 1-20000 1-20000 32-2 22-10 41-10 2-50 1-20000 12-30 22-20 2-100 1-30000 1-30000 1-10000 23-10 " +
+        "33-2 1-30000 41-15 12-50 23-20 2-120 1-50000 1-50000 2-60 24-10 2-80 12-80 34-2 41-20 24-20 2-100 2-100 2-100 2-200 24-30 " +
+        "2-200 2-150 2-150 2-100 2-300 2-200 2-200 2-300 2-100 2-200").Split(' ');
 
     void Handle(int cmd, Req r)
     {
@@ -62,7 +70,11 @@ partial class Conn
             {
                 uint score = r.U32(); var items = r.Str(); uint lv = r.U32(), exp = r.U32(); ushort layer = r.U16();
                 if (cmd == 207) { a.YQScore = Math.Max(a.YQScore, score); a.YQTop = Math.Max(a.YQTop, layer); }
-                else { a.XLScore = Math.Max(a.XLScore, score); a.XLTop = Math.Max(a.XLTop, layer); a.UsedXL++; }
+                else
+                {
+                    if (a.XLScore == 0 && score > 0) a.GetXLReward = 1;   // the first XL rank earns the rank reward box, as the client marks it
+                    a.XLScore = Math.Max(a.XLScore, score); a.XLTop = Math.Max(a.XLTop, layer); a.UsedXL++;
+                }
                 Send(new Frame(cmd + 1).U16(0));
                 Gain(lv, exp, r.U32(), r.U32(), items);
                 break;
@@ -72,7 +84,7 @@ partial class Conn
                 int type = r.U16(), begin = (int)Math.Max(1, r.U32());
                 var page = Ranked(type, Accounts.All).Skip(begin - 1).Take((int)r.U32()).ToList();
                 for (int i = 0; i == 0 || i < page.Count; i += 10)
-                    Send(Ranks(144, type, page.Skip(i).Take(10), begin + i));
+                    Send(Ranks(144, type, page.Skip(i).Take(10)));
                 break;
             }
             case 145:
@@ -82,8 +94,8 @@ partial class Conn
                 Send(new Frame(146).U16(type).U32(Score(a, type)).U32(type == 2 && a.XLScore == 0 ? 0 : rank));
                 break;
             }
-            case 147: { int type = r.U16(); Send(Ranks(148, type, Ranked(type, a.Friends.Select(Accounts.ById)).Take(Math.Min(10, (int)r.U16())), 1)); break; }
-            case 149: Send(Ranks(150, r.U16(), Ranked(1, Accounts.All.Where(x => x != a && !a.Friends.Contains(x.Id))).Take(10), 1)); break;
+            case 147: { int type = r.U16(); Send(Ranks(148, type, Ranked(type, a.Friends.Select(Accounts.ById)).Take(Math.Min(10, (int)r.U16())))); break; }
+            case 149: Send(Ranks(150, r.U16(), Ranked(1, Accounts.All.Where(x => x != a && !a.Friends.Contains(x.Id))).Take(10))); break;
             case 117:
             {
                 var t = Accounts.ById(r.U32());
@@ -169,8 +181,9 @@ partial class Conn
             case 141: a.Power = r.U32(); Send(new Frame(142).U16(0)); break;
             case 107:
             {
-                ushort slot = (ushort)(DateTime.Now.Hour <= 14 ? 1 : 2);
-                bool ok = a.TiliReward != slot;
+                int hour = DateTime.Now.Hour;
+                ushort slot = (ushort)(hour >= 12 && hour < 14 ? 1 : hour >= 18 && hour < 20 ? 2 : 0);   // lunch and dinner, as the activity page offers them
+                bool ok = slot != 0 && a.TiliReward != slot;
                 if (ok) { a.TiliReward = slot; a.Tili += FreeTili; Send(new Frame(103).U32(a.Tili)); }
                 Send(new Frame(108).U16(ok ? 0 : 1));
                 break;
@@ -191,8 +204,8 @@ partial class Conn
             }
             case 113:
             {
-                uint gem = r.U32();
-                if (a.Gem >= gem) { a.Gem -= (int)gem; a.ShopRefreshes++; a.RefillShop(); }
+                r.U32();   // the client's price (it never sets one: 0); the server charges its own
+                if (a.Gem >= RefreshGems) { a.Gem -= RefreshGems; a.ShopRefreshes++; a.RefillShop(); }
                 Send(Wallet()); Send(ShopList());
                 break;
             }
@@ -202,7 +215,7 @@ partial class Conn
                 var g = a.Shop.FirstOrDefault(x => x.Id == id);
                 if (g == null) { Send(new Frame(116).U16(0).U16((int)id)); Give(new() { (id, count) }); break; }   // a paid order
                 bool ok = g.Bought == 0 && a.Has(g.PriceType) >= g.Price;
-                if (ok) { a.Give(g.PriceType, -(int)g.Price); g.Bought = 1; }
+                if (ok) { a.Give(g.PriceType, -(int)g.Price); g.Bought = 1; Send(Wallet()); }
                 Send(new Frame(116).U16(ok ? 0 : 1).U16((int)id));
                 if (ok) Give(new() { (id, g.Count) });
                 break;
@@ -221,7 +234,7 @@ partial class Conn
                 ref ushort left = ref (kind == 0 ? ref a.HelpBox : ref (kind == 2 ? ref a.MysticalBox : ref a.GetXLReward));
                 if (left == 0) break;
                 left = (ushort)(kind == 1 ? 0 : left - 1);
-                Give(Account.ParseItems(r.Str()));
+                Give(Account.ParseItems(r.Str()).Where(i => i.id != 251).ToList());   // a VIP's stamina (251) comes by 196
                 break;
             }
             case 172:
@@ -235,7 +248,7 @@ partial class Conn
             {
                 ushort id = r.U16(), count = r.U16();
                 if (count == 0 || a.Has(id) < count || id <= 2) break;
-                a.Give(id, -count); a.Money += SalePrice * count;
+                a.Give(id, -count); a.Money += SalePrice(id) * count;
                 Send(new Frame(175).U16(id).U16(count)); Send(Wallet());
                 break;
             }
@@ -262,9 +275,11 @@ partial class Conn
                 ushort id = r.U16();
                 if (a.Achieve.GetValueOrDefault(id) != 1) break;
                 a.Achieve[id] = 2;
-                var reward = $"11-{5 * ((id - 1) / 5 + 1)}";
-                a.Give(11, 5 * ((id - 1) / 5 + 1));
+                var reward = AchieveRewards[id - 1];
+                var (item, n) = Account.ParseItems(reward)[0];
+                a.Give(item, n);
                 Send(new Frame(183).U16(id).U16(1).Str(reward));
+                if (item <= 2) Send(Wallet());   // the client files the reward as an item, so coins and gems come as the wallet too
                 break;
             }
             case 184:
@@ -298,6 +313,7 @@ partial class Conn
             {
                 ushort id = r.U16();
                 (uint item, int price) cost = id == 14 ? (2u, 35) : id == 13 ? (1u, 2 * a.LevelBase) : (1u, (int)(0.25f * a.LevelBase));
+                if (a.Vip >= 3) cost.price = id == 14 && a.Vip >= 9 ? 0 : (int)(cost.price * 0.75f);   // ReadyController's VIP prices
                 bool ok = id >= 1 && id <= 14 && a.Has(cost.item) >= cost.price;
                 if (ok) { a.Give(cost.item, -cost.price); Send(Wallet()); }
                 Send(ok ? new Frame(195).U16(0).U16(id) : new Frame(195).U16(1));
@@ -446,14 +462,16 @@ partial class Conn
         who.Where(x => x != null).OrderByDescending(x => Score(x, type)).ThenBy(x => x.Id).ToList();
 
     // RankEntry as FJSocket2 reads it; it hands the fields on crossed (see protocol.md 3.2), so plane and rank, player id and level swap places.
-    static Frame Ranks(int cmd, int type, IEnumerable<Account> who, int firstRank)
+    // The rank is the place in the world ranking, friends' too (the client keys its rank lists by it, next to the player's own).
+    static Frame Ranks(int cmd, int type, IEnumerable<Account> who)
     {
         var list = who.ToList();
+        var world = Ranked(type, Accounts.All);
         var f = new Frame(cmd).U16(type).U16(list.Count);
         for (int i = 0; i < list.Count; i++)
         {
             var x = list[i];
-            f.Str(x.Shown).U32(Score(x, type)).U16(x.Plane).U32(firstRank + i).U32(x.Id).U16(x.Level).U32(x.Power).U16(x.HelpLevel);
+            f.Str(x.Shown).U32(Score(x, type)).U16(x.Plane).U32(world.IndexOf(x) + 1).U32(x.Id).U16(x.Level).U32(x.Power).U16(x.HelpLevel);
         }
         return f;
     }

@@ -33,6 +33,7 @@ public class BehaviourTests
         rc.showLoot.prefab = new GameObject("loot", typeof(UISprite));
         new GameObject("count", typeof(UILabel)).transform.parent = rc.showLoot.prefab.transform;
         rc.rewardControl = panel.AddComponent<RewardControl>();
+        rc.intensify = panel.AddComponent<IntensifyController>(); rc.buyPlane = panel.AddComponent<BuyPlaneControl>();
         Prefabs.FillReferences(panel);
 
         rc.EatItem(21);

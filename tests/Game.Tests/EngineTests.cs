@@ -84,6 +84,7 @@ public class EngineTests
     {
         FrameLoop.Reset();
         GateData first = GateData.GetData("1-1");
+        first.starCount = 0;   // the table is static: earlier tests may have left stars
         Assert.False(GateData.HaveNext(1, 1));
         first.starCount = 1;
         Assert.True(GateData.HaveNext(1, 1));

@@ -7,7 +7,8 @@ using Xunit;
 
 public class ServerFixture : IDisposable
 {
-    public ServerFixture() => Server.ServerHost.Start(0, 0);
+    public ServerFixture() : this(0) { }
+    protected ServerFixture(int httpPort) => Server.ServerHost.Start(httpPort, 0);
     public void Dispose() => Server.ServerHost.Stop();
 }
 

@@ -216,7 +216,7 @@ public class FJSocket2
             connargs.Completed += new EventHandler<SocketAsyncEventArgs>(ConnectAsyncCompleted);
 
             //开始连接
-            mSocket.ConnectAsync(connargs);
+            if (!mSocket.ConnectAsync(connargs)) ConnectAsyncCompleted(mSocket, connargs);
         }
         catch (Exception e)
         {

@@ -201,7 +201,6 @@ public class GeniusController : MonoBehaviour {
 		Loom.QueueOnMainThread(() =>
 		{
 			LittleLoad.Instance.Hide();
-			PlayerData.Instance.planeLevels[PlayerData.Instance.curPlane]++;
 			ShowPlaneLv();
 			UpgradeBar.Instance.success=true;
 			UpgradeBar.Instance.tipName="tip12";

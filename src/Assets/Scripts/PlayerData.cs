@@ -229,7 +229,7 @@ public class PlayerData
 		for (int i = 0; i < guideDialogs.Length; i++) {
 			guideDialogs[i] = new List<int>();
 		}
-		guideDialogs[3].AddRange(new int[]{4, 5, 6});	//第一次回到主城的对话
+		guideDialogs[3].AddRange(new int[]{4, 5, 6, 7, 8});	//第一次回到主城的对话: 2头像, 3战术, 4星区 (MenuController.DialogFinish)
 
 		AddItemData(1, "金币", 0, "通用货币, 用于升级和购买.");
 		AddItemData(2, "宝石", 0, "珍贵的货币, 可以购买稀有物品.");
@@ -257,10 +257,10 @@ public class PlayerData
 		allItemData.Add(id, new ItemData(id, name, price, des));
 	}
 
-	//助手N升级需要自己的助手卡 (1级到4级)
+	//助手N升级需要自己的助手卡 (1级到4级; 5级为满级, AssistantController 仍读它的一项, 只作显示)
 	static string[] AssistantUpgradeItem(int n) {
 		int card = 100 + n;
-		return new string[]{card + "-2", card + "-5", card + "-10", card + "-20"};
+		return new string[]{card + "-2", card + "-5", card + "-10", card + "-20", card + "-0"};
 	}
 
 	/********************************道具********************************/

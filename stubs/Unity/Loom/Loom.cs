@@ -21,6 +21,7 @@ public static class Loom
 	{
 		Action[] actions;
 		lock (queue) { actions = queue.ToArray(); queue.Clear(); }
-		foreach (var action in actions) action();
+		foreach (var action in actions)
+			try { action(); } catch (Exception e) { Debug.LogError(e.ToString()); }   // logged, and the frame goes on, as in Unity
 	}
 }

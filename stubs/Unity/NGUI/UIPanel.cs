@@ -59,7 +59,51 @@ public class UIScrollView : MonoBehaviour
 		else transform.localPosition += new Vector3(delta.x, delta.y, 0f);
 	}
 
-	public void Release() { if (onDragFinished != null) onDragFinished(); }
+	// On release, content dragged past an end springs back (a SpringPanel toward the place that fits the clip window), then the drag's end is told.
+	public void Release()
+	{
+		if (panel != null)
+		{
+			Vector3 back = BackInside();
+			if (back.sqrMagnitude > 0.1f)
+			{
+				SpringPanel sp = GetComponent<SpringPanel>();
+				if (sp == null) sp = gameObject.AddComponent<SpringPanel>();
+				sp.target = transform.localPosition + back;
+				sp.enabled = true;
+			}
+		}
+		if (onDragFinished != null) onDragFinished();
+	}
+
+	// The move that puts the content (its active descendants with their widgets' sizes) back over the clip window along the scroll axes.
+	Vector3 BackInside()
+	{
+		float x0 = float.MaxValue, x1 = float.MinValue, y0 = float.MaxValue, y1 = float.MinValue;
+		foreach (Transform t in GetComponentsInChildren<Transform>())
+		{
+			if (t == transform) continue;
+			Vector3 p = transform.InverseTransformPoint(t.position);
+			UIWidget w = t.GetComponent<UIWidget>();
+			float hw = w != null ? w.width * 0.5f : 0f, hh = w != null ? w.height * 0.5f : 0f;
+			x0 = Mathf.Min(x0, p.x - hw); x1 = Mathf.Max(x1, p.x + hw);
+			y0 = Mathf.Min(y0, p.y - hh); y1 = Mathf.Max(y1, p.y + hh);
+		}
+		if (x0 > x1) return Vector3.zero;
+		Vector2 c = panel.clipOffset, h = panel.clipSize * 0.5f;
+		float x = movement == Movement.Vertical ? 0f : Fit(x0, x1, c.x - h.x, c.x + h.x);
+		float y = movement == Movement.Horizontal ? 0f : Fit(y0, y1, c.y - h.y, c.y + h.y);
+		return new Vector3(-x, -y, 0f);
+	}
+
+	// How far the window [lo, hi] must move so that the shorter of it and the content [min, max] lies inside the other.
+	static float Fit(float min, float max, float lo, float hi)
+	{
+		bool longer = max - min > hi - lo;
+		if (longer ? hi > max : max > hi) return max - hi;
+		if (longer ? lo < min : min < lo) return min - lo;
+		return 0f;
+	}
 
 	// Back to where the content started.
 	public void ResetPosition()

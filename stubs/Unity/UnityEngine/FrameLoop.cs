@@ -86,11 +86,7 @@ namespace UnityEngine
         // Empties the scene, the clock and the registrations (for tests).
         public static void Reset()
         {
-            foreach (GameObject g in objects)
-            {
-                g.destroyed = true;
-                foreach (Component c in g.components) c.destroyed = true;
-            }
+            foreach (GameObject g in objects.ToArray()) g.DestroyNow();   // OnDestroy takes the scripts off static events
             objects.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroys.Clear(); scenes.Clear();
             time = levelStart = realtime = 0;
             frameCount = 0;

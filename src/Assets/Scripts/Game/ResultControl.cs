@@ -19,6 +19,8 @@ public class ResultControl : MonoBehaviour {
 	public LevelAnim levelAnim;
 	public ShowLoot showLoot;
 	public RewardControl rewardControl;
+	public IntensifyController intensify;	//"get stronger" choices after a loss
+	public BuyPlaneControl buyPlane;		//plane offer on some plays
 	public GameObject exitButton;
 
 	//item id -> count picked up in this battle
@@ -141,6 +143,8 @@ public class ResultControl : MonoBehaviour {
 	{
 		touchPad.enabled = false;
 		rewardControl.OnShow(score);
+		if(loseTitle.activeSelf) intensify.Show();
+		buyPlane.Init();
 		exitButton.SetActive(true);
 	}
 

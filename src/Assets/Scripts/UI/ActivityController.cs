@@ -628,7 +628,7 @@ public class ActivityController : MonoBehaviour
     {
         if (showAchieveIndex >= 0 && PlayerData.Instance.firstChenZhang == 1)
         {
-            TurnMiddle(showAchieveIndex / 5);
+            TurnMiddle((showAchieveIndex - 1) / 5);
             Invoke("DelayClick", 2.1f);
         }
     }

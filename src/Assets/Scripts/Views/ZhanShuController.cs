@@ -303,6 +303,7 @@ public class ZhanShuController : MonoBehaviour {
         if(playerPool == null){
             playerPool = PoolManager.Pools["Planes"];
         }
+        SetData();
         ShowInfo();
     }
     private bool hasShowPlane = false;
