@@ -341,6 +341,7 @@ public class MenuJobTests : IClassFixture<ServerFixture>
         {
             Assert.Equal(ViewID.ZHANSHU, Return(3).curViewID);                  // the equipment guide
             Assert.Equal(ViewID.ZHANSHU, Return(7).curViewID);                  // the assistant guide
+            ActivityController.showPage = 0;                                    // static: a shop test may have left page 4 open
             Assert.Equal(ViewID.ACTIVITY, Return(12).curViewID);                // the mystery shop
             Assert.True(ActivityController.showShopGuide);
             Assert.Equal(ViewID.ZHANSHU, Return(16).curViewID);                 // advancing planes

@@ -9,7 +9,18 @@ public class ServerFixture : IDisposable
 {
     public ServerFixture() : this(0) { }
     protected ServerFixture(int httpPort) => Server.ServerHost.Start(httpPort, 0);
-    public void Dispose() => Server.ServerHost.Stop();
+
+    // FJSocket2 hears the dropped connection on its own thread: waited for here, so that it lands in no later class's test.
+    public void Dispose()
+    {
+        bool dropped = !FJSocket2.Instance.isConnection();
+        FJSocket2.Reconnect onDrop = () => dropped = true;
+        FJSocket2.Instance.onReconnect += onDrop;
+        var clock = Stopwatch.StartNew();
+        Server.ServerHost.Stop();
+        while (!dropped && clock.ElapsedMilliseconds < 3000) Thread.Sleep(10);
+        FJSocket2.Instance.onReconnect -= onDrop;
+    }
 }
 
 public class ServerTests : IClassFixture<ServerFixture>

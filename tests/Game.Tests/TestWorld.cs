@@ -11,15 +11,22 @@ using Xunit;
 // Shared steps of the job tests: a player logged in to the in-process server (ServerFixture), the Menu scene, frames until a condition.
 public static class TestWorld
 {
+    // Each test runs on a thread-pool thread and holds it while it steps frames; FJSocket2's answers and the server stand-in's
+    // work come on pool threads too. With the pool's usual floor (one thread a core) a 2-core machine held them back for up to a
+    // second, past the tests' bounds; a higher floor lets the pool start them at once.
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void RoomForTheSocket() => ThreadPool.SetMinThreads(16, 16);
+
     // Runs frames until done() or the limit, with the log captured; the scripts' exceptions show in it as "Error:" lines.
     public static string Run(Func<bool> done, int frames)
     {
         TextWriter console = Console.Out;
         var log = new StringWriter();
-        Console.SetOut(log);
+        TextWriter synced = TextWriter.Synchronized(log);   // the socket thread may still write through it after the swap back
+        Console.SetOut(synced);
         try { for (int i = 0; i < frames && !done(); i++) { FrameLoop.Step(); Thread.Sleep(1); } }
         finally { Console.SetOut(console); }
-        return log.ToString();
+        lock (synced) return log.ToString();   // the synchronized writer locks itself
     }
 
     // A new account on the server stand-in (its state first set by setUp), logged in through FJSocket2, which fills PlayerData.

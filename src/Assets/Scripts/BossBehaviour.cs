@@ -143,6 +143,7 @@ public class BossBehaviour : MonoBehaviour {
 	}
 
 	void OnDespawned () {
+		CancelInvoke ();
 		Destroy (this);
 	}
 }

@@ -17,6 +17,9 @@ public static class Loom
 		}
 	}
 
+	// FrameLoop.Reset drops what an earlier scene left queued.
+	internal static void Clear() { lock (queue) queue.Clear(); }
+
 	static void RunQueued()
 	{
 		Action[] actions;

@@ -97,6 +97,7 @@ namespace UnityEngine
             Application.loadedLevelName = "";
             Resources.cache.Clear();
             Physics2D.touching.Clear();
+            Loom.Clear();
         }
     }
 
