@@ -1,4 +1,4 @@
-// The start: registers the scenes' set-ups, loads "Load" (which goes on to "Login") and runs the frame loop in real time.
+// The start: registers the scenes' set-ups, loads "Update" (the resource pack; it goes on to "Load", then "Login") and runs the frame loop in real time.
 using System.Threading;
 using UnityEngine;
 
@@ -7,7 +7,7 @@ public static class Program
     public static void Main()
     {
         Scenes.Register();
-        Application.LoadLevel("Load");
+        Application.LoadLevel("Update");
         // A frame every ~33 ms, so the network's answers arrive in time; after Application.Quit no frame runs and the loop ends.
         int frames;
         do

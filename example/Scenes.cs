@@ -11,6 +11,7 @@ public static class Scenes
 
     public static void Register()
     {
+        Register("Update", Update);
         Register("Load", Load);
         Register("Login", Login);
         Register("Menu", Menu);
@@ -58,6 +59,14 @@ public static class Scenes
     static void Hide(params GameObject[] objects)
     {
         foreach (GameObject go in objects) go.SetActive(false);
+    }
+
+    // The game's first scene: ResourceLoader fetches the resource pack from the centre, its slider following the download, then opens Load.
+    static void Update()
+    {
+        GameObject ui = Root("UI Root");
+        ui.AddComponent<ResourceLoader>().slider = Add<UISlider>(ui, "slider");
+        ui.SetActive(true);
     }
 
     // The loading screen: on the first load it makes the "Billing" object (BillingResult) from its template.

@@ -23,7 +23,7 @@ public class CentreFixture : ServerFixture
     }
 }
 
-// Jobs 1-6: the start, the resource pack, the guest start, registration, log-in and the dropped connection.
+// Jobs 1 and 3-6 (job 2, the resource pack, is the start's test): the start, the guest start, registration, log-in and the dropped connection.
 public class LoginJobTests : IClassFixture<CentreFixture>
 {
     static string NewName() => "p" + Guid.NewGuid().ToString("N").Substring(0, 10);
@@ -99,20 +99,6 @@ public class LoginJobTests : IClassFixture<CentreFixture>
         Assert.Equal(100, shown.Last());
         Assert.True(shown.Count > 50 && shown.SequenceEqual(shown.OrderBy(p => p)));   // counted up frame by frame
         Assert.Equal(Environment.MachineName, PlayerData.Instance.onlyID);                   // the device id the guest account uses
-        Leave();
-        Assert.DoesNotContain("Error:", log);
-    }
-
-    [Fact]
-    public void Job2_TheResourcePackIsFetchedThenLoadOpens()
-    {
-        FrameLoop.Reset();
-        Scenes.Register();
-        var loader = new GameObject("ResourceLoader").AddComponent<ResourceLoader>();
-        Prefabs.FillReferences(loader.gameObject);
-        string log = Paced(() => Application.loadedLevelName == "Load", 300);
-        Assert.Equal("Load", Application.loadedLevelName);
-        Assert.Contains("Length = 40\n", log);   // the "text" asset: a header byte and the inner bundle
         Leave();
         Assert.DoesNotContain("Error:", log);
     }

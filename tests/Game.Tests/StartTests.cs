@@ -4,18 +4,22 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class StartTests : IClassFixture<ServerFixture>
+// The centre on 8008 (CentreFixture): the start fetches the resource pack from it.
+public class StartTests : IClassFixture<CentreFixture>
 {
     [Fact]
-    public void TheStartGoesFromLoadToLogin()
+    public void TheStartFetchesThePackThenGoesThroughLoadToLogin()
     {
         FrameLoop.Reset();
         SceneLoading.TargetSence = "Login";   // as when the game starts (earlier tests loaded other scenes)
         typeof(SceneLoading).GetField("firstLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
         Scenes.Register();
-        Application.LoadLevel("Load");
-        string log = TestWorld.Run(() => Application.loadedLevelName == "Login", 400);
+        Application.LoadLevel("Update");
+        string log = TestWorld.Run(() => Application.loadedLevelName == "Login", 1000);
         Assert.Equal("Login", Application.loadedLevelName);
+        Assert.Contains("Scene Update\n", log);
+        Assert.Contains("Length = 40\n", log);   // the pack's "text" asset: a header byte and the inner bundle
+        Assert.True(log.IndexOf("Length = 40") < log.IndexOf("Scene Load") && log.IndexOf("Scene Load") < log.IndexOf("Scene Login"));
         Assert.NotNull(GameObject.Find("Billing").GetComponent<BillingResult>());
         FrameLoop.Step();
         Assert.NotNull(LoginController.Instance);
