@@ -101,7 +101,10 @@ public static class Scenes
     static void Menu()
     {
         GameObject templates = Root("Templates"), ui = Root("UI Root");
-        var help = Add<HelpReward>(templates, "HelpReward").gameObject;
+        var reward = Add<HelpReward>(templates, "HelpReward");
+        reward.twA = Add<TweenAlpha>(reward, "twA");   // the popup's fade-out takes it away, as the day reward's popups do
+        reward.twA.onFinished.Add(new EventDelegate { target = reward, methodName = "Finish" });
+        var help = reward.gameObject;
         var uic = ui.AddComponent<UIController>();
         uic.helpRewardPrefab = help;
         Add<LittleLoad>(uic, "LittleLoad");

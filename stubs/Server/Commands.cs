@@ -9,6 +9,8 @@ partial class Conn
     // what the shop pays for one of an item, as the client's item list shows it
     static int SalePrice(uint id) => id switch { 11 or 12 => 50, 21 => 30, 22 or 51 => 100, 23 => 150, 24 or 31 => 200, 32 => 300,
         33 => 400, 34 => 500, 41 => 80, > 100 and <= 108 => 500, _ => 0 };
+    // the gates of region 1 whose guide the client opens when their guide flag is 1
+    static readonly int[] GuideGates = { 3, 5, 6, 7, 8, 10, 11, 12, 16 };
     static readonly int[] TaskRewardScore = { 20, 50, 80, 100 };
     // each achievement's reward "id-count", as the client's achievement list shows it
     static readonly string[] AchieveRewards = ("2-20 2-30 1-5000 2-50 21-10 1-5000 1-5000 31-2 1-10000 21-20 2-60 1-10000 1-10000 2-20 21-30 " +
@@ -45,8 +47,14 @@ partial class Conn
             }
             case 203:
             {
-                var g = GateOf(r.U16(), r.U16());
-                g.Stars = Math.Max(g.Stars, r.U16());
+                ushort big = r.U16(), small = r.U16(), stars = r.U16();
+                var g = GateOf(big, small);
+                if (g.Stars == 0 && stars > 0 && big == 1 && GuideGates.Contains(small))
+                {   // a guide gate's first clear opens its guide: its 134 as before this battle, which the 204 then counts
+                    g.GuideFlag = 1;
+                    Send(new Frame(134).U16(1).U16(big).U16(small).U16(0).U16(g.Remain).U16(g.ForceUnlock).U16(g.GuideFlag));
+                }
+                g.Stars = Math.Max(g.Stars, stars);
                 if (g.Remain > 0) g.Remain--;
                 var items = r.Str();
                 Send(new Frame(204).U16(0));

@@ -10,9 +10,6 @@ public class CampaignJobTests : IClassFixture<ServerFixture>
 {
     const int Net = 3000;   // frame bound when waiting for the server (each frame sleeps 1 ms)
 
-    // GateData keeps the stages' stars and locks in a static table; each test starts from the data file and leaves it so.
-    static void FreshGates() => typeof(GateData).GetField("dic", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-
     static string Enter(string name, Action<Server.Account> setUp = null)
     {
         FreshGates();

@@ -102,6 +102,8 @@ public class MenuJobTests : IClassFixture<ServerFixture>
         }
         log += RunSeeing(popups, () => !box, 3000);
         Assert.False(box);                                 // all opened: the box is gone
+        log += Run(() => UnityEngine.Object.FindObjectsOfType<HelpReward>().Length == 0, 300);
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<HelpReward>());   // and the popups have faded away
     }
 
     [Fact]
@@ -190,6 +192,11 @@ public class MenuJobTests : IClassFixture<ServerFixture>
         Assert.Equal("第1星区第0星等", info.gateProgress.text);
         Assert.Equal(PlayerData.Instance.selfPower.ToString(), info.power.text);
         Assert.Equal("6", info.rmb.text);
+        GameObject page = info.vipCenterChild.transform.Find("1").gameObject;
+        page.SendMessage("OnDrag", new Vector2(-700, 0));                   // the VIP pages dragged on, let go nearer page 2
+        page.SendMessage("OnPress", false);
+        Assert.Equal("c2_1", info.vipContents[0].spriteName);               // VIP 2's benefits
+        Assert.Equal(new[] { "11", "12", "15" }, info.vipIcons.Select(i => i.spriteName));
         info.GoRecharge();
         log += Run(() => false, 30);
         Assert.Equal("0", info.playerVip.text);
@@ -365,6 +372,74 @@ public class MenuJobTests : IClassFixture<ServerFixture>
             FJSocket2.Instance.tempGameResult = null;
             Leave();
         }
+    }
+
+    // Past the tutorial, a first win of 1-3 in battle: the server marks the gate's guide and the menu opens the hangar's.
+    [Fact]
+    public void AFirstWinOfAGuideGateOpensItsGuide()
+    {
+        FreshGates();
+        string log = EnterMenu("hub-firstwin", a => { a.Gates["1-1"] = new Server.Gate { Stars = 3 }; a.Gates["1-2"] = new Server.Gate { Stars = 3 }; a.FirstView[1] = 1; });
+        Assert.Equal(4, PlayerData.Instance.guideNo);      // where the menu walkthrough leaves the player
+        UIController ui = UIController.Instance;
+        PlayerData.Instance.battleMode = 0;
+        ui.GotoView(ViewID.GATE);
+        log += Run(() => false, 30);
+        GateController gate = UnityEngine.Object.FindObjectOfType<GateController>();
+        gate.GetComponentsInChildren<GateButton>().First(b => b.num == "1-3").SendMessage("OnClick");
+        gate.gateInfo.Go();
+        log += Run(() => false, 45);
+        ReadyController.Instance.GoGame();
+        log += Run(() => Application.loadedLevelName == "Main", 3000) + Run(() => false, 2);
+        GameControl gc = GameControl.instance;
+        gc.player.hp.def = 1000f;                          // (the player dodges)
+        gc.tm.SetScale(3, 1000);
+        log += Run(() => gc.resultControl.exitButton.activeInHierarchy, 30 * 120);
+        Assert.True(gc.winTheGame);
+        gc.resultControl.OnExit();
+        log += Run(() => Application.loadedLevelName == "Menu", 300) + Run(() => false, 40);
+        Assert.Equal(ViewID.ZHANSHU, UIController.Instance.curViewID);   // the equipment guide
+        Assert.Equal(1, GateData.GetData("1-3").guideFlag);
+        lock (Server.Accounts.Lock) Assert.Equal(GateData.GetData("1-3").remainCount, Server.Accounts.Find("hub-firstwin").Gates["1-3"].Remain);
+        FJSocket2.Instance.tempGameResult = null;
+        Leave();
+        FreshGates();
+        Assert.DoesNotContain("Error:", log);
+    }
+
+    // Back from 1-6's first win: Mode2 leads through the YQ guide, whose end is kept on the server, so YQ stays open after a new log-in.
+    [Fact]
+    public void ModeTwoStaysOpenAfterItsGuideAndANewLogIn()
+    {
+        FreshGates();
+        FJSocket2.Instance.tempGameResult = new GameResultData(1, 6, 3, "", 1, 0, 0, 0);
+        string log = EnterMenu("hub-yqguide", a => a.Gates["1-6"] = new Server.Gate { Stars = 3, GuideFlag = 1 });
+        try
+        {
+            MenuController.Instance.Mode2();
+            log += Run(() => false, 40);
+            UIController ui = UIController.Instance;
+            Assert.Equal(ViewID.YUEQIAN, ui.curViewID);
+            while (ui.dialogController.gameObject.activeSelf) Next(ui.dialogController);
+            CoverController.Instance.ClickGrayCover();
+            log += Run(() => Server.Accounts.Find("hub-yqguide").Gates["1-6"].GuideFlag == 2, 3000);
+            Assert.Equal(2, Server.Accounts.Find("hub-yqguide").Gates["1-6"].GuideFlag);
+            FJSocket2.Instance.tempGameResult = null;
+            FreshGates();
+            log += EnterMenu("hub-yqguide");
+            UIController.Instance.PullView(ViewID.LOGINREWARD);
+            MenuController.Instance.Mode2();
+            log += Run(() => false, 40);
+            Assert.Equal(ViewID.YUEQIAN, UIController.Instance.curViewID);
+        }
+        finally
+        {
+            YueQianController.showYueqianGuide = false;
+            FJSocket2.Instance.tempGameResult = null;
+            Leave();
+            FreshGates();
+        }
+        Assert.DoesNotContain("Error:", log);
     }
 
     [Fact]

@@ -72,7 +72,11 @@ public class ShopJobTests : IClassFixture<ServerFixture>
         shop.grid.GetComponentsInChildren<SaleItem>().First(s => s.id == 11).Sale();
         Assert.True(shop.selectCount.activeSelf);
         Assert.Equal(Pd.allItemData[11].name, shop.saleName.text);
-        shop.sn3.SetIndex(3);
+        log += Run(() => false, 2);                                          // the count wheels come up
+        GameObject digit = shop.sn3.transform.GetChild(0).gameObject;
+        digit.SendMessage("OnDrag", new Vector2(0, 3 * 60 + 20));           // the units wheel turned by three and a bit, let go
+        digit.SendMessage("OnPress", false);
+        Assert.Equal(3, shop.sn3.index);                                    // centred on the nearest digit
         shop.SaleItem();
         log += Run(() => Pd.HasItem(11) == 7 && Pd.money == 10150);
         Assert.False(shop.selectCount.activeSelf);

@@ -70,6 +70,9 @@ public static class TestWorld
         return log + Run(() => false, 10);
     }
 
+    // GateData keeps the stages' stars, locks and guide flags in a static table: a test that relies on them starts from the data file.
+    public static void FreshGates() => typeof(GateData).GetField("dic", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+
     // Unloads the scene (OnDestroy takes the scripts off FJSocket2's events) before the next test.
     public static void Leave()
     {

@@ -21,7 +21,7 @@ public class PlayerData
 		public ushort state;
 	}
 
-	public const int guideLength = 12;	//新手引导步数
+	public const int guideLength = 4;	//新手引导步数: MenuController.DialogFinish ends the tutorial at 4
 	public static ushort loginDay;
 	public static ushort getDayReward;
 	public static int spendMoney;		//跃迁/星烈雇佣助战花费的金币

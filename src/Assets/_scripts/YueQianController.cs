@@ -96,7 +96,7 @@ public class YueQianController : MonoBehaviour
 			CoverController.Instance.onClickCover -= HideGuide;
 			showYueqianGuide = false;
 			GateData.GetData ("1-6").guideFlag = 2;
-			FJSocket2.Instance.SendGateGuideFlag (1, 15, 2);
+			FJSocket2.Instance.SendGateGuideFlag (1, 6, 2);
 		}
 	}
 

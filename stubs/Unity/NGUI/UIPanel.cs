@@ -141,7 +141,7 @@ public class SpringPanel : MonoBehaviour
 	}
 }
 
-// Moves the scroll view so that a child sits at the centre of the panel.
+// Moves the scroll view so that a child sits at the centre of the panel: the one asked for, or the nearest when a drag ends.
 public class UICenterOnChild : MonoBehaviour
 {
 	public delegate void OnCenterCallback();
@@ -149,11 +149,39 @@ public class UICenterOnChild : MonoBehaviour
 	public OnCenterCallback onHasCenter;
 	public GameObject centeredObject { get; private set; }
 
+	UIScrollView mScrollView;
+
+	void OnEnable()
+	{
+		mScrollView = NGUITools.FindInParents<UIScrollView>(gameObject);
+		if (mScrollView != null) mScrollView.onDragFinished += Recenter;
+	}
+
+	void OnDisable() { if (mScrollView != null) mScrollView.onDragFinished -= Recenter; }
+
+	// Centres on the active child nearest to the panel's centre.
+	public void Recenter()
+	{
+		UIPanel panel = NGUITools.FindInParents<UIPanel>(gameObject);
+		Transform nearest = null;
+		float best = float.MaxValue;
+		foreach (Transform child in transform)
+		{
+			if (!child.gameObject.activeSelf || panel == null) continue;
+			Vector3 local = panel.transform.InverseTransformPoint(child.position);
+			float d = (new Vector2(local.x, local.y) - panel.clipOffset).sqrMagnitude;
+			if (d < best) { best = d; nearest = child; }
+		}
+		if (nearest != null) CenterOn(nearest);
+	}
+
 	public void CenterOn(Transform target)
 	{
 		UIPanel panel = NGUITools.FindInParents<UIPanel>(gameObject);
 		if (panel != null)
 		{
+			SpringPanel sp = panel.GetComponent<SpringPanel>();
+			if (sp != null) sp.enabled = false;   // the centring takes the spring-back's place
 			Vector3 local = panel.transform.InverseTransformPoint(target.position);
 			panel.MoveContent(new Vector3(panel.clipOffset.x - local.x, panel.clipOffset.y - local.y, 0f));
 		}
