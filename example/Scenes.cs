@@ -179,6 +179,8 @@ public static class Scenes
         result.stars = new UISprite[3];
         result.levelAnim = Add<LevelAnim>(result, "levelAnim");
         Add<TweenScale>(result.levelAnim, "num").gameObject.AddComponent<UILabel>();
+        result.levelAnim.lvFx = Add<UIPlayParticle>(result.levelAnim, "lvFx");   // the level-up effect, played when a level is gained
+        result.levelAnim.lvFx.autoPlay = false;
         result.showLoot = Add<ShowLoot>(result, "showLoot");
         result.showLoot.prefab = Add<UISprite>(templates, "loot").gameObject;
         Add<UILabel>(result.showLoot.prefab.transform, "count");
@@ -195,7 +197,7 @@ public static class Scenes
         Hide(gc.cdManager.gameObject, gc.tipsController.gameObject, gc.dialogController.gameObject, gc.reviveControl.gameObject,
             result.gameObject, reward.tips[0].gameObject, reward.tips[1].gameObject, gc.loader.assistantPanel, gc.buyFrmPanel,
             gc.maxFrmTips, gc.meteoriteWarning, gc.bossWarning, gc.reviveControl.notEnoughTips, result.intensify.gameObject,
-            result.buyPlane.gameObject);
+            result.buyPlane.gameObject, gc.bombButton, gc.cooperationButton);   // the EX and co-op buttons show once charged or picked up
         foreach (GameObject root in new[] { game, bg, ui }) root.SetActive(true);
     }
 }

@@ -18,9 +18,10 @@ public class BattleJobTests : IClassFixture<ServerFixture>
 
     // From the menu of a logged-in player (past the first-run guides) into the battle, as the player starts it: READY's GoGame
     // for stage 1-1 (mode 0), HELPER's GoGame for a YQ or XL run (modes 1 and 2).
-    static string Sortie(string name, int mode, Action<Server.Account> setUp)
+    static string Sortie(string name, int mode, Action<Server.Account> setUp, int idleSeconds = 0)
     {
         string log = EnterMenu(name, a => { a.FirstView[2] = 2; setUp?.Invoke(a); });
+        FrameLoop.Run(idleSeconds * 30);   // the player stays in the menu a while
         PlayerData pd = PlayerData.Instance;
         pd.battleMode = mode; pd.bigGateId = 1; pd.smallGateId = 1; pd.enemyFlag = 1;
         UIController.Instance.GotoView(mode == 0 ? ViewID.READY : ViewID.HELPER);
@@ -85,7 +86,7 @@ public class BattleJobTests : IClassFixture<ServerFixture>
     public void CampaignStageIsWonAndTheMenuCountsItsStarsAndLoot()
     {
         string name = "battle-gq";
-        Sortie(name, 0, a => a.Level = 10);
+        Sortie(name, 0, a => { a.Level = 10; a.Exp = 5490; }, idleSeconds: 1000);   // late in a session: the clock past 1,000 s
         GameControl gc = GameControl.instance;
         PlayerData pd = PlayerData.Instance;
         GateData.GetData("1-1").starCount = 0;   // the game's gate table is one per process: as this new player has it
@@ -100,6 +101,9 @@ public class BattleJobTests : IClassFixture<ServerFixture>
         Assert.True(gc.score >= 1000 && gc.coinCount > 0);
         int coins = gc.coinCount;
         log += Run(() => pd.money == money + coins, 300);   // the server took the battle end
+        log += Run(() => gc.resultControl.exitButton.activeInHierarchy, 30 * 60);   // the count-ups play out untouched
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(log, "show lv\n"));   // once: score, level, loot, reward
+        Assert.Equal(11, pd.playerLevel);                  // a level gained on the way
         gc.resultControl.OnExit();
         log += Run(() => Application.loadedLevelName == "Menu", 300) + Run(() => false, 30);
         Assert.Equal(ViewID.GATE, UIController.Instance.curViewID);
@@ -118,12 +122,14 @@ public class BattleJobTests : IClassFixture<ServerFixture>
         Sortie("battle-yq", 1, a => a.Level = 20);
         GameControl gc = GameControl.instance;
         PlayerData pd = PlayerData.Instance;
+        pd.helperId = 7;   // a helper hired in HELPER
         gc.tm.SetScale(3, 10000);
         bool rewardWave = false;
         string log = Run(() => (rewardWave |= gc.enemyList.Any(e => e.GetComponent<Enemy>().ai?.stageData.appearance == 102))
             && gc.loader.nowDlv == 2, 30 * 60);   // level 1, its boss, the reward wave, then level 2
         Assert.True(rewardWave);
         Assert.Equal(2, gc.loader.nowDlv);
+        Assert.True(gc.cooperationButton.activeSelf);   // the co-op item 1032, dropped by level 1's boss
         log += Fall(gc);
         gc.reviveControl.OnNo();
         log += Run(() => pd.YQTopLevel == 2, 300);   // the server took the run's end
@@ -221,7 +227,7 @@ public class BattleJobTests : IClassFixture<ServerFixture>
     }
 
     // Light and Ghost have no class of their own (src names none): they are plain Player planes of type 2 and 6, which fight with the
-    // EX bomb Player picks by type. The other four shoot by themselves as well.
+    // EX bomb Player picks by type. The others shoot by themselves as well (the Ghost through its gun child, below).
     [Theory]
     [InlineData(0, typeof(PlaneWind), typeof(WindEx))]
     [InlineData(1, typeof(Player), typeof(LightEx))]
@@ -252,6 +258,19 @@ public class BattleJobTests : IClassFixture<ServerFixture>
         Assert.DoesNotContain("Error:", log);
     }
 
+    // The Ghost's main gun: its GhostShooter, started by AutoShoot, shoots stage 1-1's first enemies down.
+    [Fact]
+    public void TheGhostsGunShootsDownStageOneOnesEnemies()
+    {
+        Battle(5);
+        GameControl gc = GameControl.instance;
+        string log = Run(() => gc.destroyPlaneCount > 0, 30 * 20);
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<SimpleBullet>(), b => b.name.StartsWith("GhostBullet1"));
+        Assert.True(gc.destroyPlaneCount > 0);
+        Leave();
+        Assert.DoesNotContain("Error:", log);
+    }
+
     [Fact]
     public void FrmBombIsUsedThenBoughtUnpaidAndTheCoopSkillFires()
     {
@@ -259,6 +278,7 @@ public class BattleJobTests : IClassFixture<ServerFixture>
         Sortie(name, 0, a => { a.Items[201] = 1; a.Level = 20; });
         GameControl gc = GameControl.instance;
         PlayerData pd = PlayerData.Instance;
+        Assert.False(gc.bombButton.activeSelf || gc.cooperationButton.activeSelf);   // hidden until charged or picked up
         gc.FRMBomb();
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<FRMHurt>());   // clears the screen
         Assert.True(gc.player.hp.statusEffects.invincible);
@@ -275,6 +295,9 @@ public class BattleJobTests : IClassFixture<ServerFixture>
         Assert.Equal(0, pd.hasItems.TryGetValue(201, 0));
         gc.HideFRMPanel();
         Assert.Equal(1, Time.timeScale);
+        Spawn("Items", "Item1032", gc.player.transform.position);
+        log += Run(() => gc.itemCount == 0, 90);
+        Assert.False(gc.cooperationButton.activeSelf);      // no helper hired: nothing to call
         pd.helperId = 7;   // a helper hired in HELPER
         Spawn("Items", "Item1032", gc.player.transform.position);
         log += Run(() => gc.cooperationButton.activeSelf, 90);

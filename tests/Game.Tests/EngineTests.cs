@@ -80,6 +80,29 @@ public class EngineTests
     }
 
     [Fact]
+    public void DelayedDestroyKeepsItsTimeLateInTheClockAndWhilePaused()
+    {
+        FrameLoop.Reset();
+        FrameLoop.Run(30 * 1000);          // a session past 1,000 s of game time
+        var later = new GameObject("later");
+        Object.Destroy(later, 0.5f);
+        FrameLoop.Run(14);
+        Assert.True(later != null);
+        FrameLoop.Run(2);
+        Assert.True(later == null);
+        for (int i = 0; i < 30; i++)       // at each point of a second's frames
+        {
+            Time.timeScale = 0;            // paused, as the result screen is
+            var now = new GameObject("now");
+            Object.Destroy(now);
+            FrameLoop.Step();
+            Assert.True(now == null);
+            Time.timeScale = 1;
+            FrameLoop.Step();
+        }
+    }
+
+    [Fact]
     public void GateOpensWhenThePreviousGateHasStars()
     {
         FrameLoop.Reset();

@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         [NonSerialized] string ownName;
         [NonSerialized] internal bool destroyed;
-        [NonSerialized] internal float destroyAt = -1;
+        [NonSerialized] internal double destroyAt = -1;   // on the frame loop's clock
 
         public string name
         {
@@ -112,7 +112,7 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t)
         {
             if (IsNull(obj)) return;
-            obj.destroyAt = Time.time + t;
+            obj.destroyAt = FrameLoop.time + t;
             FrameLoop.pendingDestroys.Add(obj);
         }
 
