@@ -112,20 +112,20 @@ public static class Scenes
         var menu = Add<MenuController>(uic, "panel_menu");
         menu.helpRewardPrefab = help;
         Add<HelpRewardController>(menu, "helpReward").helpRewardPrefab = help;
-        Children(menu, "allButton/mode1", "allButton/mode2", "allButton/zhanshu", "allButton/notice", "allButton/social",
+        Children(menu, "allButton/mode1", "allButton/mode2", "allButton/zhanshu", "allButton/notice", "allButton/social", "allButton/rank", "allButton/analyze",
             "headSp/guide", "zhanshuSp/guide", "gateSp/guide", "noticeGuide/guide", "yueqianGuide/guide");
         foreach (string tw in new[] { "mode1Tw", "noticeTw" }) Add<UISprite>(menu, tw).gameObject.AddComponent<TweenAlpha>();
         menu.playFill = Add<PlayFillSprite>(menu, "playFill");
         var head = Add<PlayerHeadController>(uic, "panel_playerHead");
         Children(head, "headTrans/guide", "tiliTrans/guide", "moneyTrans/guide", "gemTrans/guide");
-        // The battle history chart over the main menu (AnalyzeController, DrawMap and its ten score points); nothing in src opens it.
+        // The battle history chart over the main menu (AnalyzeController, DrawMap and its ten score points), opened by its menu button.
         var analyze = Add<AnalyzeController>(uic, "panel_analyze");
         analyze.panel_menu = menu.gameObject;
         analyze.panel_analyze = analyze.gameObject;
         analyze.drawMap = Add<DrawMap>(analyze, "drawMap");
         analyze.drawMap.scorePoints = new GameObject[10];
         analyze.drawMap.labels = new UILabel[11];
-        // The older score ranking over the main menu (RankController: seven rows and the player's own, paged through FJSocket); nothing in src opens it.
+        // The older score ranking over the main menu (RankController: seven rows and the player's own, paged through FJSocket), opened by its menu button.
         var rank = Add<RankController>(uic, "panel_rank");
         rank.panel_menu = menu.gameObject;
         rank.panel_rank = rank.gameObject;
@@ -136,6 +136,9 @@ public static class Scenes
             foreach (string n in new[] { "No", "Name", "Score" }) Add<UILabel>(rank.lines[i], n);
             foreach (string n in new[] { "Sprite1", "rank" }) Add<UISprite>(rank.lines[i], n);
         }
+        // Their buttons, wired as the editor would: a click shows the panel over the menu, the inverse of its Back.
+        foreach (var (button, panel) in new[] { ("rank", rank.gameObject), ("analyze", analyze.gameObject) })
+            UIEventListener.Get(menu.transform.Find("allButton/" + button).gameObject).onClick += go => { panel.SetActive(true); menu.gameObject.SetActive(false); };
         uic.test = Test;
         Fill(templates, ui);
         for (int i = 0; i < 10; i++) analyze.drawMap.scorePoints[i].AddComponent<ScorePoint>().index = i;

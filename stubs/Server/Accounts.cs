@@ -1,13 +1,17 @@
 // Stand-in for the game's servers: the accounts and each player's state, kept in memory.
+using System.Text.Json;
+
 namespace Server;
 
 public class Plane { public ushort Level = 1; public ushort Remain; public ushort[] Genius = new ushort[9]; }
-public class Gate { public ushort Stars; public ushort Remain = Account.GateTries; public ushort ForceUnlock; public ushort GuideFlag; }
+public class Gate { public ushort Stars; public ushort Remain; public ushort ForceUnlock; public ushort GuideFlag; }
 public class Goods { public uint Id, Price; public ushort Count, PriceType, Bought; }
 
 public class Account
 {
-    public const ushort GateTries = 10;
+    // each stage's daily tries: its aTimes in the game's gateData.json (boss stages, 3, get one more from VIP 5, as the client counts)
+    static readonly Dictionary<string, int> ATimes = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "gateData.json")))
+        .RootElement.EnumerateArray().ToDictionary(g => g.GetProperty("num").GetString(), g => g.GetProperty("aTimes").GetInt32());
     static readonly int[] VipRmb = { 6, 30, 100, 200, 500, 1000, 2000, 5000, 10000 };
     // the shop's catalogue: item id, count, price type (1 coins, 2 gems), price
     static readonly (uint id, ushort count, ushort type, uint price)[] Catalogue =
@@ -37,6 +41,12 @@ public class Account
     public ushort Plane => LastPlane == 0 ? (ushort)1 : LastPlane;
     public int LevelBase => Level * Level + 120 * Level + 40;
 
+    public ushort Tries(string gate)
+    {
+        int t = ATimes.GetValueOrDefault(gate);
+        return (ushort)(t == 3 && Vip >= 5 ? t + 1 : t);
+    }
+
     public static Plane NewPlane(ushort id)
     {
         var p = new Plane();
@@ -55,7 +65,7 @@ public class Account
         DayTask.Clear();
         for (ushort t = 1; t <= 6; t++) DayTask[t] = 0;
         Array.Clear(TaskReward);
-        foreach (var g in Gates.Values) g.Remain = GateTries;
+        foreach (var (id, g) in Gates) g.Remain = Tries(id);
         RefillShop();
     }
 

@@ -430,7 +430,7 @@ partial class Conn
     Gate GateOf(ushort big, ushort small)
     {
         var key = big + "-" + small;
-        return a.Gates.TryGetValue(key, out var g) ? g : a.Gates[key] = new Gate();
+        return a.Gates.TryGetValue(key, out var g) ? g : a.Gates[key] = new Gate { Remain = a.Tries(key) };
     }
 
     // Credits items (1 coins, 2 gems) and tells the client the changes (104).

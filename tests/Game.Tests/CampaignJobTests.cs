@@ -74,11 +74,13 @@ public class CampaignJobTests : IClassFixture<ServerFixture>
     [Fact]
     public void StageMapShowsStarsLocksAndForceUnlocksAStage()
     {
-        string log = Enter("camp-gate", a => { a.Gates["1-1"] = new Server.Gate { Stars = 3 }; a.Gates["1-2"] = new Server.Gate { Stars = 2 }; });
+        string log = Enter("camp-gate", a => { a.Gates["1-1"] = new Server.Gate { Stars = 3 }; a.Gates["1-2"] = new Server.Gate { Stars = 2 }; a.Gates["1-5"] = new Server.Gate(); });
         log += Open(ViewID.GATE, 0);
         GateController gate = Find<GateController>(g => true);
         Assert.Equal("5/60", gate.stars.text);
         Func<string, GateButton> stage = n => gate.GetComponentsInChildren<GateButton>().First(b => b.num == n);
+        stage("1-5").SendMessage("OnClick");
+        Assert.Equal("3/3", gate.gateInfo.remain.text);      // the boss stage's own tries, from the server
         Assert.False(stage("1-3").isLock);                    // the stage before it has stars
         Assert.True(stage("1-4").isLock && stage("1-4").lockSprite.activeSelf);
         stage("1-4").SendMessage("OnClick");

@@ -32,8 +32,9 @@ public class HangarJobTests : IClassFixture<ServerFixture>
     [Fact]
     public void HangarShowsStatsAndBuysTheGemPlane()
     {
-        ZhanShuController z = Hangar("hangar-buy", a => a.Gem = 1000);
+        ZhanShuController z = Hangar("hangar-buy", a => { a.Gem = 1000; a.Assistants[3] = 1; a.Assistant = 3; a.Items[103] = 1; });
         Assert.Equal(Attack(1), z.sh.text);
+        Assert.Equal(0.5f, z.assistantLvBar.value);    // assistant 3's progress: 1 of the 2 cards she needs
         Assert.False(z.lockIcon.activeSelf);
         z.Right();
         log += Run(() => z.nameSp.spriteName == "planename2", 90);

@@ -138,7 +138,8 @@ public class ShopJobTests : IClassFixture<ServerFixture>
         }
         FJSocket2.Instance.tempGameResult = null;
         var analyze = UIController.Instance.GetComponentsInChildren<AnalyzeController>(true).Single();
-        analyze.gameObject.SetActive(true);
+        analyze.panel_menu.transform.Find("allButton/analyze").SendMessage("OnClick");   // the menu's chart button
+        Assert.True(analyze.gameObject.activeSelf && !analyze.panel_menu.activeSelf);
         log += Run(() => false, 3);
         DrawMap map = analyze.drawMap;
         Func<int> points = () => map.scorePoints.Count(p => p.activeSelf);
@@ -237,8 +238,7 @@ public class ShopJobTests : IClassFixture<ServerFixture>
         Assert.Equal("tip33", TipController.Instance.content.spriteName);
         Assert.False(Pd.assistantList.ContainsKey(8));
         Assert.Equal(200, Pd.gem);
-        shop.Back();
-        TipController.Instance.GoBuy();
+        TipController.Instance.GoBuy();                                     // the shop still open on the gold page
         log += Run(() => false, 90);
         Assert.True(shop.page3.activeSelf);
         Assert.False(shop.page2.activeSelf);

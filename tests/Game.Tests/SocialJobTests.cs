@@ -97,8 +97,8 @@ public class SocialJobTests : IClassFixture<ServerFixture>
         string log = EnterMenu("rk-me", a => a.XLScore = 1000);
         var rank = UIController.Instance.GetComponentsInChildren<RankController>(true).Single();
         Func<int, string, string> cell = (i, n) => rank.lines[i].transform.Find(n).GetComponent<UILabel>().text;
-        rank.panel_menu.SetActive(false);      // as the older menu's ranking button did
-        rank.panel_rank.SetActive(true);
+        rank.panel_menu.transform.Find("allButton/rank").SendMessage("OnClick");   // the menu's ranking button
+        Assert.False(rank.panel_menu.activeSelf);
         log += Run(() => cell(0, "Name") != "", 300);
         string[] world = World(x => x.XLScore);
         Assert.Equal(new[] { world[0], world[6] }, new[] { cell(0, "Name"), cell(6, "Name") });
@@ -128,10 +128,11 @@ public class SocialJobTests : IClassFixture<ServerFixture>
         FJSocket.Instance.receiveScore = FJSocket.Instance.receiveFail = false;   // earlier tests' battles and dropped connections
         Scenes.Register();
         Application.LoadLevel("Main");
-        string log = Run(() => GameControl.instance && GameControl.instance.enemyList.Count > 0, 90);
+        string log = Run(() => GameControl.instance && GameControl.instance.score > 0, 30 * 20);
         GameControl.instance.reviveControl.OnNo();   // shot down, the player gives up: the result goes to the server
         log += Run(() => PlayerPrefs.GetString("battleResults", "") != "", 300);
         string[] record = PlayerPrefs.GetString("battleResults", "").Split(',');   // one battle: plane, date, score... stage 1-2
+        Assert.Equal(GameControl.instance.score.ToString(), record[2]);
         Assert.Equal(new[] { "1", "2" }, record.Skip(9).Take(2));
         Assert.Equal(12, record.Length);
         Leave();

@@ -407,6 +407,7 @@ public class UIController : MonoBehaviour {
 				LittleLoad.Instance.Show();
 				StartCoroutine(LoadItemAndRef(ViewID.SHOP,"Menu/Panel_shop",root3Trans));
 			}else{
+				panel_shop.SetActive(false);	//an open shop opens again on showPage
 				panel_shop.SetActive(true);
 			}
 			break;

@@ -72,6 +72,7 @@ public class ResultControl : MonoBehaviour {
 		case 0:
 			FJSocket2.Instance.SendGQBattleEnd((ushort)pd.bigGateId, (ushort)pd.smallGateId, (ushort)starCount, items,
 				(uint)nowLv, (uint)nowExp, (uint)gc.coinCount, (uint)gc.jewelCount);
+			FJSocket2.Instance.tempGameResult.score = (uint)score;	// the campaign's result carries its score too, for the saved battle
 			break;
 		case 1:
 			FJSocket2.Instance.SendYQBattleEnd((uint)score, items, (uint)nowLv, (uint)nowExp, (ushort)gc.loader.disDlv, (uint)gc.coinCount, (uint)gc.jewelCount);
