@@ -52,7 +52,7 @@ partial class Conn
                 if (g.Stars == 0 && stars > 0 && big == 1 && GuideGates.Contains(small))
                 {   // a guide gate's first clear opens its guide: its 134 as before this battle, which the 204 then counts
                     g.GuideFlag = 1;
-                    Send(new Frame(134).U16(1).U16(big).U16(small).U16(0).U16(g.Remain).U16(g.ForceUnlock).U16(g.GuideFlag));
+                    Send(GateRow(new Frame(134).U16(1), big, small, g));
                 }
                 g.Stars = Math.Max(g.Stars, stars);
                 if (g.Remain > 0) g.Remain--;
@@ -369,7 +369,7 @@ partial class Conn
             foreach (var (k, g) in part)
             {
                 var id = k.Split('-');
-                f.U16(ushort.Parse(id[0])).U16(ushort.Parse(id[1])).U16(g.Stars).U16(g.Remain).U16(g.ForceUnlock).U16(g.GuideFlag);
+                GateRow(f, ushort.Parse(id[0]), ushort.Parse(id[1]), g);
             }
             Send(f);
         }
@@ -426,6 +426,10 @@ partial class Conn
     }
 
     Frame Wallet() => new Frame(176).U32(a.Money).U32(a.Gem);
+
+    // One gate of a 134 list, as FJSocket2 reads it.
+    static Frame GateRow(Frame f, ushort big, ushort small, Gate g) =>
+        f.U16(big).U16(small).U16(g.Stars).U16(g.Remain).U16(g.ForceUnlock).U16(g.GuideFlag);
 
     Gate GateOf(ushort big, ushort small)
     {

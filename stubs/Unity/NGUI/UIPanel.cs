@@ -163,11 +163,12 @@ public class UICenterOnChild : MonoBehaviour
 	public void Recenter()
 	{
 		UIPanel panel = NGUITools.FindInParents<UIPanel>(gameObject);
+		if (panel == null) return;
 		Transform nearest = null;
 		float best = float.MaxValue;
 		foreach (Transform child in transform)
 		{
-			if (!child.gameObject.activeSelf || panel == null) continue;
+			if (!child.gameObject.activeSelf) continue;
 			Vector3 local = panel.transform.InverseTransformPoint(child.position);
 			float d = (new Vector2(local.x, local.y) - panel.clipOffset).sqrMagnitude;
 			if (d < best) { best = d; nearest = child; }

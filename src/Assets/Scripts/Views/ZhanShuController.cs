@@ -380,7 +380,7 @@ public class ZhanShuController : MonoBehaviour {
                 PlayerData pd = PlayerData.Instance;
                 string[][] upgradeItems = {pd.assistant1UpgradeItem, pd.assistant2UpgradeItem, pd.assistant3UpgradeItem, pd.assistant4UpgradeItem,
                     pd.assistant5UpgradeItem, pd.assistant6UpgradeItem, pd.assistant7UpgradeItem, pd.assistant8UpgradeItem};
-                string one = upgradeItems[PlayerData.Instance.assistant - 1][lv - 1];
+                string one = upgradeItems[pd.assistant - 1][lv - 1];
                 string[] oneItem = one.Split('-');
                 uint durgID = uint.Parse(oneItem[0]);
                 assistantLvBar.SetValue(PlayerData.Instance.HasItem(durgID) / float.Parse(oneItem[1]));
