@@ -192,6 +192,8 @@ public class MenuJobTests : IClassFixture<ServerFixture>
         Assert.Equal("第1星区第0星等", info.gateProgress.text);
         Assert.Equal(PlayerData.Instance.selfPower.ToString(), info.power.text);
         Assert.Equal("6", info.rmb.text);
+        Assert.Equal("c1_1", info.vipContents[0].spriteName);               // VIP 1's benefits as the profile opens
+        Assert.Equal(new[] { "1", "2", "3" }, info.vipIcons.Select(i => i.spriteName));
         GameObject page = info.vipCenterChild.transform.Find("1").gameObject;
         page.SendMessage("OnDrag", new Vector2(-700, 0));                   // the VIP pages dragged on, let go nearer page 2
         page.SendMessage("OnPress", false);
