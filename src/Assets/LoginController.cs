@@ -8,6 +8,7 @@ public class LoginController : MonoBehaviour {
 	private const string RememberStr="remember";
 	private const string UserNameStr="username";
 	private const string UserPassStr="password";
+	private const string GuestPassStr="guestpassword";
 
 	private static readonly string loginUrl="http://"+(System.Environment.GetEnvironmentVariable("PROGRAM_SERVER") ?? "203.0.113.10")+":8008/center/passport.php";
 	private static readonly string serverList="http://"+(System.Environment.GetEnvironmentVariable("PROGRAM_SERVER") ?? "203.0.113.10")+":8008/center/server.php";
@@ -181,18 +182,27 @@ public class LoginController : MonoBehaviour {
 		Debug.Log("quit remember:"+remember+",value="+toggle.value);
 	}
 
+	//游客账号的密码: 每台设备第一次随机生成, 保存在本机
+	private string GuestPassword()
+	{
+		if(!PlayerPrefs.HasKey(GuestPassStr)){
+			PlayerPrefs.SetString(GuestPassStr,"xs"+System.Convert.ToHexString(System.Security.Cryptography.RandomNumberGenerator.GetBytes(7)).ToLower());
+		}
+		return PlayerPrefs.GetString(GuestPassStr);
+	}
+
 	public void LocalRegist()
 	{
 		input_name.value=PlayerData.Instance.onlyID+"@pelsavo.com";
-		input_password.value="xs123456";
-		input_confirmPassword.value="xs123456";
+		input_password.value=GuestPassword();
+		input_confirmPassword.value=GuestPassword();
 		
 		input_name.enabled=false;
 		input_password.enabled=false;
 		input_confirmPassword.enabled=false;
 		
 		loginInputName.value=PlayerData.Instance.onlyID+"@pelsavo.com";
-		loginInputPassword.value="xs123456";
+		loginInputPassword.value=GuestPassword();
 		
 		regist_pane.SetActive(true);
 	}
@@ -418,7 +428,7 @@ public class LoginController : MonoBehaviour {
 					nickName_pane.SetActive(false);
 					login_pane.SetActive(true);
 					loginInputName.value=PlayerData.Instance.onlyID+"@pelsavo.com";
-					loginInputPassword.value="xs123456";
+					loginInputPassword.value=GuestPassword();
 				}
 			}
 		}
@@ -475,6 +485,7 @@ public class LoginController : MonoBehaviour {
 				LittleLoad.Instance.Show();
 			}else{
 				TipController.Instance.Show("tip12");
+				LittleLoad.Instance.Hide();
 			}
 		}
 		Debug.Log(mContent);
@@ -495,8 +506,8 @@ public class LoginController : MonoBehaviour {
 
 		if(firstPlay==0){
 			input_name.value=PlayerData.Instance.onlyID+"@pelsavo.com";
-			input_password.value="xs123456";
-			input_confirmPassword.value="xs123456";
+			input_password.value=GuestPassword();
+			input_confirmPassword.value=GuestPassword();
 			StartCoroutine(PostRegist());
 		}else{
 			StartCoroutine(PostLogin());
@@ -653,6 +664,11 @@ public class LoginController : MonoBehaviour {
 			break;
 		default:
 			Debug.Log("login fail!");
+			Loom.QueueOnMainThread(()=>
+			{
+				LittleLoad.Instance.Hide();
+				TipController.Instance.Show("tip3");
+			});
 			break;
 		}
 	}

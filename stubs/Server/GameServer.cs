@@ -86,7 +86,7 @@ partial class Conn
         Task.Run(c.Flush);
     }
 
-    // FJSocket2 parses each read on its own, so frames go out whole, at most 1,024 bytes a write, with a pause between writes.
+    // Frames go out whole, at most 1,024 bytes a write, with a pause between writes.
     void Flush()
     {
         lock (stream)

@@ -115,6 +115,7 @@ public class LoginJobTests : IClassFixture<CentreFixture>
         log += Paced(() => login.selectServer_pane.activeSelf, 300);
         Assert.True(login.selectServer_pane.activeSelf);
         Assert.Equal("Ace", Server.Accounts.Find(device + "@pelsavo.com").Nick);
+        Assert.NotEqual("xs123456", Server.Accounts.Find(device + "@pelsavo.com").Password);   // no password that the code gives every guest
         Assert.Equal(1, PlayerPrefs.GetInt("first"));
         Assert.Equal(1, login.allServerParent.childCount);
         Leave();
@@ -154,6 +155,25 @@ public class LoginJobTests : IClassFixture<CentreFixture>
         Assert.Equal("abc123", Server.Accounts.Find(name).Password);
         Leave();
         Assert.DoesNotContain("Error:", log);
+    }
+
+    [Fact]
+    public void ANickNameTheCentreRefusesShowsTip12AndLiftsTheLoading()
+    {
+        string name = NewName();
+        LoginController login = EnterLogin(NewName());
+        login.ShowRegist();
+        login.input_name.value = name;
+        login.input_password.value = login.input_confirmPassword.value = "abc123";
+        login.SendRegist();
+        Paced(() => login.nickName_pane.activeSelf, 300);
+        lock (Server.Accounts.Lock) Server.Accounts.Find(name).Session = null;   // the registration's session has run out
+        login.nickName.text = "Eve";
+        login.SendNickName();
+        Paced(() => Tip() != null, 300);
+        Assert.Equal("tip12", Tip());
+        Assert.False(LittleLoad.Instance.gameObject.activeSelf);
+        Leave();
     }
 
     [Fact]
@@ -224,6 +244,13 @@ public class LoginJobTests : IClassFixture<CentreFixture>
         LogInToList(login, name, "abc999");
         Assert.Equal("tip3", Tip());
         Assert.False(login.selectServer_pane.activeSelf);
+        TipController.Instance.GoBuy();   // the tip closed
+        LogInToList(login, name, "abc123");
+        lock (Server.Accounts.Lock) Server.Accounts.Find(name).Password = "abc999";   // changed on another device meanwhile
+        login.allServerParent.GetChild(0).gameObject.SendMessage("OnClick");
+        Paced(() => Tip() != null, 300);
+        Assert.Equal("tip3", Tip());   // the game server refuses the log-in
+        Assert.False(LittleLoad.Instance.gameObject.activeSelf);
         Leave();
     }
 

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
 using System.Threading;
 using Xunit;
 
@@ -86,6 +88,59 @@ public class ServerTests : IClassFixture<ServerFixture>
         FJSocket2.Instance.onTiliResult -= onTili;
         Assert.Equal(150, PlayerData.Instance.gem);
         Assert.Equal(180, PlayerData.Instance.tili);
+    }
+
+    // Closes FJSocket2's connection and waits until FJSocket2 has heard of it, so that a new connection doesn't race its clean-up.
+    static void Drop(Action close)
+    {
+        bool dropped = !FJSocket2.Instance.isConnection();
+        FJSocket2.Reconnect onDrop = () => dropped = true;
+        FJSocket2.Instance.onReconnect += onDrop;
+        close();
+        Assert.True(WaitFor(() => dropped));
+        FJSocket2.Instance.onReconnect -= onDrop;
+    }
+
+    [Fact]
+    public void AnAnswerSplitAcrossTwoReadsArrivesWhole()
+    {
+        Drop(FJSocket2.Instance.Closed);
+        var game = new TcpListener(IPAddress.Loopback, 0);
+        game.Start();
+        FJSocket2.Instance.serverIp = "127.0.0.1";
+        FJSocket2.Instance.serverPort = ((IPEndPoint)game.LocalEndpoint).Port;
+        int result = -1;
+        FJSocket2.LoginResult onLogin = r => result = r;
+        FJSocket2.Instance.onLoginResult += onLogin;
+        FJSocket2.Instance.SendLogin("pilot-d", "xs123456");
+        using (TcpClient peer = game.AcceptTcpClient())
+        {
+            NetworkStream stream = peer.GetStream();
+            stream.ReadTimeout = 5000;
+            var head = new byte[4];
+            for (int n = 0; n < 4; n += stream.Read(head, n, 4 - n)) { }
+            var body = new byte[head[0] << 8 | head[1]];   // the log-in
+            for (int n = 0; n < body.Length; n += stream.Read(body, n, body.Length - n)) { }
+            byte[] answer = { 0, 8, 53, 0, 0, 0, 0, 0, 0, 0, 4, 0 };   // 53: log-in result 0, the boxes and the guide step
+            stream.Write(answer, 0, 7);
+            Thread.Sleep(200);
+            stream.Write(answer, 7, 5);
+            Assert.True(WaitFor(() => result == 0));
+            FJSocket2.Instance.onLoginResult -= onLogin;
+            Drop(peer.Close);
+        }
+        game.Stop();
+    }
+
+    [Fact]
+    public void ANewBestXLScoreAsksForTheRankAndMarksTheFirstRankReward()
+    {
+        PlayerData.Instance = new PlayerData();
+        LogIn(Register("pilot-e"));
+        FJSocket2.Instance.SendXLBattleEnd(500, "", 1, 0, 3, 0, 0);
+        Assert.True(WaitFor(() => PlayerData.Instance.selfXLRank != 0));   // the rank is asked for again after the new best
+        Assert.Equal(500u, PlayerData.Instance.selfXLScore);
+        Assert.Equal(1, PlayerData.Instance.getXLReward);
     }
 
     [Fact]

@@ -243,6 +243,7 @@ public class FJSocket2
             recvArgs.SetBuffer(new Byte[1024], 0, 1024);
             recvArgs.RemoteEndPoint = ipEndpoint;
             recvArgs.Completed += new EventHandler<SocketAsyncEventArgs>(ReceiveAsyncCompleted);
+            recvRest = new byte[0];
 
             if (!mSocket.ReceiveAsync(recvArgs)) ReceiveAsyncCompleted(mSocket, recvArgs);
             if (isLogin)
@@ -270,6 +271,8 @@ public class FJSocket2
         }
     }
     Queue<byte[]> recvQueue = new Queue<byte[]>();
+    //上次接收中未收全的帧, 接在下次接收的数据前
+    byte[] recvRest = new byte[0];
     private void ReceiveAsyncCompleted(object o, SocketAsyncEventArgs e)
     {
         if (e.SocketError == SocketError.Success && e.BytesTransferred > 0)
@@ -302,17 +305,26 @@ public class FJSocket2
     /// <param name="bytes">Bytes.</param>
     private void SplitPackage(byte[] bytes)
     {
+        if (recvRest.Length > 0)
+        {
+            byte[] all = new byte[recvRest.Length + bytes.Length];
+            Buffer.BlockCopy(recvRest, 0, all, 0, recvRest.Length);
+            Buffer.BlockCopy(bytes, 0, all, recvRest.Length, bytes.Length);
+            bytes = all;
+        }
         int bytesLen = bytes.Length;
 
         byte[] temp = new byte[2];
         byte[] commandBytes = new byte[4];
         int index = 0;
-        while (index < bytesLen - 1)
+        while (index + 4 <= bytesLen)
         {
             //得到第index的两个字节的整数为长度
             Buffer.BlockCopy(bytes, index, temp, 0, 2);
             Array.Reverse(temp);
             UInt16 retLen = BitConverter.ToUInt16(temp, 0);
+            //帧未收全, 等下次接收
+            if (index + 4 + retLen > bytesLen) break;
             index += 2;
             //下两个字节为命令字
             Buffer.BlockCopy(bytes, index, temp, 0, 2);
@@ -326,6 +338,8 @@ public class FJSocket2
             //处理接受过的数据
             DispatchCommand(retCmd, retBytes);
         }
+        recvRest = new byte[bytesLen - index];
+        Buffer.BlockCopy(bytes, index, recvRest, 0, recvRest.Length);
     }
     /*****************规定-处理收到过的命令***************************/
     private void DispatchCommand(ushort cmd, byte[] bytes)
@@ -774,7 +788,7 @@ public class FJSocket2
                         string gateId = bigId + "-" + smallId;
                         if (stars > 0)
                         {
-                            if (bigId > PlayerData.Instance.topXq)
+                            if (bigId < 100 && bigId > PlayerData.Instance.topXq)
                             {
                                 PlayerData.Instance.topXq = bigId;
                             }
@@ -930,7 +944,7 @@ public class FJSocket2
                         ushort bigId = tempGameResult.bigId;
                         ushort smallId = tempGameResult.smallId;
                         string gateId = bigId + "-" + smallId;
-                        if (bigId > PlayerData.Instance.topXq)
+                        if (bigId < 100 && bigId > PlayerData.Instance.topXq)
                         {
                             PlayerData.Instance.topXq = bigId;
                         }
@@ -959,8 +973,8 @@ public class FJSocket2
                             }
                         }
                         PlayerData.Instance.topXqRank = PlayerData.Instance.xqTopRank[PlayerData.Instance.topXq - 1];
-                        if (PlayerData.Instance.xqTopRank[bigId - 1] >= PlayerData.Instance.xqTotalRank[bigId - 1] &&
-                            bigId - 1 < PlayerData.Instance.xqTopRank.Length - 1 &&
+                        if (bigId - 1 < PlayerData.Instance.xqTopRank.Length - 1 &&
+                            PlayerData.Instance.xqTopRank[bigId - 1] >= PlayerData.Instance.xqTotalRank[bigId - 1] &&
                             PlayerData.Instance.xqTopRank[bigId] == 0)
                         {
                             PlayerData.Instance.xqTopRank[bigId] = 1;
@@ -1372,6 +1386,8 @@ public class FJSocket2
                     ushort battleResult = BitConverter.ToUInt16(temp, 0);
                     index += 2;
                     Log("yq end result:" + battleResult);
+                    //新纪录: 在下面更新最高分之前判断
+                    bool xlBest = tempXLScore > PlayerData.Instance.selfXLScore;
                     if (tempGameResult.gameMode == 2)
                     {
                         PlayerData.Instance.playerLevel = (ushort)tempGameResult.lv;
@@ -1505,7 +1521,7 @@ public class FJSocket2
                     {
                         onXLBattleEnd();
                     }
-                    if (tempXLScore > PlayerData.Instance.selfXLScore)
+                    if (xlBest)
                     {
                         SendMyXL();
                         if (PlayerData.Instance.selfXLRank == 0)

@@ -20,13 +20,13 @@ public class ResourceLoader : MonoBehaviour {
 		slider.value=1f;
 
 		yield return download;
-		//byte[]读取 
-		byte[] data = (download.assetBundle.Load("text",typeof(TextAsset)) as TextAsset).bytes;
-		//byte[]转换成AssetBundle 
-		var acr = AssetBundle.CreateFromMemory(Decryption(data));
-		yield return acr;
 
 		if (download.error == null) {
+			//byte[]读取 
+			byte[] data = (download.assetBundle.Load("text",typeof(TextAsset)) as TextAsset).bytes;
+			//byte[]转换成AssetBundle 
+			var acr = AssetBundle.CreateFromMemory(Decryption(data));
+			yield return acr;
 
 			Application.LoadLevel("Load");
 		} else {
