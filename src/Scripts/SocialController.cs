@@ -117,6 +117,9 @@ public class SocialController : MonoBehaviour {
 
 		UIEventListener.Get(helpLevelUpgradeBn).onClick -= HelpUpgrade; 
 		FJSocket2.Instance.onHelpUpgrade -= HelpUpgradeSucc;
+		if(dialogController!=null){
+			dialogController.onFinish -= DialogFinish;
+		}
 	}
 
 	//初次进入
@@ -377,7 +380,7 @@ public class SocialController : MonoBehaviour {
 			if(PlayerData.Instance.friendList.Count!=0){
 				base.Invoke("HideFriendItem",0.05f);
 				float showTime = 0.2f;
-				for(i=0; i<friendGrid.transform.childCount;i++){
+				for(i=0; i<PlayerData.Instance.friendList.Count;i++){
 					StartCoroutine(ShowItem(friendGrid.transform.GetChild(i).gameObject,showTime));
 					showTime += delayTime;
 				}

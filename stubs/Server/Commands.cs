@@ -212,7 +212,7 @@ partial class Conn
             }
             case 113:
             {
-                r.U32();   // the client's price (it never sets one: 0); the server charges its own
+                r.U32();   // the client's price; the server charges its own
                 if (a.Gem >= RefreshGems) { a.Gem -= RefreshGems; a.ShopRefreshes++; a.RefillShop(); }
                 Send(Wallet()); Send(ShopList());
                 break;

@@ -160,6 +160,81 @@ public class ShopJobTests : IClassFixture<ServerFixture>
         End(log);
     }
 
+    // Battles saved as the result screen saves them (plane, score, the XL rank then), then the chart from the menu's button.
+    static DrawMap OpenChart(ref string log, params (int plane, uint score, uint rank)[] battles)
+    {
+        PlayerPrefs.SetString("battleResults", "");
+        foreach (var (plane, score, rank) in battles)
+        {
+            Pd.curPlane = plane;
+            Pd.selfXLRank = rank;
+            FJSocket2.Instance.tempGameResult = new GameResultData(1, 2, 3, "", 1, 10, 100, 0) { score = score };
+            Pd.SaveBattle();
+        }
+        FJSocket2.Instance.tempGameResult = null;
+        var analyze = UIController.Instance.GetComponentsInChildren<AnalyzeController>(true).Single();
+        analyze.panel_menu.transform.Find("allButton/analyze").SendMessage("OnClick");
+        log += Run(() => false, 3);
+        return analyze.drawMap;
+    }
+
+    [Fact]
+    public void TheChartTakesDragsAgainAfterAPlaneWithoutBattles()
+    {
+        string log = TestWorld.EnterMenu("chart-drag");
+        DrawMap map = OpenChart(ref log, (0, 5000u, 0u));
+        var analyze = UIController.Instance.GetComponentsInChildren<AnalyzeController>(true).Single();
+        analyze.Plane_Right();                                               // plane 1: one battle
+        analyze.Plane_Right();                                               // plane 2: none
+        analyze.Plane_Left();
+        Assert.Equal("5000", map.labels[1].text);
+        Assert.True(map.mapCollider.enabled);
+        PlayerPrefs.SetString("battleResults", "");
+        End(log);
+    }
+
+    [Fact]
+    public void TheChartShowsTheXLRankOfTheBattle()
+    {
+        string log = TestWorld.EnterMenu("chart-rank");
+        DrawMap map = OpenChart(ref log, (0, 5000u, 7u));
+        Assert.Equal("7", map.labels[10].text);
+        PlayerPrefs.SetString("battleResults", "");
+        End(log);
+    }
+
+    [Fact]
+    public void AnItemSoldOutLeavesTheSellListAndStaysOffWhenItReopens()
+    {
+        string log = TestWorld.EnterMenu("shop-soldout", a => { a.Items[11] = 10; a.Items[12] = 5; });
+        log += OpenShop(0);
+        ShopController shop = ShopController.Instance;
+        Func<uint[]> rows = () => shop.grid.GetComponentsInChildren<SaleItem>().Select(s => s.id).ToArray();
+        Assert.Equal(new uint[] { 11, 12 }, rows());
+        shop.grid.GetComponentsInChildren<SaleItem>().First(s => s.id == 12).Sale();
+        shop.sn3.SetIndex(5);
+        shop.SaleItem();                                                     // all five
+        log += Run(() => Pd.HasItem(12) == 0);
+        Assert.Equal(new uint[] { 11 }, rows());
+        shop.Back();
+        log += OpenShop(0);
+        Assert.Equal(new uint[] { 11 }, rows());
+        End(log);
+    }
+
+    [Fact]
+    public void TheMysteryShopRefreshTakesItsPriceAtThePress()
+    {
+        string log = TestWorld.EnterMenu("shop-refresh", GuidesDone);
+        log += OpenMysteryShop();
+        ActivityController act = ActivityController.Instance;
+        Click(act.shopRefresh);
+        Assert.Equal(180, Pd.gem);
+        log += Run(() => act.goods[0].head.spriteName == "item12");
+        Assert.Equal(180, Pd.gem);
+        End(log);
+    }
+
     [Fact]
     public void TestPanelCommandsGoThroughTheServer()
     {

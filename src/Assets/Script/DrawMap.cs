@@ -142,6 +142,7 @@ public class DrawMap : MonoBehaviour
         }
         else
         {
+            mapCollider.enabled = true;
             if (line2 != null)
             {
                 line2.active = true;
@@ -267,6 +268,10 @@ public class DrawMap : MonoBehaviour
                 if (allInfo[index][j + 1].Equals("0"))
                 {
                     labels[j].text = string.Empty;
+                }
+                else
+                {
+                    labels[j].text = allInfo[index][j + 1];
                 }
             }
             else
@@ -929,11 +934,11 @@ public class DrawMap : MonoBehaviour
     /// </summary>
     public void TurnPrePlane()
     {
-        ResetY();
         if (planeType == PlaneType.PlaneAll)
         {
             return;
         }
+        ResetY();
         int newType = (int)planeType - 1;
         planeType = (PlaneType)(newType);
         List<float> toShow = new List<float>();
@@ -971,11 +976,11 @@ public class DrawMap : MonoBehaviour
     /// </summary>
     public void TurnNextPlane()
     {
-        ResetY();
         if (planeType == PlaneType.plane6)
         {
             return;
         }
+        ResetY();
         int newType = (int)planeType + 1;
         planeType = (PlaneType)(newType);
         List<float> toShow = new List<float>();

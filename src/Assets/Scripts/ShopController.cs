@@ -312,7 +312,7 @@ public class ShopController : MonoBehaviour {
 		panel_shop.SetActive (false);
 	}
 
-	void InitItems(){
+	int InitItems(){
 		Debug.Log("InitItems()");
 		int earlyIndex = 0;
 		foreach(uint key in PlayerData.Instance.hasItems.Keys){
@@ -344,8 +344,12 @@ public class ShopController : MonoBehaviour {
 
 			earlyIndex++;
 		}
+		for(int i = earlyIndex; i < grid.transform.childCount; i++){
+			grid.transform.GetChild(i).gameObject.SetActive(false);
+		}
 		scrollPanel.ResetPosition();
 		grid.Reposition();
+		return earlyIndex;
 	}
 
 	public void ShowSaleCount(uint id){
@@ -385,7 +389,7 @@ public class ShopController : MonoBehaviour {
 		page1.SetActive (true);
 		page2.SetActive (false);
 		page3.SetActive (false);
-		InitItems();
+		int rows = InitItems();
 		showPage = 0;
 		
 		for(int i = 0; i < grid.transform.childCount; i++){
@@ -393,7 +397,7 @@ public class ShopController : MonoBehaviour {
 		}
 		
 		float count = delayTime;
-		for(int i = 0; i < grid.transform.childCount; i++){
+		for(int i = 0; i < rows; i++){
 			StartCoroutine(ShowItem(grid.transform.GetChild(i).gameObject, count));
 			count += delayTime;
 		}

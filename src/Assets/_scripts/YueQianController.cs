@@ -67,6 +67,9 @@ public class YueQianController : MonoBehaviour
 		FJSocket2.Instance.onSelfXLRank -= ShowMyRank;
 		FJSocket2.Instance.onFriendXLRank -= ShowF4;
         FJSocket2.Instance.onRecharge -= UpdateXLCount;
+		if (dialogController != null) {
+			dialogController.onFinish -= DialogFinish;
+		}
 	}
 
 	void DialogFinish ()
@@ -433,7 +436,7 @@ public class YueQianController : MonoBehaviour
 			});
 			return listData;
 		} else {
-			return null;
+			return new List<KeyValuePair<uint, RankItemData>> ();
 		}
 	}
 

@@ -62,7 +62,7 @@ public class ActivityController : MonoBehaviour
     int totalScore;
 
     public UILabel shopRemainTime;
-    uint refreshGem;
+    uint refreshGem = 20;
 
     public static ActivityController Instance;
     public static int showPage;
@@ -128,6 +128,8 @@ public class ActivityController : MonoBehaviour
         }
         FJSocket2.Instance.onGetAchieveSuccess -= GetAchieveRewardSuccess;
         FJSocket2.Instance.onGetDayTaskReward -= GetTaskRewardSuccess;
+        if (dialogController != null)
+            dialogController.onFinish -= DialogFinish;
     }
 
     void DialogFinish()
@@ -1125,6 +1127,7 @@ public class ActivityController : MonoBehaviour
         {
             if (dialogController == null)
                 dialogController = UIController.Instance.dialogController;
+            dialogController.onFinish -= DialogFinish;
             dialogController.onFinish += DialogFinish;
 
             PlayerData.Instance.dialogNo = 56;
