@@ -116,6 +116,7 @@ public class GateData
     public bool SetStarCountLocal(int newCount)
     {
         bool sf = starCount == 0;
+        starCount = newCount;
         return sf;
     }
 }

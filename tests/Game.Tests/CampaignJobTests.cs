@@ -36,6 +36,7 @@ public class CampaignJobTests : IClassFixture<ServerFixture>
     static Server.Account Account(string name) { lock (Server.Accounts.Lock) return Server.Accounts.Find(name); }
     static T Find<T>(Func<T, bool> which) where T : Component => UnityEngine.Object.FindObjectsOfType<T>().First(which);
     static string Tip() => TipController.Instance.gameObject.activeSelf ? TipController.Instance.content.spriteName : "";
+    static int PlanesShown() => PathologicalGames.PoolManager.Pools["Planes"].transform.Cast<Transform>().Count(t => t.gameObject.activeSelf && t.name.StartsWith("Player_"));
 
     [Fact]
     public void RegionAndDifficultyOpenTheStageMapAndBackReturns()
@@ -138,6 +139,34 @@ public class CampaignJobTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
+    public void LeavingTheSortieBeforeItsPlaneShowsLeavesNoPlane()
+    {
+        string log = Enter("camp-leave");
+        PlayerData.Instance.battleMode = 0;
+        UIController.Instance.GotoView(ViewID.READY);
+        log += Run(() => false, 3);                            // the panel is in; its plane comes at 0.9 s
+        ReadyController.Instance.Back();
+        log += Run(() => false, 45);
+        Assert.Equal(ViewID.GATE, UIController.Instance.curViewID);
+        Assert.Equal(0, PlanesShown());
+        End(log);
+    }
+
+    [Fact]
+    public void QuickSwipesOnTheSortieLeaveOnePlaneShown()
+    {
+        string log = Enter("camp-swipe");
+        log += Open(ViewID.READY, 0);
+        ReadyController ready = ReadyController.Instance;
+        ready.RightPlane();
+        ready.RightPlane();                                    // before the second plane has slid in
+        log += Run(() => false, 60);
+        Assert.Equal(2, PlayerData.Instance.curPlane);
+        Assert.Equal(1, PlanesShown());
+        End(log);
+    }
+
+    [Fact]
     public void UnownedPlaneIsBoughtWithGemsOrThroughBillingUnpaid()
     {
         string log = Enter("camp-buy", a => a.Gem = 500);
@@ -224,6 +253,22 @@ public class CampaignJobTests : IClassFixture<ServerFixture>
         log += Run(() => Application.loadedLevelName == "Main", Net);
         Assert.Equal("Main", Application.loadedLevelName);
         Assert.Equal(10000 - (int)item.cost, Account("camp-hire").Money);
+        End(log);
+    }
+
+    [Fact]
+    public void AFarStrongerHelperCostsTheMost()
+    {
+        Server.Account strong;
+        lock (Server.Accounts.Lock) { strong = Server.Accounts.Register("camp-strong", "x"); strong.Power = 100000; }
+        string log = Enter("camp-costly", a => a.Friends.Add(strong.Id));
+        log += Open(ViewID.HELPER, 1);
+        HelperController helper = HelperController.Instance;
+        log += Run(() => helper.friendGrid.transform.childCount > 0, Net);
+        log += Run(() => false, 2);
+        HelperItem item = helper.friendGrid.GetComponentInChildren<HelperItem>();
+        Assert.Equal("camp-strong", item.name.text);
+        Assert.Equal(468u, item.cost);                         // the pressure at its cap of 1.2: ((0.005 + 1.2) * 4 + 1) * (1 + 120 + 40) / 2
         End(log);
     }
 

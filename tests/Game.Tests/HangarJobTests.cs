@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static TestWorld;
@@ -28,6 +29,7 @@ public class HangarJobTests : IClassFixture<ServerFixture>
     static void Answered(Func<bool> done) { log += Run(done, 300); log += Run(() => false, 3); }
     static Func<bool> Achieved(int id) => () => PlayerData.Instance.achieveList[(ushort)id].state == 1;
     static void Reset(GeniusController g) => Answered(() => g.remainGenius.text == "3" && Achieved(3)());
+    static int PlanesShown() => PathologicalGames.PoolManager.Pools["Planes"].transform.Cast<Transform>().Count(t => t.gameObject.activeSelf && t.name.Contains("(Zhanshu)"));
 
     [Fact]
     public void HangarShowsStatsAndBuysTheGemPlane()
@@ -47,6 +49,18 @@ public class HangarJobTests : IClassFixture<ServerFixture>
         Assert.Equal(600, Account("hangar-buy").Gem);
         z.GoGenius();                                   // owned: its talents
         Assert.Equal(ViewID.GENIUS, UIController.Instance.curViewID);
+        Done();
+    }
+
+    [Fact]
+    public void QuickSwipesInTheHangarLeaveOnePlaneShown()
+    {
+        ZhanShuController z = Hangar("hangar-swipe");
+        z.Right();
+        z.Right();                                      // before the second plane has slid in
+        log += Run(() => z.nameSp.spriteName == "planename3", 90);
+        log += Run(() => false, 30);
+        Assert.Equal(1, PlanesShown());
         Done();
     }
 
@@ -156,6 +170,18 @@ public class HangarJobTests : IClassFixture<ServerFixture>
         Assert.Equal(2, PlayerData.Instance.planeLevels[0]);
         Assert.Equal(2, Account("advance").Planes[1].Level);
         Assert.Equal(0, PlayerData.Instance.HasItem(11));
+        Done();
+    }
+
+    [Fact]
+    public void TheAdvancePanelClosedAtOnceShowsNoPlane()
+    {
+        GeniusController g = Talents("advance-close", a => a.Gates["1-16"] = new Server.Gate { GuideFlag = 2 });
+        Click(g.jinjieShowBn);
+        g.HideJinJiePanel();                            // before its plane comes (0.6 s)
+        log += Run(() => false, 30);
+        Assert.False(g.jinjiePanel.activeSelf);
+        Assert.Equal(0, PlanesShown());
         Done();
     }
 

@@ -125,10 +125,13 @@ public class MenuJobTests : IClassFixture<ServerFixture>
     [Fact]
     public void TheLastBoxOfAVipSixGivesShieldsAndStamina()
     {
-        OpenBoxes("hub-vipbox", a => { a.MysticalBox = 1; a.Rmb = 1000; }, new HashSet<string>(), out string log);
+        var popups = new HashSet<string>();
+        OpenBoxes("hub-vipbox", a => { a.MysticalBox = 1; a.Rmb = 1000; }, popups, out string log);
         Run(() => PlayerData.Instance.tili == 110 && PlayerData.Instance.HasItem(202) == 10, 3000);
         Assert.Equal(110, PlayerData.Instance.tili);       // the stamina through SendGetVipTili
         Assert.Equal(10, PlayerData.Instance.HasItem(202));
+        Assert.Contains(PlayerData.Instance.allItemData[202].name + " x10", popups);   // the later rewards show too, before the box goes
+        Assert.Contains(PlayerData.Instance.allItemData[251].name + " x50", popups);
         Assert.Equal(0, PlayerData.Instance.HasItem(251)); // not a stamina item besides
         Leave();
         Assert.DoesNotContain("Error:", log);
@@ -279,6 +282,22 @@ public class MenuJobTests : IClassFixture<ServerFixture>
         log += Run(() => false, 30);
         Assert.False(CoverController.Instance.gameObject.activeSelf);
         Assert.Equal(ViewID.XINGQU, ui.curViewID);
+        Leave();
+        Assert.DoesNotContain("Error:", log);
+    }
+
+    [Fact]
+    public void TheMenuDialogsGoOnAfterAPanelOverTheMenuIsClosed()
+    {
+        string log = EnterMenuAt("hub-guide3-away", 3);
+        MenuController menu = MenuController.Instance;
+        Assert.Equal(4, PlayerData.Instance.dialogNo);
+        menu.transform.Find("allButton/analyze").gameObject.SendMessage("OnClick");   // the battle chart over the menu, and back
+        Assert.False(menu.gameObject.activeSelf);
+        UnityEngine.Object.FindObjectOfType<AnalyzeController>().Back();
+        Assert.True(menu.gameObject.activeSelf);           // the menu's first dialog again
+        Next(UIController.Instance.dialogController);
+        Assert.Equal(5, PlayerData.Instance.dialogNo);
         Leave();
         Assert.DoesNotContain("Error:", log);
     }

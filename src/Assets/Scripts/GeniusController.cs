@@ -219,6 +219,7 @@ public class GeniusController : MonoBehaviour {
 			{
 				dialogController=UIController.Instance.dialogController;
 			}
+			dialogController.onFinish-=DialogFinish;
 			dialogController.onFinish+=DialogFinish;
 			PlayerData.Instance.dialogNo=19;
 			dialogController.Play();
@@ -233,6 +234,7 @@ public class GeniusController : MonoBehaviour {
 				{
 					dialogController=UIController.Instance.dialogController;
 				}
+				dialogController.onFinish-=DialogFinish;
 				dialogController.onFinish+=DialogFinish;
 				PlayerData.Instance.dialogNo=45;
 				dialogController.Play();
@@ -290,6 +292,7 @@ public class GeniusController : MonoBehaviour {
 	void OnDestroy()
 	{
 		_instance = null;
+		dialogController.onFinish-=DialogFinish;
 		UIEventListener.Get(jinjieShowBn).onClick-=ShowJinJiePanel;
 		UIEventListener.Get(jinjieBn).onClick-=ClickJinJie;
 		UIEventListener.Get(resetBn).onClick-=ResetGenius;
@@ -406,7 +409,10 @@ public class GeniusController : MonoBehaviour {
 		{
 			CancelInvoke("ShowPlane");
 		}
-		HidePlane(PlayerData.Instance.curPlane);
+		else
+		{
+			HidePlane(PlayerData.Instance.curPlane);
+		}
 		jinjiePanel.SetActive(false);
 	}
 

@@ -212,6 +212,10 @@ public class MenuController : MonoBehaviour
 		if (!IsInvoking("PlayTweenAlpha")) {
 			InvokeRepeating("PlayTweenAlpha", 0f, 4f);
 		}
+		if (dialogController != null) {
+			dialogController.onFinish -= DialogFinish;
+			dialogController.onFinish += DialogFinish;
+		}
 		
 		ShowGuide();
 	}

@@ -86,6 +86,7 @@ public class ReadyController : MonoBehaviour
 	void Awake()
 	{
 		Instance = this;
+		playerPool = PathologicalGames.PoolManager.Pools["Planes"];
 
 		FJSocket2.Instance.onGQBattleBegin += GQBegin;
 
@@ -113,6 +114,7 @@ public class ReadyController : MonoBehaviour
 	{
 		if(PlayerData.Instance.battleMode == 0 && PlayerData.Instance.firstGateReady == 0)
 		{
+			dialogController.onFinish -= DialogFinish;
 			grayCover.SetActive(true);
 			tip1.SetActive(true);
 			tip1.transform.parent = grayCover.transform;
@@ -471,6 +473,7 @@ public class ReadyController : MonoBehaviour
 			UIController.Instance.enemyCollider.SetActive(false);
 		}
 		hasShowPlane = false;
+		CancelInvoke("ShowPlane");
 		HidePlane(PlayerData.Instance.curPlane);
 		DisableHidePlane();
 		buyConfirm.onBuyYes -= BuyPlaneOk;
@@ -914,10 +917,14 @@ public class ReadyController : MonoBehaviour
 			{
 				playerPool.Despawn(enemyTrans);
 			}
-			if(lastIndex >= 0 && lastIndex < 6 && playerPool.IsSpawned(planesTrans[lastIndex]))
+			if(playerPool.IsSpawned(planesTrans[index]))
 			{
 				planesTrans[index].GetComponent<PlaneKnife>().StopAttack(0);
 			}
+		}
+		if(lastIndex >= 0 && lastIndex != index && playerPool.IsSpawned(planesTrans[lastIndex]))
+		{
+			playerPool.Despawn(planesTrans[lastIndex]);
 		}
 		lastIndex = index;
 		if(planesTrans[index] == null)

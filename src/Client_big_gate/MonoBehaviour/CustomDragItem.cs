@@ -19,7 +19,7 @@ public class CustomDragItem : UIDragDropItem
 
 		mTrans.FindChild("Sprite").GetComponent<UISprite>().depth=7;
 
-		Debug.Log("OnDragDropRelease:"+surface.name+","+NGUITools.FindInParents<UIDragDropContainer>(surface));
+		Debug.Log("OnDragDropRelease:"+(surface ? surface.name : "null")+","+NGUITools.FindInParents<UIDragDropContainer>(surface));
 		if (!cloneOnDrag)
 		{
 			mTouchID = int.MinValue;

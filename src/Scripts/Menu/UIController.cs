@@ -530,8 +530,9 @@ public class UIController : MonoBehaviour {
 		hr.transform.parent = parent;
 		hr.transform.localScale = Vector3.one;
 		hr.transform.localPosition = Vector3.zero;
+		ViewID id = curViewID, pre = preViewID;
 		yield return 0;
-		switch (curViewID) {
+		switch (id) {
 		case ViewID.XINGQU:
 			panel_xingqu = hr;
 			break;
@@ -571,7 +572,7 @@ public class UIController : MonoBehaviour {
 		}
 		hr.SetActive(true);
 		LittleLoad.Instance.Hide();
-		HideView(preViewID);
+		HideView(pre);
 	}
 	
 	IEnumerator LoadItemAndRef(ViewID setRef,string prefabPath,Transform parent){

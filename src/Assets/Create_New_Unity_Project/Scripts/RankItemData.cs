@@ -37,7 +37,7 @@ public class RankItemData
 		float pressure = (power/(100*(selfLv*selfLv+selfLv+1)));
 		if (pressure > 1) {
 			if (pressure - 1 > 1.2f) {
-				pressure = 0.2f;
+				pressure = 1.2f;
 			} else {
 				pressure -= 1;
 			}

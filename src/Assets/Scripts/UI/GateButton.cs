@@ -124,7 +124,7 @@ public class GateButton : MonoBehaviour
                     data1.isLock = false;
                 }
             }else{
-                if (guanQia == 1 && PlayerData.Instance.xqHardTopRank[xingQu - 1] == PlayerData.Instance.xqTotalRank[xingQu -101])
+                if (guanQia == 1 && PlayerData.Instance.xqHardTopRank[xingQu - 101] == PlayerData.Instance.xqTotalRank[xingQu -101])
                 {
                     data1.isLock = false;
                 }

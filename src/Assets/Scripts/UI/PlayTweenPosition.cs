@@ -59,6 +59,7 @@ public class PlayTweenPosition : MonoBehaviour {
 				Vector3 v = mTrans.localPosition;
 				v.x = from.x + dX * factor; 
 				v.y = from.y + dY * factor;
+				v.z = from.z + dZ * factor;
 				
 				mTrans.localPosition = v;
 			}

@@ -141,6 +141,9 @@ public class ZhuangbeiShengji : MonoBehaviour {
 	void OnDestroy(){
 		FJSocket2.Instance.onEquipUpgrade-=EquipUpgradeSuccess;
 		UIEventListener.Get(upgradeBn).onClick-=SendUpgradeEquip;
+		if(dialogController!=null){
+			dialogController.onFinish-=DialogFinish;
+		}
 		Instance=null;
 	}
 

@@ -104,6 +104,7 @@ public class ZhanShuController : MonoBehaviour {
         }
         dialogController.onFinish += DialogFinish;
         enemyCollider = UIController.Instance.enemyCollider;
+        playerPool = PoolManager.Pools["Planes"];
         panel_cover = UIController.Instance.panel_cover;
         grayCover2 = UIController.Instance.grayCover.transform;
     }
@@ -545,6 +546,9 @@ public class ZhanShuController : MonoBehaviour {
     }
     int lastIndex = -1;
     public void HidePlane(int index){
+        if(lastIndex >= 0 && lastIndex != index && playerPool.IsSpawned(planesTrans[lastIndex])){
+            playerPool.Despawn(planesTrans[lastIndex]);
+        }
         lastIndex = PlayerData.Instance.curPlane;
         if(planesTrans[index] == null){
             return;

@@ -94,7 +94,9 @@ public class HelperController : MonoBehaviour
 								Application.LoadLevel ("Load");
 						});
 				} else if (result == (int)ErrorBattleBeginCode.MoneyLack) {
-						TipController.Instance.Show ("tip7");
+						Loom.QueueOnMainThread (() => {
+								TipController.Instance.Show ("tip7");
+						});
 				}
 		}
 

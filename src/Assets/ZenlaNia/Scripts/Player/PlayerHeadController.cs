@@ -135,6 +135,9 @@ public class PlayerHeadController : MonoBehaviour {
 	}
 	void OnDestroy(){
 		FJSocket2.Instance.onTiliResult -= UpdateInfo;
+		if(dialogController != null){
+			dialogController.onFinish -= DialogFinish;
+		}
 	}
 	public void UpdateInfo(){
 		Loom.QueueOnMainThread(()=>{

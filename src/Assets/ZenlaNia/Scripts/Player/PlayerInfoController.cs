@@ -118,6 +118,9 @@ public class PlayerInfoController : MonoBehaviour {
 		}
 	}
 	void OnDisable(){
+		if(dialogController != null){
+			dialogController.onFinish -= DialogFinish;
+		}
 	}
 	void InitPlayerInfo(){
 		nick.text = PlayerData.Instance.nickName;

@@ -13,6 +13,7 @@ public class HelpRewardController : MonoBehaviour {
 	float[] probs={0.15f,0.1f,0.2f,0.1f};//经验，体力，碎片，金币随机几率
 	bool isHelpBox;//true==helpbox,false==mysticalbox
 	float deltaTime=0.8f;
+	int showing;//rewards still to show
 
 	void Start () {
 		Debug.Log("HelpRewardController Start");
@@ -111,7 +112,7 @@ public class HelpRewardController : MonoBehaviour {
 	}
 
 	IEnumerator ShowItem(int id,int count,float waitTime){
-
+		showing++;
 		yield return new WaitForSeconds(waitTime);
 		GameObject hr=Instantiate(helpRewardPrefab) as GameObject;
 		hr.transform.parent=MenuController.Instance.transform;
@@ -121,7 +122,7 @@ public class HelpRewardController : MonoBehaviour {
 		HelpReward h=hr.GetComponent<HelpReward>();
 		h.SetData(id,count);
 		h.Play();
-		if(PlayerData.Instance.helpBoxCount==0 && PlayerData.Instance.mysticalBoxCount==0){
+		if(--showing==0 && PlayerData.Instance.helpBoxCount==0 && PlayerData.Instance.mysticalBoxCount==0){
 			if(GetAchieve.hasAchieves.Count>0){
 				Debug.Log("box after show achieve:"+GetAchieve.hasAchieves[0]);
 				GetAchieve.Instance.Show(GetAchieve.hasAchieves[0]);
