@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using PathologicalGames;
 
 public class TypeShooter1 : SimpleShooter
@@ -31,11 +32,11 @@ public class TypeShooter1 : SimpleShooter
         c = aType.c;
         k = aType.k;
 
-        interval = float.Parse(i);
+        interval = float.Parse(i, CultureInfo.InvariantCulture);
         speed = aType.s;
         ramdomPos = tran.position == new Vector3(-32, 58);
 
-        y = 32 * Screen.height / Screen.width + 6.4f;
+        y = 32f * Screen.height / Screen.width + 6.4f;
         listX = new List<float>();
     }
 

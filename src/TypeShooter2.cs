@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 using PathologicalGames;
 
 public class TypeShooter2 : SimpleShooter
@@ -30,11 +31,11 @@ public class TypeShooter2 : SimpleShooter
         c = aType.c;
         k = aType.k;
 
-        interval = float.Parse(i);
+        interval = float.Parse(i, CultureInfo.InvariantCulture);
         speed = aType.s;
         ramdomPos = tran.position == new Vector3(-32, 58);
 
-        y = 32 * Screen.height / Screen.width + 6.4f;
+        y = 32f * Screen.height / Screen.width + 6.4f;
     }
 
      
@@ -58,7 +59,8 @@ public class TypeShooter2 : SimpleShooter
                     {
                         tran.position = new Vector3(Random.Range(-29, 29), Random.Range(-52, 52));
                     }
-                    target = tran.position;
+                    if (ramdomPos || i == 0)
+                        target = tran.position;
                     tran.position = new Vector3(target.x - 12, y);
                     break;
             }

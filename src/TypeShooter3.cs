@@ -31,6 +31,7 @@ public class TypeShooter3 : SimpleShooter
 
         speed = aType.s;
         dic = new List<List<Transform>>();
+        lastY = 58;
     }
 
     void RondomMine()
@@ -80,6 +81,7 @@ public class TypeShooter3 : SimpleShooter
         {
             lastY = newY;
             tran.position = newPos;
+            tmpID = dic.IndexOf(overlap[tmpID]);
         }
         else
         {

@@ -14,6 +14,8 @@ public class RegularShooter : SimpleShooter
         if(mainPlane.backfire > 0)
         {
             BackFire();
+            Invoke("Shoot", b);
+            OnShootFinished();
             return;
         }
         StartCoroutine(ShootCoroutine());
@@ -84,6 +86,6 @@ public class RegularShooter : SimpleShooter
 
     float GetSpeed(int index)
     {
-        return speed * Mathf.Sin(105f * Mathf.Deg2Rad) / Mathf.Sin((105 + 15f / (c - 1) * index) * Mathf.Deg2Rad);
+        return speed * Mathf.Sin(105f * Mathf.Deg2Rad) / Mathf.Sin((105 + 15f / 5 * index) * Mathf.Deg2Rad);
     }
 }

@@ -12,6 +12,8 @@ public class RotateShooter : SimpleShooter
         if(mainPlane.backfire > 0)
         {
             BackFire();
+            Invoke("Shoot", b);
+            OnShootFinished();
             return;
         }
         StartCoroutine(ShootCoroutine());

@@ -71,6 +71,7 @@ public class SimpleShooter : MonoBehaviour
     public void StopShoot()
     {
         CancelInvoke("Shoot");
+        StopAllCoroutines();
         pause = true;
     }
 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using PathologicalGames;
 
@@ -157,7 +158,7 @@ public class Type3Bullet : MonoBehaviour
 		this.player = Player.current.transform;
 		this.tran.eulerAngles = new Vector3(0f, 0f, 180f);
 		string[] args = this.i.Split(',');
-		this.movement = new Vector3(float.Parse(args[0]), -float.Parse(args[1])) * 64f;
+		this.movement = new Vector3(float.Parse(args[0], CultureInfo.InvariantCulture), -float.Parse(args[1], CultureInfo.InvariantCulture)) * 64f;
 		this.move = Vector3.zero;
 	}
 	

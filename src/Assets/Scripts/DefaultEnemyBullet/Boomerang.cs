@@ -71,7 +71,7 @@ public class Boomerang : MonoBehaviour
 			}
 			break;
 		case 2:
-			if(tran.position != targetPoint)
+			if(tran.position != targetPoint && speed > 0)
 			{
 				speed -= a * Time.deltaTime;
 				tran.position = Vector3.MoveTowards(tran.position, targetPoint, speed * Time.deltaTime);

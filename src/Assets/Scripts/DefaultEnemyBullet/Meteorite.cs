@@ -100,7 +100,7 @@ public class Meteorite : MonoBehaviour
 			score = (GameControl.instance.damageLevel) * 1500;
 			health.maxCHP = GameControl.instance.loader.GetMode2Data().hp * 0.5f;
 			health.FullHP();
-			damage = GameControl.instance.loader.GetMode2Data().atk * 0.1f;
+			sb.damage = damage = GameControl.instance.loader.GetMode2Data().atk * 0.1f;
 			SetInvincible();
 			break;
 		}

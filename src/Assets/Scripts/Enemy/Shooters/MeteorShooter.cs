@@ -12,6 +12,8 @@ public class MeteorShooter : SimpleShooter {
     protected override void Shoot() {
         if (mainPlane.backfire > 0) {
             BackFire();
+            Invoke("Shoot", b);
+            OnShootFinished();
             return;
         }
         StartCoroutine(ShootCoroutine());
@@ -22,7 +24,7 @@ public class MeteorShooter : SimpleShooter {
     }
 
     IEnumerator ShootCoroutine() {
-        mainPlane.StopMoving((0.2f * c + interval) * a);
+        mainPlane.StopMoving((0.3f * c + interval) * a);
         for (int i = 0; i < a; i++) {
             for (int j = 0; j < c; j++) {
                 for (int k = 0; k < 2; k++) {
