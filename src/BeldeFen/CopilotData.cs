@@ -88,9 +88,9 @@ public class CopilotData
         Dictionary<ushort, ushort> all = PlayerData.Instance.assistantList;
         foreach (ushort key in all.Keys)
         {
-            if (!todayDropList.ContainsKey(all[key]))
+            if (!todayDropList.ContainsKey(key))
             {
-                result.Add(all[key]);
+                result.Add(key);
             }
         }
         return result;

@@ -13,8 +13,9 @@ public class CopyMesh : MonoBehaviour {
 	{
 		if(source != null && target != null)
 		{
-			mesh = new Mesh();
+			if(mesh == null) mesh = new Mesh();
 			source.BakeMesh(mesh);
+			target.mesh = mesh;
 		}
 	}
 }

@@ -23,7 +23,7 @@ public class DrawMesh : MonoBehaviour {
 			deltaTime +=Time.deltaTime;
 			if(deltaTime>interval){
 				deltaTime=0f;
-				meshes[index] = new Mesh();
+				if(meshes[index] == null) meshes[index] = new Mesh();
 				source.BakeMesh(meshes[index]);
 				position[index] = tran.position;
 				q[index] = tran.rotation;

@@ -7,8 +7,8 @@ public class GhostEx : MonoBehaviour
 	
 	void OnSpawned()
 	{
-		Attack();
 		damage = GameControl.instance.player.exDamge/10;
+		Attack();
 		Invoke("Disappear", Player.current.exModeTime);
 		Invoke("ShowFX",0.5f);
 	}

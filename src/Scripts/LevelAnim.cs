@@ -29,8 +29,8 @@ public class LevelAnim : MonoBehaviour {
 		Debug.Log("nowExp"+nowExp);
 		Debug.Log("rawLv"+lv);
 		Debug.Log("nowLv"+nowLv);
-		StartCoroutine(ShowCoroutine());
 		upgrade = lv < nowLv;
+		StartCoroutine(ShowCoroutine());
 	}
 
 	private IEnumerator ShowCoroutine() {

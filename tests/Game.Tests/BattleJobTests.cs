@@ -32,8 +32,8 @@ public class BattleJobTests : IClassFixture<ServerFixture>
         return log + Run(() => false, 2);
     }
 
-    // Stage 1-1 set up straight away for one plane, without the server (for the rules).
-    static void Battle(int plane)
+    // Stage 1-1 set up straight away for one plane, without the server (for the rules); setUp adds to the player's data.
+    static void Battle(int plane, Action<PlayerData> setUp = null)
     {
         Leave();
         FrameLoop.Reset();
@@ -41,6 +41,7 @@ public class BattleJobTests : IClassFixture<ServerFixture>
         pd.mGuideNo = PlayerData.guideLength;
         pd.playerLevel = 20; pd.equip1Lv = pd.equip2Lv = pd.equip3Lv = 1;
         pd.battleMode = 0; pd.bigGateId = 1; pd.smallGateId = 1; pd.curPlane = plane;
+        setUp?.Invoke(pd);
         Scenes.Register();
         Application.LoadLevel("Main");
         FrameLoop.Run(2);
@@ -477,5 +478,104 @@ public class BattleJobTests : IClassFixture<ServerFixture>
         Assert.Equal((coins + 2, hearts + 1, exp), (dropped(1001), dropped(1021), dropped(1031)));
         Leave();
         Assert.DoesNotContain("Error:", log);
+    }
+
+    // The Shadow's side gun, from power level 2: the first genius makes it hit harder, not softer.
+    [Fact]
+    public void ShadowsSideGunHitsHarderWithTheFirstGenius()
+    {
+        var damage = new List<float>();
+        foreach (ushort genius in new ushort[] { 0, 1 })
+        {
+            Battle(4, pd => pd.planeGenius[4, 0] = genius);
+            GameControl gc = GameControl.instance;
+            PlaneShadow plane = (PlaneShadow)gc.player;
+            Spawn("Items", "Item1031", plane.transform.position);   // exp to power level 2
+            Run(() => gc.powerLevel == 2, 90);
+            Run(() => false, 30);   // the guns are set half a second after the level change
+            Assert.Equal(2, gc.powerLevel);
+            damage.Add(plane.fShooter.damage / plane.atk_base);
+        }
+        Assert.True(damage[0] > 0 && damage[0] < damage[1]);
+        Leave();
+    }
+
+    // A boss drops now and then the card of an assistant the player has: Item1200 + the assistant's type.
+    [Fact]
+    public void BossDropsTheCardOfAnOwnedAssistant()
+    {
+        Battle(0, pd => pd.assistantList[3] = 2);   // assistant 3, at level 2
+        var data = new StageData { appearance = 7, chp = 10, atk = 1, moveType = "2005-3", attackType = 21001, dropItem = "" };   // 1-1's boss
+        MoveType move = MoveType.GetList(data.moveType)[0];
+        string log = "";
+        SimpleItem card = null;
+        for (int i = 0; i < 40 && card == null; i++)
+        {
+            SimpleAI ai = Spawn("Planes", "AI" + move.mode.Split('-')[0], Vector3.zero).GetComponent<SimpleAI>();   // as StageLoader.SpawnAI
+            ai.stageData = data; ai.moveType = move; ai.canDrop = true;
+            ai.Init();
+            log += Run(() => ai.planes.Count > 0, 30);
+            ai.planes[0].GetComponent<Health>().GetDamage(1000);
+            card = UnityEngine.Object.FindObjectsOfType<SimpleItem>().FirstOrDefault(it => it.id > 1200);
+        }
+        Assert.Equal(1203, card?.id);
+        Leave();
+        Assert.DoesNotContain("Error:", log);
+    }
+
+    // On the YQ run's last level (the data's last row, where the level number stays), its P enemy and its reward wave come with
+    // the drops of that row.
+    [Fact]
+    public void YqRunsLastLevelBringsItsPEnemyAndRewardWave()
+    {
+        Sortie("battle-yq-last", 1, a => a.Level = 20);
+        GameControl gc = GameControl.instance;
+        StageLoader loader = gc.loader;
+        Mode1Data[] rows = Mode1Data.GetDatas(1);
+        gc.tm.SetScale(3, 10000);
+        gc.player.hp.statusEffects.SetInvincible(1000);   // the plane rides the levels out
+        while (loader.nowDlv < rows.Length) loader.OnDLVEnd();   // as after each boss
+        Seed(() => UnityEngine.Random.Range(80, 100) > 0 && UnityEngine.Random.Range(0.33f, 0.4f) > 0
+            && UnityEngine.Random.Range(0f, 1f) < 0.15f && UnityEngine.Random.Range(0.4f, 0.8f) < 0.45f);   // this level has its P enemy early
+        loader.OnDLVEnd();
+        Assert.Equal(rows.Length, loader.nowDlv);
+        Func<int, StageData> wave = appearance => gc.enemyList.Select(e => e.GetComponent<Enemy>().ai?.stageData)
+            .FirstOrDefault(d => d?.appearance == appearance);
+        string log = Run(() => wave(101) != null, 30 * 30);
+        Assert.Equal(rows[^1].loot_p, wave(101)?.dropItem);
+        loader.LoadReward();   // as after the level's boss
+        log += Run(() => wave(102) != null, 30 * 10);
+        Assert.Equal(rows[^1].loot_tp, wave(102)?.dropItem);
+        Leave();
+        Assert.DoesNotContain("Error:", log);
+    }
+
+    // The Shadow's black shadow (its sixth genius) fires missiles while its plane flies: none once the plane falls, as many as
+    // before once it is revived.
+    [Fact]
+    public void BlackShadowFiresOnlyWithItsPlane()
+    {
+        Battle(4, pd => pd.planeGenius[4, 5] = 1);
+        GameControl gc = GameControl.instance;
+        Func<HashSet<Transform>> flying = () => UnityEngine.Object.FindObjectsOfType<SimpleMissile>()
+            .Where(m => m.name.StartsWith("MissileBlack")).Select(m => m.transform).ToHashSet();
+        Func<int, int> fired = frames =>   // missiles that come up over so many frames
+        {
+            int count = 0;
+            for (var before = flying(); frames-- > 0;) { FrameLoop.Step(); var now = flying(); count += now.Count(m => !before.Contains(m)); before = now; }
+            return count;
+        };
+        FrameLoop.Run(30);   // the first missiles a second after the shadow came
+        int flies = fired(30);
+        Assert.True(flies > 0);
+        Fall(gc);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<ShadowBlack>());
+        gc.reviveControl.gameObject.SetActive(false);
+        gc.tm.Pause(false);
+        gc.Revive();   // as ReviveControl.OnYes once the gems are paid (no server here to take them)
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<ShadowBlack>());
+        FrameLoop.Run(30);
+        Assert.Equal(flies, fired(30));
+        Leave();
     }
 }

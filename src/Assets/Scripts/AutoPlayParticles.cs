@@ -19,7 +19,7 @@ public class AutoPlayParticles : MonoBehaviour
 	
 	private void OnDespawned()
 	{
-		delay = 0f;
+		CancelInvoke("Play");
 		ps.Stop();
 	}
 }

@@ -19,6 +19,6 @@ public class AutoPlaySound : MonoBehaviour
 	
 	void OnDespawned()
 	{
-		delay = 0f;
+		CancelInvoke("Play");
 	}
 }

@@ -5,7 +5,7 @@ using PathologicalGames;
 public class PlaneShadow : Player {
     private float[] damages = new float[]{0.044f, 0.050f, 0.06f};
     private float[] damageGenius = new float[]{0.06f, 0.07f, 0.08f};
-    private float[] fdamages = new float[]{0f, 4f, 0.01f};
+    private float[] fdamages = new float[]{0f, 0.004f, 0.01f};
     private float[] fdamageGenius = new float[]{0f, 0.03f, 0.04f};
     
     private int hitCountTrigger = 15;
@@ -260,13 +260,12 @@ public class PlaneShadow : Player {
         CancelInvoke("InitShooters");
         CancelInvoke ("StopEx");
 
-        if (!Application.loadedLevelName.Equals("Main"))
+        if (Application.loadedLevelName.Equals("Main"))
         {
-            return;
+            GameControl.instance.onHitCountChange -= OnHitCountChange;
+            GameControl.instance.onDestoryPlane -= OnGenius12;
         }
 
-        GameControl.instance.onHitCountChange -= OnHitCountChange;
-        GameControl.instance.onDestoryPlane -= OnGenius12;
         hp.onHurt -= HandleonHurt;
 
         for (int i = shadowList.Count - 1; i >= 0; i--) {

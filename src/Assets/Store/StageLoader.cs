@@ -266,11 +266,11 @@ public class StageLoader : MonoBehaviour {
 		attackDic2.Add (5, race5Attack2);
 
 		notShootDic.Add (0, race0notShoot);
-		notShootDic.Add (1, race0notShoot);
-		notShootDic.Add (2, race0notShoot);
-		notShootDic.Add (3, race0notShoot);
-		notShootDic.Add (4, race0notShoot);
-		notShootDic.Add (5, race0notShoot);
+		notShootDic.Add (1, race1notShoot);
+		notShootDic.Add (2, race2notShoot);
+		notShootDic.Add (3, race3notShoot);
+		notShootDic.Add (4, race4notShoot);
+		notShootDic.Add (5, race5notShoot);
 
         if (DEBUG)
         {
@@ -833,7 +833,7 @@ public class StageLoader : MonoBehaviour {
 		SetCrystal();
 		currentData.moveType = pEnemy ? "1001-1" : (xFlag ? xdata.moveType :  GetMoveType());        // 移動方式設定
 		currentData.attackType = pEnemy ? 0 : (xFlag ? xdata.attackType : GetAttackType());
-        currentData.dropItem = pEnemy ? mode1datas[nowDlv].loot_p : GetLoot(); // 禮物 
+        currentData.dropItem = pEnemy ? mode1datas[nowDlv - 1].loot_p : GetLoot(); // 禮物 
 	}
 
 	void CreateRewardData()
@@ -848,7 +848,7 @@ public class StageLoader : MonoBehaviour {
 		currentData.atk = mode1datas[nowDlv - 1].atk;
 		currentData.moveType = list [UnityEngine.Random.Range(0, list.Length)];        // 移動方式設定
 		currentData.attackType = 0;
-		currentData.dropItem = mode1datas[nowDlv].loot_tp; // 禮物 
+		currentData.dropItem = mode1datas[nowDlv - 1].loot_tp; // 禮物 
 	}
 
 	void SetCrystal(){

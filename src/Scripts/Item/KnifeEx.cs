@@ -9,8 +9,8 @@ public class KnifeEx : MonoBehaviour
 	
 	void OnSpawned()
 	{
-		Attack();
 		damage = GameControl.instance.player.exDamge/12;
+		Attack();
 		Invoke("Disappear", Player.current.exModeTime);
 		InvokeRepeating("ShowFX",0,0.3f);
 	}

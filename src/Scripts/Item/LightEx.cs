@@ -6,8 +6,8 @@ public class LightEx : MonoBehaviour
 	
 	void OnSpawned()
 	{
-		Attack();
 		damage = GameControl.instance.player.exDamge/10;
+		Attack();
 		Invoke("Disappear", Player.current.exModeTime);
 	}
 	

@@ -127,6 +127,7 @@ public class Enemy : MonoBehaviour
 		this.isDead = true;
 
 		this.hp.onDead -= OnDead;
+		this.hp.onHurt -= HandleonHurt;
 
 		this.ai.OnPlaneDead(transform);
 		if(!Application.loadedLevelName.Equals("Main"))

@@ -24,6 +24,12 @@ public class ShadowBlack : ShadowPlane {
 		InvokeRepeating ("SpawnMissile", 1, waitTime);
 	}
 
+	protected override void OnDespawned ()
+	{
+		base.OnDespawned ();
+		CancelInvoke ("SpawnMissile");
+	}
+
 	private void SpawnMissile(){
 		for(int i =0;i<shootPoint.Length;i++){
 			var missile = bulletPool.Spawn(bulletPool.prefabs["MissileBlack"]);

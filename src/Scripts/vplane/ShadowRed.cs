@@ -81,6 +81,7 @@ public class ShadowRed : ShadowPlane {
     protected override void OnDespawned()
     {
         base.OnDespawned();
+        hp.onDead -= OnDead;
         Transform t = PoolManager.Pools["Bullets"].Spawn(PoolManager.Pools["Bullets"].prefabs["Star7"]);
         t.position = tran.position;
         SimpleStar ss = t.GetComponent<SimpleStar>();

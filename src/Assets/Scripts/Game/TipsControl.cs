@@ -53,7 +53,7 @@ public class TipsControl : MonoBehaviour {
     }
 
     public void SetHighLight() { 
-        cachedParent = frontWidget.transform.parent;
+        if (frontWidget.transform.parent != transform) cachedParent = frontWidget.transform.parent;
         frontWidget.transform.parent = this.transform;
         frontWidget.ParentHasChanged();
     }
@@ -71,7 +71,7 @@ public class TipsControl : MonoBehaviour {
     }
 
     public void ShowHighLight(string tips) {
-        cachedParent = frontWidget.transform.parent;
+        if (frontWidget.transform.parent != transform) cachedParent = frontWidget.transform.parent;
         frontWidget.transform.parent = this.transform;
         frontWidget.ParentHasChanged();
         Show(tips);

@@ -17,7 +17,7 @@ public class PlayFlash : MonoBehaviour
 		float waitTime = deltaTime + 0.05f;
 		for (int i = 0; i < count; i++) {
 			StartCoroutine(ShowItem(gameObject, waitTime));
-			if (p.alpha > 0f) {
+			if ((p.alpha > 0f) != (i % 2 == 0)) {
 				waitTime += deltaTime;
 			} else {
 				waitTime += hideTime;

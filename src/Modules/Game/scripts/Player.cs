@@ -345,7 +345,7 @@ public class Player : MonoBehaviour {
 
 	private void HandleonDrag(Vector2 delta)
 	{
-		if (rush.gameObject.activeSelf)return;
+		if (rushing)return;
 
 		this.tran.position += new Vector3(delta.x, delta.y);
 		this.tran.position = new Vector3(Mathf.Clamp(this.tran.position.x, -width / 2, width / 2), Mathf.Clamp(this.tran.position.y, -height / 2, height / 2), -1);

@@ -60,7 +60,7 @@ public class AI4 : SimpleAI {
 			value.Add("orienttopath",true);
 			value.Add("position",cachedPlanes[i].localPosition);
 			iTween.MoveTo(cachedPlanes[cachedNext].gameObject,value);
-			SetPos(i+1);
+			SetPos(cachedNext);
 		}
 	}
 
