@@ -137,16 +137,22 @@ public class LoginJobTests : IClassFixture<CentreFixture>
         Leave();
     }
 
+    // Registers name with password abc123 through the registration pane and waits for the nickname pane; returns the log.
+    static string Register(LoginController login, string name)
+    {
+        login.ShowRegist();
+        login.input_name.value = name;
+        login.input_password.value = login.input_confirmPassword.value = "abc123";
+        login.SendRegist();
+        return Paced(() => login.nickName_pane.activeSelf, 300);
+    }
+
     [Fact]
     public void Job4_ARegisteredAccountPicksANickNameAndSeesTheServers()
     {
         string name = NewName();
         LoginController login = EnterLogin(NewName());
-        login.ShowRegist();
-        login.input_name.value = name;
-        login.input_password.value = login.input_confirmPassword.value = "abc123";
-        login.SendRegist();
-        string log = Paced(() => login.nickName_pane.activeSelf, 300);
+        string log = Register(login, name);
         login.nickName.text = "Bee";
         login.SendNickName();
         log += Paced(() => login.selectServer_pane.activeSelf, 300);
@@ -162,11 +168,7 @@ public class LoginJobTests : IClassFixture<CentreFixture>
     {
         string name = NewName();
         LoginController login = EnterLogin(NewName());
-        login.ShowRegist();
-        login.input_name.value = name;
-        login.input_password.value = login.input_confirmPassword.value = "abc123";
-        login.SendRegist();
-        Paced(() => login.nickName_pane.activeSelf, 300);
+        Register(login, name);
         lock (Server.Accounts.Lock) Server.Accounts.Find(name).Session = null;   // the registration's session has run out
         login.nickName.text = "Eve";
         login.SendNickName();
