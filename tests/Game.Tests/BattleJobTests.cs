@@ -33,7 +33,7 @@ public class BattleJobTests : IClassFixture<ServerFixture>
     }
 
     // Stage 1-1 set up straight away for one plane, without the server (for the rules); setUp adds to the player's data.
-    static void Battle(int plane, Action<PlayerData> setUp = null)
+    internal static void Battle(int plane, Action<PlayerData> setUp = null)
     {
         Leave();
         FrameLoop.Reset();

@@ -60,16 +60,7 @@ public class PoolTests
     // own to hit the enemies with.
     static GameControl Battle(int mode)
     {
-        Leave();
-        FrameLoop.Reset();
-        PlayerData pd = PlayerData.Instance = new PlayerData();
-        pd.mGuideNo = PlayerData.guideLength;
-        pd.playerLevel = 20; pd.equip1Lv = pd.equip2Lv = pd.equip3Lv = 1;
-        pd.battleMode = mode; pd.bigGateId = 1; pd.smallGateId = 1; pd.enemyFlag = 1; pd.curPlane = 1;
-        CopilotData.Instance = null;
-        Scenes.Register();
-        Application.LoadLevel("Main");
-        FrameLoop.Run(2);
+        BattleJobTests.Battle(1, pd => { pd.battleMode = mode; pd.enemyFlag = 1; CopilotData.Instance = null; });
         return GameControl.instance;
     }
 
