@@ -396,7 +396,6 @@ public class LoginController : MonoBehaviour {
 
 		var www = new WWW(registUrl,form);
 		yield return www;
-		float mJindu=www.progress;
 		string mContent;
 		if (www.error != null) {
 			mContent = "error :" + www.error;
@@ -459,7 +458,6 @@ public class LoginController : MonoBehaviour {
 		
 		var www = new WWW(registUrl,form);
 		yield return www;
-		float mJindu=www.progress;
 		string mContent;
 		if (www.error != null) {
 			mContent = "error :" + www.error;
@@ -526,7 +524,6 @@ public class LoginController : MonoBehaviour {
 		Debug.Log("---2");
 		yield return www;
 		Debug.Log("---3");
-		float mJindu=www.progress;
 		string mContent;
 		if (www.error != null) {
 			mContent = "error :" + www.error;
@@ -568,7 +565,6 @@ public class LoginController : MonoBehaviour {
 		var www=new WWW(serverList,form);
 		yield return www;
 		
-		float mJindu=www.progress;
 		string mContent;
 		if(www.error!=null){
 			mContent="error :"+www.error;

@@ -208,8 +208,6 @@ public class FJSocket2
             IPAddress ipAdress = IPAddress.Parse(serverIp);
             ipEndpoint = new IPEndPoint(ipAdress, serverPort);
             //通过connargs绑定ip对象
-            SocketAsyncEventArgs socketEventArg1 = new SocketAsyncEventArgs();
-            socketEventArg1.RemoteEndPoint = ipEndpoint;
             if (connargs == null) connargs = new SocketAsyncEventArgs();
             connargs.RemoteEndPoint = ipEndpoint;
 
@@ -236,9 +234,6 @@ public class FJSocket2
         if (e.SocketError == SocketError.Success)
         {
             Log("connect server success");
-            StateObject state = new StateObject();
-            state.theSocket = mSocket;
-
             SocketAsyncEventArgs recvArgs = new SocketAsyncEventArgs();
             recvArgs.SetBuffer(new Byte[1024], 0, 1024);
             recvArgs.RemoteEndPoint = ipEndpoint;
@@ -315,7 +310,6 @@ public class FJSocket2
         int bytesLen = bytes.Length;
 
         byte[] temp = new byte[2];
-        byte[] commandBytes = new byte[4];
         int index = 0;
         while (index + 4 <= bytesLen)
         {
@@ -345,7 +339,7 @@ public class FJSocket2
     private void DispatchCommand(ushort cmd, byte[] bytes)
     {
         byte[] temp = new byte[2];
-        byte[] times = new byte[4];
+        byte[] temp4 = new byte[4];
 
         int index = 0;
         switch (cmd)
@@ -389,20 +383,20 @@ public class FJSocket2
                 break;
             case 102://返回信息
                 {
-                    Buffer.BlockCopy(bytes, index, times, 0, 4);
-                    uint money = BitConverter.ToUInt32(times, 0);
+                    Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                    uint money = BitConverter.ToUInt32(temp4, 0);
                     PlayerData.Instance.money = (int)money;
                     index += 4;
-                    Buffer.BlockCopy(bytes, index, times, 0, 4);
-                    uint gem = BitConverter.ToUInt32(times, 0);
+                    Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                    uint gem = BitConverter.ToUInt32(temp4, 0);
                     PlayerData.Instance.gem = (int)gem;
                     index += 4;
-                    Buffer.BlockCopy(bytes, index, times, 0, 4);
-                    uint tili = BitConverter.ToUInt32(times, 0);
+                    Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                    uint tili = BitConverter.ToUInt32(temp4, 0);
                     PlayerData.Instance.tili = (int)tili;
                     index += 4;
-                    Buffer.BlockCopy(bytes, index, times, 0, 4);
-                    uint sd = BitConverter.ToUInt32(times, 0);
+                    Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                    uint sd = BitConverter.ToUInt32(temp4, 0);
                     PlayerData.Instance.saoDang = (int)sd;
                     index += 4;
 
@@ -456,8 +450,8 @@ public class FJSocket2
                     ushort playerLv = BitConverter.ToUInt16(temp, 0);
                     index += 2;
                     PlayerData.Instance.playerLevel = playerLv;
-                    Buffer.BlockCopy(bytes, index, times, 0, 4);
-                    uint exp = BitConverter.ToUInt32(times, 0);
+                    Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                    uint exp = BitConverter.ToUInt32(temp4, 0);
                     PlayerData.Instance.playerExp = (int)exp;
                     index += 4;
                     Buffer.BlockCopy(bytes, index, temp, 0, 2);
@@ -512,11 +506,11 @@ public class FJSocket2
                     index += 2;
                     PlayerData.Instance.helperHelpLevel = helperHelpLevel;
 
-                    Buffer.BlockCopy(bytes, index, times, 0, 4);
-                    PlayerData.Instance.selfYQScore = BitConverter.ToUInt32(times, 0);
+                    Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                    PlayerData.Instance.selfYQScore = BitConverter.ToUInt32(temp4, 0);
                     index += 4;
-                    Buffer.BlockCopy(bytes, index, times, 0, 4);
-                    PlayerData.Instance.selfXLScore = BitConverter.ToUInt32(times, 0);
+                    Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                    PlayerData.Instance.selfXLScore = BitConverter.ToUInt32(temp4, 0);
                     index += 4;
                     Buffer.BlockCopy(bytes, index, temp, 0, 2);
                     ushort lastPlane = BitConverter.ToUInt16(temp, 0);
@@ -586,14 +580,14 @@ public class FJSocket2
                     PlayerData.Instance.helpBoxCount = BitConverter.ToUInt16(temp, 0);
                     index += 2;
 
-                    Buffer.BlockCopy(bytes, index, times, 0, 4);
-                    PlayerData.Instance.rmbRecord = BitConverter.ToUInt32(times, 0);
+                    Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                    PlayerData.Instance.rmbRecord = BitConverter.ToUInt32(temp4, 0);
                     index += 4;
                     Buffer.BlockCopy(bytes, index, temp, 0, 2);
                     PlayerData.Instance.canBuyTiliCount = BitConverter.ToUInt16(temp, 0);
                     index += 2;
-                    Buffer.BlockCopy(bytes, index, times, 0, 4);
-                    PlayerData.Instance.selfPower = BitConverter.ToUInt32(times, 0);
+                    Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                    PlayerData.Instance.selfPower = BitConverter.ToUInt32(temp4, 0);
                     index += 4;
 
                     Buffer.BlockCopy(bytes, index, temp, 0, 2);
@@ -617,8 +611,8 @@ public class FJSocket2
                         }
                     }
 
-                    Buffer.BlockCopy(bytes, index, times, 0, 4);
-                    PlayerData.Instance.helperPower = BitConverter.ToUInt32(times, 0);
+                    Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                    PlayerData.Instance.helperPower = BitConverter.ToUInt32(temp4, 0);
                     index += 4;
                     Buffer.BlockCopy(bytes, index, temp, 0, 2);
                     PlayerData.Instance.helperPlane = BitConverter.ToUInt16(temp, 0);
@@ -690,8 +684,8 @@ public class FJSocket2
                 }
             case 103:
                 {
-                    Buffer.BlockCopy(bytes, index, times, 0, 4);
-                    uint tili = BitConverter.ToUInt32(times, 0);
+                    Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                    uint tili = BitConverter.ToUInt32(temp4, 0);
                     PlayerData.Instance.tili = (int)tili;
                     if (onTiliResult != null)
                     {
@@ -725,11 +719,11 @@ public class FJSocket2
                     int count = bytes.Length / 8;
                     for (int i = 0; i < count; i++)
                     {
-                        Buffer.BlockCopy(bytes, index, times, 0, 4);
-                        uint itemId = BitConverter.ToUInt32(times, 0);
+                        Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                        uint itemId = BitConverter.ToUInt32(temp4, 0);
                         index += 4;
-                        Buffer.BlockCopy(bytes, index, times, 0, 4);
-                        int num = BitConverter.ToInt32(times, 0);
+                        Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                        int num = BitConverter.ToInt32(temp4, 0);
                         index += 4;
                         Log("update items id:" + itemId + ",count:" + num);
                         if (itemId == 1)
@@ -764,7 +758,7 @@ public class FJSocket2
                     ushort gateCount = BitConverter.ToUInt16(temp, 0);
                     index += 2;
                     Log("gateCountResult:" + gateCount);
-                    for (int i = 0; i < (int)gateCount; i++)
+                    for (int i = 0; i < gateCount; i++)
                     {
                         Buffer.BlockCopy(bytes, index, temp, 0, 2);
                         ushort bigId = BitConverter.ToUInt16(temp, 0);
@@ -929,7 +923,7 @@ public class FJSocket2
                     Log("gq begin result:" + battleResult);
                     if (onGQBattleBegin != null)
                     {
-                        onGQBattleBegin((int)battleResult);
+                        onGQBattleBegin(battleResult);
                     }
                     break;
                 }
@@ -1221,7 +1215,7 @@ public class FJSocket2
                     Log("yq begin result:" + battleResult);
                     if (onYQBattleBegin != null)
                     {
-                        onYQBattleBegin((int)battleResult);
+                        onYQBattleBegin(battleResult);
                     }
                     break;
                 }
@@ -1376,7 +1370,7 @@ public class FJSocket2
                     Log("xl begin result:" + battleResult);
                     if (onXLBattleBegin != null)
                     {
-                        onXLBattleBegin((int)battleResult);
+                        onXLBattleBegin(battleResult);
                     }
                     break;
                 }
@@ -1540,11 +1534,11 @@ public class FJSocket2
                     index += 2;
                     for (int i = 0; i < itemCount; i++)
                     {
-                        Buffer.BlockCopy(bytes, index, times, 0, 4);
-                        uint id = BitConverter.ToUInt32(times, 0);
+                        Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                        uint id = BitConverter.ToUInt32(temp4, 0);
                         index += 4;
-                        Buffer.BlockCopy(bytes, index, times, 0, 4);
-                        uint val = BitConverter.ToUInt32(times, 0);
+                        Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                        uint val = BitConverter.ToUInt32(temp4, 0);
                         index += 4;
                         PlayerData.Instance.AdjustItem(id, (int)val);
                         Log("--has item " + id + "-" + val);
@@ -1556,11 +1550,11 @@ public class FJSocket2
                     Buffer.BlockCopy(bytes, index, temp, 0, 2);
                     ushort rankType = BitConverter.ToUInt16(temp, 0);
                     index += 2;
-                    Buffer.BlockCopy(bytes, index, times, 0, 4);
-                    uint myScore = BitConverter.ToUInt32(times, 0);
+                    Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                    uint myScore = BitConverter.ToUInt32(temp4, 0);
                     index += 4;
-                    Buffer.BlockCopy(bytes, index, times, 0, 4);
-                    uint rank = BitConverter.ToUInt32(times, 0);
+                    Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                    uint rank = BitConverter.ToUInt32(temp4, 0);
                     index += 4;
 
                     if (rankType == 1)
@@ -1606,23 +1600,23 @@ public class FJSocket2
                             index += 2;
                             string name = Encoding.UTF8.GetString(bytes, index, len);
                             index += len;
-                            Buffer.BlockCopy(bytes, index, times, 0, 4);
-                            uint score = BitConverter.ToUInt32(times, 0);
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint score = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
                             ushort lv = BitConverter.ToUInt16(temp, 0);
                             index += 2;
-                            Buffer.BlockCopy(bytes, index, times, 0, 4);
-                            uint id = BitConverter.ToUInt32(times, 0);
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint id = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
-                            Buffer.BlockCopy(bytes, index, times, 0, 4);
-                            uint rank = BitConverter.ToUInt32(times, 0);
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint rank = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
                             ushort plane = BitConverter.ToUInt16(temp, 0);
                             index += 2;
-                            Buffer.BlockCopy(bytes, index, times, 0, 4);
-                            uint power = BitConverter.ToUInt32(times, 0);
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint power = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
                             ushort preRank = BitConverter.ToUInt16(temp, 0);
@@ -1656,23 +1650,23 @@ public class FJSocket2
                             index += 2;
                             string name = Encoding.UTF8.GetString(bytes, index, len);
                             index += len;
-                            Buffer.BlockCopy(bytes, index, times, 0, 4);
-                            uint score = BitConverter.ToUInt32(times, 0);
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint score = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
                             ushort lv = BitConverter.ToUInt16(temp, 0);
                             index += 2;
-                            Buffer.BlockCopy(bytes, index, times, 0, 4);
-                            uint id = BitConverter.ToUInt32(times, 0);
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint id = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
-                            Buffer.BlockCopy(bytes, index, times, 0, 4);
-                            uint rank = BitConverter.ToUInt32(times, 0);
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint rank = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
                             ushort plane = BitConverter.ToUInt16(temp, 0);
                             index += 2;
-                            Buffer.BlockCopy(bytes, index, times, 0, 4);
-                            uint power = BitConverter.ToUInt32(times, 0);
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint power = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
                             ushort preRank = BitConverter.ToUInt16(temp, 0);
@@ -1711,23 +1705,23 @@ public class FJSocket2
                             index += 2;
                             string name = Encoding.UTF8.GetString(bytes, index, len);
                             index += len;
-                            Buffer.BlockCopy(bytes, index, times, 0, 4);
-                            uint score = BitConverter.ToUInt32(times, 0);
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint score = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
                             ushort lv = BitConverter.ToUInt16(temp, 0);
                             index += 2;
-                            Buffer.BlockCopy(bytes, index, times, 0, 4);
-                            uint id = BitConverter.ToUInt32(times, 0);
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint id = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
-                            Buffer.BlockCopy(bytes, index, times, 0, 4);
-                            uint rank = BitConverter.ToUInt32(times, 0);
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint rank = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
                             ushort plane = BitConverter.ToUInt16(temp, 0);
                             index += 2;
-                            Buffer.BlockCopy(bytes, index, times, 0, 4);
-                            uint power = BitConverter.ToUInt32(times, 0);
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint power = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
                             ushort preRank = BitConverter.ToUInt16(temp, 0);
@@ -1752,8 +1746,8 @@ public class FJSocket2
 
             case 118://find friend
                 {
-                    Buffer.BlockCopy(bytes, index, times, 0, 4);
-                    uint id = BitConverter.ToUInt32(times, 0);
+                    Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                    uint id = BitConverter.ToUInt32(temp4, 0);
                     index += 4;
                     Buffer.BlockCopy(bytes, index, temp, 0, 2);
                     ushort len = BitConverter.ToUInt16(temp, 0);
@@ -1792,23 +1786,23 @@ public class FJSocket2
                             index += 2;
                             string name = Encoding.UTF8.GetString(bytes, index, len);
                             index += len;
-                            Buffer.BlockCopy(bytes, index, times, 0, 4);
-                            uint score = BitConverter.ToUInt32(times, 0);
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint score = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
                             ushort lv = BitConverter.ToUInt16(temp, 0);
                             index += 2;
-                            Buffer.BlockCopy(bytes, index, times, 0, 4);
-                            uint id = BitConverter.ToUInt32(times, 0);
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint id = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
-                            Buffer.BlockCopy(bytes, index, times, 0, 4);
-                            uint rank = BitConverter.ToUInt32(times, 0);
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint rank = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
                             ushort plane = BitConverter.ToUInt16(temp, 0);
                             index += 2;
-                            Buffer.BlockCopy(bytes, index, times, 0, 4);
-                            uint power = BitConverter.ToUInt32(times, 0);
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint power = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
                             ushort preRank = BitConverter.ToUInt16(temp, 0);
@@ -1837,23 +1831,23 @@ public class FJSocket2
                             index += 2;
                             string name = Encoding.UTF8.GetString(bytes, index, len);
                             index += len;
-                            Buffer.BlockCopy(bytes, index, times, 0, 4);
-                            uint score = BitConverter.ToUInt32(times, 0);
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint score = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
                             ushort lv = BitConverter.ToUInt16(temp, 0);
                             index += 2;
-                            Buffer.BlockCopy(bytes, index, times, 0, 4);
-                            uint id = BitConverter.ToUInt32(times, 0);
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint id = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
-                            Buffer.BlockCopy(bytes, index, times, 0, 4);
-                            uint rank = BitConverter.ToUInt32(times, 0);
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint rank = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
                             ushort plane = BitConverter.ToUInt16(temp, 0);
                             index += 2;
-                            Buffer.BlockCopy(bytes, index, times, 0, 4);
-                            uint power = BitConverter.ToUInt32(times, 0);
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint power = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
                             ushort preRank = BitConverter.ToUInt16(temp, 0);
@@ -1882,19 +1876,19 @@ public class FJSocket2
                 for (int i = 0; i < count3; i++)
                 {
                     Buffer.BlockCopy(bytes, index, temp, 0, 2);
-                    ushort assitantId = BitConverter.ToUInt16(temp, 0);
+                    ushort assistantId = BitConverter.ToUInt16(temp, 0);
                     index += 2;
                     Buffer.BlockCopy(bytes, index, temp, 0, 2);
-                    ushort assitantLv = BitConverter.ToUInt16(temp, 0);
+                    ushort assistantLv = BitConverter.ToUInt16(temp, 0);
                     index += 2;
-                    Log("assistantList id:" + assitantId + ",lv:" + assitantLv);
-                    if (!PlayerData.Instance.assistantList.ContainsKey(assitantId))
+                    Log("assistantList id:" + assistantId + ",lv:" + assistantLv);
+                    if (!PlayerData.Instance.assistantList.ContainsKey(assistantId))
                     {
-                        PlayerData.Instance.assistantList.Add(assitantId, assitantLv);
+                        PlayerData.Instance.assistantList.Add(assistantId, assistantLv);
                     }
                     else
                     {
-                        PlayerData.Instance.assistantList[assitantId] = assitantLv;
+                        PlayerData.Instance.assistantList[assistantId] = assistantLv;
                     }
                 }
                 break;
@@ -1915,8 +1909,8 @@ public class FJSocket2
                         Buffer.BlockCopy(bytes, index, temp, 0, 2);
                         ushort lv = BitConverter.ToUInt16(temp, 0);
                         index += 2;
-                        Buffer.BlockCopy(bytes, index, times, 0, 4);
-                        uint power = BitConverter.ToUInt32(times, 0);
+                        Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                        uint power = BitConverter.ToUInt32(temp4, 0);
                         index += 4;
                         Log("has friend:" + name);
                         if (!PlayerData.Instance.friendList.ContainsKey(name))
@@ -1947,8 +1941,8 @@ public class FJSocket2
                 index += 2;
                 if (result2 == 0)
                 {
-                    Buffer.BlockCopy(bytes, index, times, 0, 4);
-                    uint id = BitConverter.ToUInt32(times, 0);
+                    Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                    uint id = BitConverter.ToUInt32(temp4, 0);
                     index += 4;
                     PlayerData.Instance.helperId = id;
                     if (onSetHelper != null)
@@ -2429,8 +2423,8 @@ public class FJSocket2
                 PlayerData.Instance.shopList.Clear();
                 for (int i = 0; i < shopCount; i++)
                 {
-                    Buffer.BlockCopy(bytes, index, times, 0, 4);
-                    uint goodsId = BitConverter.ToUInt32(times, 0);
+                    Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                    uint goodsId = BitConverter.ToUInt32(temp4, 0);
                     index += 4;
                     Buffer.BlockCopy(bytes, index, temp, 0, 2);
                     ushort num = BitConverter.ToUInt16(temp, 0);
@@ -2438,8 +2432,8 @@ public class FJSocket2
                     Buffer.BlockCopy(bytes, index, temp, 0, 2);
                     ushort priceType = BitConverter.ToUInt16(temp, 0);
                     index += 2;
-                    Buffer.BlockCopy(bytes, index, times, 0, 4);
-                    uint price = BitConverter.ToUInt32(times, 0);
+                    Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                    uint price = BitConverter.ToUInt32(temp4, 0);
                     index += 4;
                     Buffer.BlockCopy(bytes, index, temp, 0, 2);
                     ushort buyType = BitConverter.ToUInt16(temp, 0);
@@ -2448,8 +2442,8 @@ public class FJSocket2
                     PlayerData.Instance.shopList.Add(goodsId, gid);
                     Log("Shop goods,id:" + goodsId + ",priceType:" + priceType + ",price:" + price);
                 }
-                Buffer.BlockCopy(bytes, index, times, 0, 4);
-                uint time = BitConverter.ToUInt32(times, 0);
+                Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                uint time = BitConverter.ToUInt32(temp4, 0);
                 index += 4;
                 Log("---shopRemainTime:" + time);
                 PlayerData.Instance.shopRefreshTime = System.DateTime.Now.AddSeconds(time);
@@ -2576,11 +2570,11 @@ public class FJSocket2
                 }
                 break;
             case 176:
-                Buffer.BlockCopy(bytes, index, times, 0, 4);
-                PlayerData.Instance.money = (int)BitConverter.ToUInt32(times, 0);
+                Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                PlayerData.Instance.money = (int)BitConverter.ToUInt32(temp4, 0);
                 index += 4;
-                Buffer.BlockCopy(bytes, index, times, 0, 4);
-                PlayerData.Instance.gem = (int)BitConverter.ToUInt32(times, 0);
+                Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                PlayerData.Instance.gem = (int)BitConverter.ToUInt32(temp4, 0);
                 index += 4;
                 if (onTiliResult != null)
                 {
@@ -2737,7 +2731,7 @@ public class FJSocket2
                     + ",contains:" + PlayerData.Instance.achieveList.ContainsKey(finishAchvId)
                     + ",len:" + PlayerData.Instance.achieveList.Count);
                 PlayerData.Instance.achieveList[finishAchvId].state = 1;
-                GetAchieve.hasAchieves.Add((int)finishAchvId);
+                GetAchieve.hasAchieves.Add(finishAchvId);
                 if (onAchieveFinish != null)
                 {
                     onAchieveFinish(finishAchvId);

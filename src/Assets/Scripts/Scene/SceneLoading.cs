@@ -36,7 +36,7 @@ public class SceneLoading : MonoBehaviour {
             if(width > STANDARD_WIDTH)
             {
                 int resize_height = (int)(height * STANDARD_WIDTH / width);
-                Screen.SetResolution((int)STANDARD_WIDTH, (int)resize_height, true);
+                Screen.SetResolution((int)STANDARD_WIDTH, resize_height, true);
                 setScreen=true;
             }
 		}
