@@ -340,9 +340,9 @@ public class LoginController : MonoBehaviour {
 			if(PlayerData.Instance.guideNo==0){
 				PlayerData.Instance.guideNo=1;
 				PlayerData.Instance.battleMode=(int)PlayerData.BattleMode.Main;
-				SceneLoading.TargetSence="Main";
+				SceneLoading.TargetScene="Main";
 			}else{
-				SceneLoading.TargetSence="Menu";
+				SceneLoading.TargetScene="Menu";
 			}
 			Application.LoadLevel("Load");
 		});

@@ -40,7 +40,7 @@ public class BuyPlaneControl : MonoBehaviour {
 		PlayerData.Instance.toBuyPlane = planeIndex;
 		PlayerData.Instance.toBuyCode = 1;
 		gameObject.SetActive(false);
-		SceneLoading.TargetSence = "Menu";
+		SceneLoading.TargetScene = "Menu";
 		Application.LoadLevel("Load");
 	}
 }

@@ -32,7 +32,7 @@ public class IntensifyController : MonoBehaviour {
     }
 
     void Load() {
-        SceneLoading.TargetSence = "Menu";
+        SceneLoading.TargetScene = "Menu";
         Application.LoadLevel("Load");
     }
 

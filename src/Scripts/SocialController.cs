@@ -206,7 +206,7 @@ public class SocialController : MonoBehaviour {
 
 	void HelpUpgrade(GameObject go){//champion等级升级
 		HideGuide();
-		if(PlayerData.Instance.IsEnouph(PlayerData.Instance.helpUpgradeItem[PlayerData.Instance.helpLevel])){
+		if(PlayerData.Instance.IsEnough(PlayerData.Instance.helpUpgradeItem[PlayerData.Instance.helpLevel])){
 			FJSocket2.Instance.SendHelpUpgrade(PlayerData.Instance.helpUpgradeItem[PlayerData.Instance.helpLevel]);
 			LittleLoad.Instance.Show();
 		}else{

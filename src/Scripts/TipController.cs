@@ -107,7 +107,7 @@ public class TipController : MonoBehaviour {
 			UIController.Instance.PushView(ViewID.SHOP);
 		}else if(isMoney == 3){
 			LittleLoad.Instance.Show();
-			SceneLoading.TargetSence = "Login";
+			SceneLoading.TargetScene = "Login";
 			Application.LoadLevel("Load");
 		}
 		base.gameObject.SetActive(false);

@@ -59,7 +59,7 @@ public class BehaviourTests
         Assert.True(rc.exitButton.activeSelf);
 
         int menus = 0;
-        FrameLoop.RegisterScene("Load", () => Application.LoadLevel(SceneLoading.TargetSence));
+        FrameLoop.RegisterScene("Load", () => Application.LoadLevel(SceneLoading.TargetScene));
         FrameLoop.RegisterScene("Menu", () => menus++);
         rc.OnExit();
         FrameLoop.Run(2);

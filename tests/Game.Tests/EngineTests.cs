@@ -28,7 +28,7 @@ public class EngineTests
             go.SetActive(true);
         });
         FrameLoop.RegisterScene("Login", () => logins++);
-        SceneLoading.TargetSence = "Login";
+        SceneLoading.TargetScene = "Login";
         Application.LoadLevel("Load");
 
         FrameLoop.Run(31);

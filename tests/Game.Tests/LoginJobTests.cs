@@ -84,7 +84,7 @@ public class LoginJobTests : IClassFixture<CentreFixture>
     {
         FrameLoop.Reset();
         PlayerData.Instance = new PlayerData();
-        SceneLoading.TargetSence = "Login";
+        SceneLoading.TargetScene = "Login";
         typeof(SceneLoading).GetField("firstLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
         Scenes.Register();
         Application.LoadLevel("Load");

@@ -54,16 +54,16 @@ public class PlayerDataTests
     {
         PlayerData pd = PlayerData.Instance = new PlayerData();
         string cost = pd.planeUpgradeItem[0];    // "11-20,12-20"
-        Assert.False(pd.IsEnouph(cost));
+        Assert.False(pd.IsEnough(cost));
         Receive(137, (ushort)2, 11u, 30u, 12u, 25u);     // inventory at log-in
         Receive(104, 11u, -10, 1u, 500);                  // after a battle: 10 crystals used, 500 gold won
         Assert.Equal(20, pd.HasItem(11));
         Assert.Equal(500, pd.money);
-        Assert.True(pd.IsEnouph(cost));
+        Assert.True(pd.IsEnough(cost));
         Receive(104, 12u, -25);
         Assert.Equal(0, pd.HasItem(12));
         Assert.False(pd.hasItems.ContainsKey(12));       // gone from the shop's sell list
-        Assert.False(pd.IsEnouph(cost));
+        Assert.False(pd.IsEnough(cost));
 
         pd.SetFRMCount(pd.GetFRMCount() + 2);            // gift pack, read back by the battle
         Assert.Equal(2, pd.hasItems.TryGetValue(201, 0));

@@ -11,7 +11,7 @@ public class StartTests : IClassFixture<CentreFixture>
     public void TheStartFetchesThePackThenGoesThroughLoadToLogin()
     {
         FrameLoop.Reset();
-        SceneLoading.TargetSence = "Login";   // as when the game starts (earlier tests loaded other scenes)
+        SceneLoading.TargetScene = "Login";   // as when the game starts (earlier tests loaded other scenes)
         typeof(SceneLoading).GetField("firstLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
         Scenes.Register();
         Application.LoadLevel("Update");

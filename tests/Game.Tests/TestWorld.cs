@@ -63,7 +63,7 @@ public static class TestWorld
         PlayerData.Instance.mGuideNo = PlayerData.guideLength;
         Scenes.Register();
         typeof(SceneLoading).GetField("firstLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
-        SceneLoading.TargetSence = "Menu";
+        SceneLoading.TargetScene = "Menu";
         Application.LoadLevel("Load");
         string log = Run(() => Application.loadedLevelName == "Menu", 400);
         Assert.Equal("Menu", Application.loadedLevelName);

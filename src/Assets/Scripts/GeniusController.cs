@@ -183,7 +183,7 @@ public class GeniusController : MonoBehaviour {
 		{
 			lv++;
 		}
-		if(PlayerData.Instance.IsEnouph(PlayerData.Instance.planeUpgradeItem[lv-1]))
+		if(PlayerData.Instance.IsEnough(PlayerData.Instance.planeUpgradeItem[lv-1]))
 		{
 			FJSocket2.Instance.SendPlaneUpgrade((ushort)(PlayerData.Instance.curPlane+1),PlayerData.Instance.planeUpgradeItem[lv-1]);
 			LittleLoad.Instance.Show();

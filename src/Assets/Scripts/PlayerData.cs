@@ -279,7 +279,7 @@ public class PlayerData
 	}
 
 	//items: "id-n" 或 "id-n,id-n,..."
-	public bool IsEnouph(string items) {
+	public bool IsEnough(string items) {
 		foreach (string item in items.Split(',')) {
 			string[] pair = item.Split('-');
 			if (HasItem(uint.Parse(pair[0])) < int.Parse(pair[1])) {

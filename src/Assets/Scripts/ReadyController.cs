@@ -617,7 +617,7 @@ public class ReadyController : MonoBehaviour
 			return;
 		Loom.QueueOnMainThread(delegate {
 			
-			SceneLoading.TargetSence = "Main";
+			SceneLoading.TargetScene = "Main";
 			Application.LoadLevel("Load");
 		});
 	}

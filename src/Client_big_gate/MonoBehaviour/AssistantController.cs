@@ -188,7 +188,7 @@ public class AssistantController : MonoBehaviour {
 			if(level < 5)
 			{
 				//check the item
-				if(PlayerData.Instance.IsEnouph(needItem))
+				if(PlayerData.Instance.IsEnough(needItem))
 				{
 					FJSocket2.Instance.SendSetAssistantLevel((ushort)(index+1),needItem);
 					LittleLoad.Instance.Show();

@@ -151,7 +151,7 @@ public class ResultControl : MonoBehaviour {
 
 	public void OnExit()
 	{
-		SceneLoading.TargetSence = "Menu";
+		SceneLoading.TargetScene = "Menu";
 		Application.LoadLevel("Load");
 	}
 }

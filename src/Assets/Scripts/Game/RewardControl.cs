@@ -277,12 +277,12 @@ public class RewardControl : MonoBehaviour {
         PlayerData.Instance.curPlane = curGamePlane;
         PlayerData.Instance.SetCanGameCount(curGamePlane, PlayerData.Instance.GetCanGameCount(curGamePlane) - 1);
 
-        SceneLoading.TargetSence = "Main";
+        SceneLoading.TargetScene = "Main";
         Application.LoadLevel("Load");
     }
 
     public void OnExit() {
-        SceneLoading.TargetSence = "Menu";
+        SceneLoading.TargetScene = "Menu";
         Application.LoadLevel("Load");
     }
 

@@ -3,7 +3,7 @@ using System.Collections;
 
 public class SceneLoading : MonoBehaviour {
 
-	public static string TargetSence="Login";
+	public static string TargetScene="Login";
 	public Camera camera;
 
 	public UILabel text;
@@ -62,7 +62,7 @@ public class SceneLoading : MonoBehaviour {
 	IEnumerator LoadScene(){
 		int toProgress=0;
 		nowProgress=0;
-		async=Application.LoadLevelAsync(TargetSence);
+		async=Application.LoadLevelAsync(TargetScene);
 		async.allowSceneActivation=false;
 
 		//for resolution

@@ -315,7 +315,7 @@ public class ZhuangbeiShengji : MonoBehaviour {
     private void SendUpgradeEquip(GameObject go){
 		HideGuide();
     	Debug.Log(lv.text+",need item:"+needItem);
-    	if(PlayerData.Instance.IsEnouph(needItem)){
+    	if(PlayerData.Instance.IsEnough(needItem)){
 	        FJSocket2.Instance.SendEquipUpgrade((ushort)(1+equipIndex),needItem);
 	        LittleLoad.Instance.Show();
 		}else{

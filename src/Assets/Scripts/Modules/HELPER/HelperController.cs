@@ -78,7 +78,7 @@ public class HelperController : MonoBehaviour
 		{
 				Loom.QueueOnMainThread (() => {
 						if (result == (int)ErrorBattleBeginCode.OK) {
-								SceneLoading.TargetSence = "Main";
+								SceneLoading.TargetScene = "Main";
 								Application.LoadLevel ("Load");
 						} else if (result == (int)ErrorBattleBeginCode.MoneyLack) {
 								TipController.Instance.Show ("tip7");
@@ -90,7 +90,7 @@ public class HelperController : MonoBehaviour
 		{
 				if (result == (int)ErrorBattleBeginCode.OK) {
 						Loom.QueueOnMainThread (() => {
-								SceneLoading.TargetSence = "Main";
+								SceneLoading.TargetScene = "Main";
 								Application.LoadLevel ("Load");
 						});
 				} else if (result == (int)ErrorBattleBeginCode.MoneyLack) {

@@ -240,7 +240,7 @@ public class PlayerInfoController : MonoBehaviour {
 			GateData.GetData("1-10").guideFlag = 2;
 			FJSocket2.Instance.SendGateGuideFlag(1,10,2);
 		}
-		if(PlayerData.Instance.IsEnouph(PlayerData.Instance.aiUpgradeItem[PlayerData.Instance.aiLevel])){
+		if(PlayerData.Instance.IsEnough(PlayerData.Instance.aiUpgradeItem[PlayerData.Instance.aiLevel])){
 			FJSocket2.Instance.SendAiUpgrade(PlayerData.Instance.aiUpgradeItem[PlayerData.Instance.aiLevel]);
 			LittleLoad.Instance.Show();
 		}else{
