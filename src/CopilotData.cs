@@ -14,12 +14,12 @@ public class CopilotData
         {
             if (_Instance == null)
             {
-                int l = 1;
+                int level = 1;
                 if (PlayerData.Instance.assistantList.ContainsKey(PlayerData.Instance.assistant))
                 {
-                    l = PlayerData.Instance.assistantList[PlayerData.Instance.assistant];
+                    level = PlayerData.Instance.assistantList[PlayerData.Instance.assistant];
                 }
-                _Instance = new CopilotData(PlayerData.Instance.assistant, l);
+                _Instance = new CopilotData(PlayerData.Instance.assistant, level);
             }
             return _Instance;
         }
@@ -42,7 +42,7 @@ public class CopilotData
         args = new float[argLengths[type - 1]];
         for (int i = 0; i < args.Length; i++)
         {
-            args[i] = allargs[typeIndexs[type - 1] + i * 5 + level - 1];
+            args[i] = allargs[typeIndexes[type - 1] + i * 5 + level - 1];
             if (i == 1 && type < 3)
             {
                 args[i] *= typeFactor;
@@ -70,7 +70,7 @@ public class CopilotData
         175f,400f,725f,1150f,2300f
     };
 
-    private static int[] typeIndexs = new int[8]{
+    private static int[] typeIndexes = new int[8]{
      0,10,20,30,45,50,60,70
     };
 

@@ -115,8 +115,8 @@ public class GateData
 
     public bool SetStarCountLocal(int newCount)
     {
-        bool sf = starCount == 0;
+        bool firstStars = starCount == 0;
         starCount = newCount;
-        return sf;
+        return firstStars;
     }
 }
