@@ -473,7 +473,7 @@ partial class Conn
     static List<Account> Ranked(int type, IEnumerable<Account> who) =>
         who.Where(x => x != null).OrderByDescending(x => Score(x, type)).ThenBy(x => x.Id).ToList();
 
-    // RankEntry as FJSocket2 reads it; it hands the fields on crossed (see protocol.md 3.2), so plane and rank, player id and level swap places.
+    // RankEntry as FJSocket2 reads it: name, score, plane, rank, player id, level, power, help level.
     // The rank is the place in the world ranking, friends' too (the client keys its rank lists by it, next to the player's own).
     static Frame Ranks(int cmd, int type, IEnumerable<Account> who)
     {

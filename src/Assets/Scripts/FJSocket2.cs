@@ -1604,30 +1604,30 @@ public class FJSocket2
                             uint score = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
-                            ushort lv = BitConverter.ToUInt16(temp, 0);
+                            ushort plane = BitConverter.ToUInt16(temp, 0);
                             index += 2;
-                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
-                            uint id = BitConverter.ToUInt32(temp4, 0);
-                            index += 4;
                             Buffer.BlockCopy(bytes, index, temp4, 0, 4);
                             uint rank = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint id = BitConverter.ToUInt32(temp4, 0);
+                            index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
-                            ushort plane = BitConverter.ToUInt16(temp, 0);
+                            ushort lv = BitConverter.ToUInt16(temp, 0);
                             index += 2;
                             Buffer.BlockCopy(bytes, index, temp4, 0, 4);
                             uint power = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
-                            ushort preRank = BitConverter.ToUInt16(temp, 0);
+                            ushort helpLv = BitConverter.ToUInt16(temp, 0);
                             index += 2;
-                            if (PlayerData.Instance.friendPowerRank.ContainsKey(id))
+                            if (PlayerData.Instance.friendPowerRank.ContainsKey(rank))
                             {
-                                PlayerData.Instance.friendPowerRank[id] = new RankItemData(rank, lv, name, score, id, plane, power, preRank);
+                                PlayerData.Instance.friendPowerRank[rank] = new RankItemData(id, plane, name, score, rank, lv, power, helpLv);
                             }
                             else
                             {
-                                PlayerData.Instance.friendPowerRank.Add(id, new RankItemData(rank, lv, name, score, id, plane, power, preRank));
+                                PlayerData.Instance.friendPowerRank.Add(rank, new RankItemData(id, plane, name, score, rank, lv, power, helpLv));
                             }
                         }
                         if (onFriendPowerRank != null)
@@ -1654,30 +1654,30 @@ public class FJSocket2
                             uint score = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
-                            ushort lv = BitConverter.ToUInt16(temp, 0);
+                            ushort plane = BitConverter.ToUInt16(temp, 0);
                             index += 2;
-                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
-                            uint id = BitConverter.ToUInt32(temp4, 0);
-                            index += 4;
                             Buffer.BlockCopy(bytes, index, temp4, 0, 4);
                             uint rank = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint id = BitConverter.ToUInt32(temp4, 0);
+                            index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
-                            ushort plane = BitConverter.ToUInt16(temp, 0);
+                            ushort lv = BitConverter.ToUInt16(temp, 0);
                             index += 2;
                             Buffer.BlockCopy(bytes, index, temp4, 0, 4);
                             uint power = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
-                            ushort preRank = BitConverter.ToUInt16(temp, 0);
+                            ushort helpLv = BitConverter.ToUInt16(temp, 0);
                             index += 2;
-                            if (PlayerData.Instance.friendXLRank.ContainsKey(id))
+                            if (PlayerData.Instance.friendXLRank.ContainsKey(rank))
                             {
-                                PlayerData.Instance.friendXLRank[id] = new RankItemData(rank, lv, name, score, id, plane, power, preRank);
+                                PlayerData.Instance.friendXLRank[rank] = new RankItemData(id, plane, name, score, rank, lv, power, helpLv);
                             }
                             else
                             {
-                                PlayerData.Instance.friendXLRank.Add(id, new RankItemData(rank, lv, name, score, id, plane, power, preRank));
+                                PlayerData.Instance.friendXLRank.Add(rank, new RankItemData(id, plane, name, score, rank, lv, power, helpLv));
                             }
                         }
                         if (onFriendXLRank != null)
@@ -1709,31 +1709,31 @@ public class FJSocket2
                             uint score = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
-                            ushort lv = BitConverter.ToUInt16(temp, 0);
+                            ushort plane = BitConverter.ToUInt16(temp, 0);
                             index += 2;
-                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
-                            uint id = BitConverter.ToUInt32(temp4, 0);
-                            index += 4;
                             Buffer.BlockCopy(bytes, index, temp4, 0, 4);
                             uint rank = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint id = BitConverter.ToUInt32(temp4, 0);
+                            index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
-                            ushort plane = BitConverter.ToUInt16(temp, 0);
+                            ushort lv = BitConverter.ToUInt16(temp, 0);
                             index += 2;
                             Buffer.BlockCopy(bytes, index, temp4, 0, 4);
                             uint power = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
-                            ushort preRank = BitConverter.ToUInt16(temp, 0);
+                            ushort helpLv = BitConverter.ToUInt16(temp, 0);
                             index += 2;
                             Log("fNameLen:" + len + ",Name:" + name);
-                            if (PlayerData.Instance.strangerPowerRank.ContainsKey(id))
+                            if (PlayerData.Instance.strangerPowerRank.ContainsKey(rank))
                             {
-                                PlayerData.Instance.strangerPowerRank[id] = new RankItemData(rank, lv, name, score, id, plane, power, preRank);
+                                PlayerData.Instance.strangerPowerRank[rank] = new RankItemData(id, plane, name, score, rank, lv, power, helpLv);
                             }
                             else
                             {
-                                PlayerData.Instance.strangerPowerRank.Add(id, new RankItemData(rank, lv, name, score, id, plane, power, preRank));
+                                PlayerData.Instance.strangerPowerRank.Add(rank, new RankItemData(id, plane, name, score, rank, lv, power, helpLv));
                             }
                         }
                         if (onStrangerPowerRank != null)
@@ -1790,31 +1790,31 @@ public class FJSocket2
                             uint score = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
-                            ushort lv = BitConverter.ToUInt16(temp, 0);
+                            ushort plane = BitConverter.ToUInt16(temp, 0);
                             index += 2;
-                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
-                            uint id = BitConverter.ToUInt32(temp4, 0);
-                            index += 4;
                             Buffer.BlockCopy(bytes, index, temp4, 0, 4);
                             uint rank = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint id = BitConverter.ToUInt32(temp4, 0);
+                            index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
-                            ushort plane = BitConverter.ToUInt16(temp, 0);
+                            ushort lv = BitConverter.ToUInt16(temp, 0);
                             index += 2;
                             Buffer.BlockCopy(bytes, index, temp4, 0, 4);
                             uint power = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
-                            ushort preRank = BitConverter.ToUInt16(temp, 0);
+                            ushort helpLv = BitConverter.ToUInt16(temp, 0);
                             index += 2;
 
-                            if (PlayerData.Instance.allPowerRank.ContainsKey(id))
+                            if (PlayerData.Instance.allPowerRank.ContainsKey(rank))
                             {
-                                PlayerData.Instance.allPowerRank[id] = new RankItemData(rank, lv, name, score, id, plane, power, preRank);
+                                PlayerData.Instance.allPowerRank[rank] = new RankItemData(id, plane, name, score, rank, lv, power, helpLv);
                             }
                             else
                             {
-                                PlayerData.Instance.allPowerRank.Add(id, new RankItemData(rank, lv, name, score, id, plane, power, preRank));
+                                PlayerData.Instance.allPowerRank.Add(rank, new RankItemData(id, plane, name, score, rank, lv, power, helpLv));
                             }
                         }
                         if (onPowerRank != null)
@@ -1835,31 +1835,31 @@ public class FJSocket2
                             uint score = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
-                            ushort lv = BitConverter.ToUInt16(temp, 0);
+                            ushort plane = BitConverter.ToUInt16(temp, 0);
                             index += 2;
-                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
-                            uint id = BitConverter.ToUInt32(temp4, 0);
-                            index += 4;
                             Buffer.BlockCopy(bytes, index, temp4, 0, 4);
                             uint rank = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
+                            Buffer.BlockCopy(bytes, index, temp4, 0, 4);
+                            uint id = BitConverter.ToUInt32(temp4, 0);
+                            index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
-                            ushort plane = BitConverter.ToUInt16(temp, 0);
+                            ushort lv = BitConverter.ToUInt16(temp, 0);
                             index += 2;
                             Buffer.BlockCopy(bytes, index, temp4, 0, 4);
                             uint power = BitConverter.ToUInt32(temp4, 0);
                             index += 4;
                             Buffer.BlockCopy(bytes, index, temp, 0, 2);
-                            ushort preRank = BitConverter.ToUInt16(temp, 0);
+                            ushort helpLv = BitConverter.ToUInt16(temp, 0);
                             index += 2;
-                            if (PlayerData.Instance.allXLRank.ContainsKey(id))
+                            if (PlayerData.Instance.allXLRank.ContainsKey(rank))
                             {
-                                PlayerData.Instance.allXLRank[id] = new RankItemData(rank, lv, name, score, id, plane, power, preRank);
+                                PlayerData.Instance.allXLRank[rank] = new RankItemData(id, plane, name, score, rank, lv, power, helpLv);
                             }
                             else
                             {
-                                Debug.Log("add rank:" + id);
-                                PlayerData.Instance.allXLRank.Add(id, new RankItemData(rank, lv, name, score, id, plane, power, preRank));
+                                Debug.Log("add rank:" + rank);
+                                PlayerData.Instance.allXLRank.Add(rank, new RankItemData(id, plane, name, score, rank, lv, power, helpLv));
                             }
                         }
                         if (onXLRank != null)
