@@ -44,19 +44,19 @@ public class PanControl : MonoBehaviour {
 				dragPan.SetTarget(cur);
 			}else{
 				dragPan.SetTarget(cur);
-				int test = ids[cur];
-				FJSocket2.Instance.SendSetAssistant((ushort)test);
-				PlayerData.Instance.assistant = (ushort)test;
+				int assistantId = ids[cur];
+				FJSocket2.Instance.SendSetAssistant((ushort)assistantId);
+				PlayerData.Instance.assistant = (ushort)assistantId;
 			}
 		}
 	}
 
 	private void OnSetTargetFinish(int targetIndex){
-		int realIndex = ids[targetIndex];
+		int assistantId = ids[targetIndex];
 		if(PlayerData.Instance.assistantList.Count == 0) return;
-		if(PlayerData.Instance.assistantList.ContainsKey((ushort)realIndex)){
-			FJSocket2.Instance.SendSetAssistant((ushort)realIndex);
-			PlayerData.Instance.assistant = (ushort)realIndex;
+		if(PlayerData.Instance.assistantList.ContainsKey((ushort)assistantId)){
+			FJSocket2.Instance.SendSetAssistant((ushort)assistantId);
+			PlayerData.Instance.assistant = (ushort)assistantId;
 		}else{
 			int otherRightIndex = 0;
 			int rightDistance = 0 ;

@@ -8,7 +8,7 @@ public class TipController : MonoBehaviour {
 	public TweenScale tweenScale;
 	public GameObject okBn;
 	
-	private int isMoney = 0;
+	private int okAction = 0;
 	public float delayTime = 0.2f;
 	
 	void Awake(){
@@ -47,7 +47,7 @@ public class TipController : MonoBehaviour {
 		float t = delayTime;
 		StartCoroutine(ShowItem(content.gameObject, t));
 		t += delayTime;
-		if(isMoney!=0){
+		if(okAction!=0){
 			StartCoroutine(ShowItem(okBn, t));
 		}
 	}
@@ -62,7 +62,7 @@ public class TipController : MonoBehaviour {
 	 * 显示tip，不同土豪点击提示
 	 */
 	public void Show(string str){
-		isMoney = 0;
+		okAction = 0;
 		Debug.Log("Show " + str);
 		if(okBn!=null){
 			okBn.SetActive(false);
@@ -76,7 +76,7 @@ public class TipController : MonoBehaviour {
 	 * 显示去购买金币的界面
 	 */
 	public void ShowBuy1(){
-		isMoney = 1;
+		okAction = 1;
 		content.spriteName = "tip32";
 		content.MakePixelPerfect();
 		base.gameObject.SetActive(true);
@@ -85,27 +85,27 @@ public class TipController : MonoBehaviour {
 	 * 显示购买钻石的界面
 	 */
 	public void ShowBuy2(){
-		isMoney = 2;
+		okAction = 2;
 		content.spriteName = "tip33";
 		content.MakePixelPerfect();
 		base.gameObject.SetActive(true);
 	}
 
 	public void ShowReconnect(){
-		isMoney = 3;
+		okAction = 3;
 		content.spriteName = "tip36";
 		content.MakePixelPerfect();
 		base.gameObject.SetActive(true);
 	}
 	
 	public void GoBuy(){
-		if(isMoney==1){
+		if(okAction==1){
 			ShopController.showPage = 1;
 			UIController.Instance.PushView(ViewID.SHOP);
-		}else if(isMoney==2){
+		}else if(okAction==2){
 			ShopController.showPage = 2;
 			UIController.Instance.PushView(ViewID.SHOP);
-		}else if(isMoney == 3){
+		}else if(okAction == 3){
 			LittleLoad.Instance.Show();
 			SceneLoading.TargetScene = "Login";
 			Application.LoadLevel("Load");

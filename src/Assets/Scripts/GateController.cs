@@ -25,10 +25,10 @@ public class GateController : MonoBehaviour {
 		gameObject.SetActive(true);
 	}
 	
-	public void ShowInfo(GateData data1, GateButton gateBn)
+	public void ShowInfo(GateData data, GateButton gateBn)
 	{
-		gateInfo.Show(data1, gateBn);
-		currentNum = data1.num;
+		gateInfo.Show(data, gateBn);
+		currentNum = data.num;
 	}
 	
 	public int GetStarRank(int xingqu)

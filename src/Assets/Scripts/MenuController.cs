@@ -190,7 +190,7 @@ public class MenuController : MonoBehaviour
 	
 	IEnumerator ShowItem(int id, int count, float waitTime) {
 		yield return new WaitForSeconds(waitTime);
-		GameObject item = Instantiate(helpRewardPrefab) as GameObject;
+		GameObject item = Instantiate(helpRewardPrefab);
 		item.transform.parent = Instance.transform;
 		item.transform.localScale = Vector3.one;
 		item.transform.localPosition = Vector3.zero;

@@ -93,10 +93,10 @@ public class ReadyController : MonoBehaviour
 		if(dragPan.onSetTargetFinish == null)
 			dragPan.onSetTargetFinish += OnSetTargetFinish;
 
-		int a = PlayerData.Instance.playerLevel;
-		djPrices[0] = (int)(0.25f *(a*a+120*a+40));
-		djPrices[1] = (int)(0.25f *(a*a+120*a+40));
-		djPrices[2] = (int)(2* (a*a+120*a+40));
+		int playerLv = PlayerData.Instance.playerLevel;
+		djPrices[0] = (int)(0.25f *(playerLv*playerLv+120*playerLv+40));
+		djPrices[1] = (int)(0.25f *(playerLv*playerLv+120*playerLv+40));
+		djPrices[2] = (int)(2* (playerLv*playerLv+120*playerLv+40));
 		for(int i=0;i<priceLabels.Length;i++)
 		{
 			priceLabels[i].text = djPrices[i].ToString();
@@ -202,7 +202,7 @@ public class ReadyController : MonoBehaviour
 			if(PlayerData.Instance.battleMode == 0 && PlayerData.Instance.firstGateReady == 0)
 			{
 				PlayerData.Instance.firstGateReady = 1;
-				FJSocket2.Instance.SendSetFirstView(2,PlayerData.Instance.firstGateReady);
+				FJSocket2.Instance.SendSetFirstView((int)FirstViewId.FirstGateReady,PlayerData.Instance.firstGateReady);
 			}
 		}
 		else if(tip4.activeSelf)
@@ -301,12 +301,12 @@ public class ReadyController : MonoBehaviour
 
 		if(PlayerData.Instance.battleMode == 0)
 		{
-			((BoxCollider)chooseDaojuSp[3].GetComponentInParent<BoxCollider>()).enabled = false;
+			chooseDaojuSp[3].GetComponentInParent<BoxCollider>().enabled = false;
 			chooseDaojuSp[3].color = Color.gray;
 		}
 		else
 		{
-			((BoxCollider)chooseDaojuSp[3].GetComponentInParent<BoxCollider>()).enabled = true;
+			chooseDaojuSp[3].GetComponentInParent<BoxCollider>().enabled = true;
 			chooseDaojuSp[3].color = Color.white;
 		}
 		if(PlayerData.Instance.toBuyCode == 1)
@@ -535,28 +535,28 @@ public class ReadyController : MonoBehaviour
 		else 
 		{
 			//当前助手不可用，自动选择下一个可用的
-			int temp1 = 0;
+			int rightIndex = 0;
 			int right = 0;
 			do
 			{
 				right ++;
-				temp1 = (targetIndex + right)%8;
-			}while(!PlayerData.Instance.assistantList.ContainsKey((ushort)ids[temp1]));
+				rightIndex = (targetIndex + right)%8;
+			}while(!PlayerData.Instance.assistantList.ContainsKey((ushort)ids[rightIndex]));
 			
-			int temp2 = 0;
+			int leftIndex = 0;
 			int left = 0;
 			do
 			{
 				left ++;
-				temp2 = targetIndex - left;
-				if(temp2 < 0)
+				leftIndex = targetIndex - left;
+				if(leftIndex < 0)
 				{
-					temp2 += 8;
+					leftIndex += 8;
 				}
-				temp2 %= 8;
-			}while(!PlayerData.Instance.assistantList.ContainsKey((ushort)ids[temp2]));
-			Debug.Log("finish:" + targetIndex + ",left:" + left + ",right:" + right + ",temp1:" + temp1 + ",temp2:" + temp2);
-			int index = (right>left) ? temp2 : temp1;
+				leftIndex %= 8;
+			}while(!PlayerData.Instance.assistantList.ContainsKey((ushort)ids[leftIndex]));
+			Debug.Log("finish:" + targetIndex + ",left:" + left + ",right:" + right + ",temp1:" + rightIndex + ",temp2:" + leftIndex);
+			int index = (right>left) ? leftIndex : rightIndex;
 			dragPan.SetTarget(index);
 			int key = ids[index];
 			FJSocket2.Instance.SendSetAssistant((ushort)key);

@@ -315,7 +315,7 @@ public class AssistantController : MonoBehaviour {
 			}
 			level=PlayerData.Instance.assistantList[(ushort)(index+1)];
 
-			nextLv=level<5?(int)(level+1):5;
+			nextLv=level<5?level+1:5;
 		}
 		else
 		{

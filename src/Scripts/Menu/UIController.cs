@@ -41,11 +41,11 @@ public class UIController : MonoBehaviour {
 			if(_dialogController==null){
 				LittleLoad.Instance.Show();
 				GameObject prefab = Resources.Load("Menu/Panel_dialog") as GameObject;
-				GameObject hr = GameObject.Instantiate(prefab) as GameObject;
-				hr.transform.parent = root3Trans;
-				hr.transform.localScale = Vector3.one;
-				hr.transform.localPosition = Vector3.zero;
-				_dialogController = hr.GetComponent<DialogController>();
+				GameObject panel = GameObject.Instantiate(prefab);
+				panel.transform.parent = root3Trans;
+				panel.transform.localScale = Vector3.one;
+				panel.transform.localPosition = Vector3.zero;
+				_dialogController = panel.GetComponent<DialogController>();
 				LittleLoad.Instance.Hide();
 			}
 			return _dialogController;
@@ -526,66 +526,66 @@ public class UIController : MonoBehaviour {
 	
 	IEnumerator LoadItem(string prefabPath,Transform parent){
 		GameObject prefab = Resources.Load(prefabPath) as GameObject;
-		GameObject hr = GameObject.Instantiate(prefab) as GameObject;
-		hr.transform.parent = parent;
-		hr.transform.localScale = Vector3.one;
-		hr.transform.localPosition = Vector3.zero;
+		GameObject panel = GameObject.Instantiate(prefab);
+		panel.transform.parent = parent;
+		panel.transform.localScale = Vector3.one;
+		panel.transform.localPosition = Vector3.zero;
 		ViewID id = curViewID, pre = preViewID;
 		yield return 0;
 		switch (id) {
 		case ViewID.XINGQU:
-			panel_xingqu = hr;
+			panel_xingqu = panel;
 			break;
 		case ViewID.PLAYERINFO:
-			panel_playerInfo = hr;
+			panel_playerInfo = panel;
 			break;
 		case ViewID.GENIUS:
-			panel_genius = hr;
+			panel_genius = panel;
 			break;
 		case ViewID.ASSISTANT:
-			panel_assistant = hr;
+			panel_assistant = panel;
 			break;
 		case ViewID.EQUIPUPGRADE:
-			panel_equip = hr;
+			panel_equip = panel;
 			break;
 		case ViewID.YUEQIAN:
-			panel_yueqian = hr;
+			panel_yueqian = panel;
 			break;
 		case ViewID.ZHANSHU:
-			panel_zhanshu = hr;
+			panel_zhanshu = panel;
 			break;
 		case ViewID.ACTIVITY:
-			panel_activity = hr;
+			panel_activity = panel;
 			break;
 		case ViewID.GATE:
-			panel_gate = hr;
+			panel_gate = panel;
 			break;
 		case ViewID.READY:
-			panel_ready = hr;
+			panel_ready = panel;
 			break;
 		case ViewID.HELPER:
-			panel_helper = hr;
+			panel_helper = panel;
 			break;
 		case ViewID.SOCIAL:
-			panel_social = hr;
+			panel_social = panel;
 			break;
 		}
-		hr.SetActive(true);
+		panel.SetActive(true);
 		LittleLoad.Instance.Hide();
 		HideView(pre);
 	}
 	
 	IEnumerator LoadItemAndRef(ViewID setRef,string prefabPath,Transform parent){
 		GameObject prefab = Resources.Load(prefabPath) as GameObject;
-		GameObject hr = GameObject.Instantiate(prefab) as GameObject;
-		hr.transform.parent = parent;
-		hr.transform.localScale = Vector3.one;
-		hr.transform.localPosition = Vector3.zero;
+		GameObject panel = GameObject.Instantiate(prefab);
+		panel.transform.parent = parent;
+		panel.transform.localScale = Vector3.one;
+		panel.transform.localPosition = Vector3.zero;
 		yield return 0;
-		hr.SetActive(true);
+		panel.SetActive(true);
 		switch (setRef) {
 		case ViewID.PLAYERINFO:
-			panel_playerInfo = hr;
+			panel_playerInfo = panel;
 			panel_playerHead.SetActive(false);
 			switch(curViewID){
 			case ViewID.MENU:
@@ -621,37 +621,37 @@ public class UIController : MonoBehaviour {
 			}
 			break;
 		case ViewID.SHOP:
-			panel_shop = hr;
+			panel_shop = panel;
 			break;
 		case ViewID.LOGINREWARD:
-			panel_loginReward = hr;
+			panel_loginReward = panel;
 			break;
 		}
 		LittleLoad.Instance.Hide();
-		Debug.Log("load result:" + hr.name);
+		Debug.Log("load result:" + panel.name);
 	}
 
 	IEnumerator DelayLoad(string path, ViewID id, Transform parent,bool show, Vector3 pos){
 		GameObject prefab = Resources.Load(path) as GameObject;
-		GameObject hr = Instantiate(prefab) as GameObject;
-		hr.transform.parent = parent;
-		hr.transform.localScale = Vector3.one;
-		hr.transform.localPosition = pos;
+		GameObject panel = Instantiate(prefab);
+		panel.transform.parent = parent;
+		panel.transform.localScale = Vector3.one;
+		panel.transform.localPosition = pos;
 		yield return 0;
 		switch (id) {
 		case ViewID.GRAYCOVER:
-			grayCover = hr;
+			grayCover = panel;
 			break;
 		case ViewID.DJTIP:
-			tipTweenAlpha = hr.GetComponent<TweenAlpha>();
-			tipTitle = hr.transform.FindChild("title").GetComponent<UISprite>();
-			tipContent = hr.transform.FindChild("content").GetComponent<UISprite>();
+			tipTweenAlpha = panel.GetComponent<TweenAlpha>();
+			tipTitle = panel.transform.FindChild("title").GetComponent<UISprite>();
+			tipContent = panel.transform.FindChild("content").GetComponent<UISprite>();
 			break;
 		case ViewID.ITEMINFO:
-			itemInfo = hr.GetComponent<ItemInfo>();
+			itemInfo = panel.GetComponent<ItemInfo>();
 			break;
 		}
-		hr.SetActive(show);
+		panel.SetActive(show);
 	}
 
 	private void ShowVipItem(string item){
@@ -670,7 +670,7 @@ public class UIController : MonoBehaviour {
 	
 	IEnumerator ShowItemReward(int id, int count, float waitTime) {
 		yield return new WaitForSeconds(waitTime);
-		GameObject hr = Instantiate(helpRewardPrefab) as GameObject;
+		GameObject hr = Instantiate(helpRewardPrefab);
 		hr.transform.parent = mTrans;
 		hr.transform.localScale = Vector3.one;
 		hr.transform.localPosition = Vector3.zero;

@@ -10,7 +10,7 @@ public class GateButton : MonoBehaviour
 	public GameObject lockSprite;
 	public bool isLock = false;
 
-	GateData data1;
+	GateData data;
     
 	int xingQu;
 	int guanQia;
@@ -27,21 +27,21 @@ public class GateButton : MonoBehaviour
 		
 		PlayerData.Instance.bigGateId = xingQu;
 		PlayerData.Instance.smallGateId = guanQia;
-		controller.ShowInfo(data1, this);
+		controller.ShowInfo(data, this);
 			
 	}
 
     public void SetLock() {
-        if (data1.forceUnlock)
+        if (data.forceUnlock)
         {
             lockSprite.SetActive(false);
             if (!isBoss)
             {
-                if (data1.aTimes == 10)
+                if (data.aTimes == 10)
                 {
                     sprite.spriteName = "gatel";
                 }
-                else if (data1.aTimes == 5)
+                else if (data.aTimes == 5)
                 {
                     sprite.spriteName = "gatem";
                 }
@@ -56,33 +56,33 @@ public class GateButton : MonoBehaviour
         }
 
         if(!isBoss){
-            if (data1.aTimes == 10)
+            if (data.aTimes == 10)
             {
-                sprite.spriteName = data1.isLock ? "gatellock" : "gatel";
+                sprite.spriteName = data.isLock ? "gatellock" : "gatel";
             }
-            else if (data1.aTimes == 5)
+            else if (data.aTimes == 5)
             {
                 sprite.spriteName = "gatem";
             }
         }
         else
         {
-            sprite.spriteName = data1.isLock ? "gateblock" : "bossgate";
+            sprite.spriteName = data.isLock ? "gateblock" : "bossgate";
         }
         sprite.MakePixelPerfect();
-        lockSprite.SetActive(data1.isLock);
+        lockSprite.SetActive(data.isLock);
 		
-		isLock = data1.isLock;
+		isLock = data.isLock;
 
     }
 
 	void OnEnable(){
-        if (data1 == null) { 
+        if (data == null) { 
 			string[] t = num.Split('-');
 			xingQu = int.Parse(t[0]);
 			guanQia = int.Parse(t[1]);
 			
-			data1 = GateData.GetData(num);
+			data = GateData.GetData(num);
 		}
 		
         RefreshLock();
@@ -92,26 +92,26 @@ public class GateButton : MonoBehaviour
     {
         if (xingQu > 100)
         {
-            if (data1.rank > PlayerData.Instance.xqHardTopRank[xingQu - 101] + 1)
+            if (data.rank > PlayerData.Instance.xqHardTopRank[xingQu - 101] + 1)
             {
-                data1.isLock = true;
+                data.isLock = true;
             }
             else
             {
-                if (data1.exNum.Equals("0"))
+                if (data.exNum.Equals("0"))
                 {
-                    data1.isLock = false;
+                    data.isLock = false;
                 }
                 else
                 {
-                    GateData d = GateData.GetData(data1.exNum);
+                    GateData d = GateData.GetData(data.exNum);
                     if (d.starCount > 0)
                     {
-                        data1.isLock = false;
+                        data.isLock = false;
                     }
                     else
                     {
-                        data1.isLock = true;
+                        data.isLock = true;
                     }
                 }
 
@@ -121,12 +121,12 @@ public class GateButton : MonoBehaviour
             if(xingQu == 101){
                 if (guanQia == 1 && PlayerData.Instance.playerLevel >= 15)
                 {
-                    data1.isLock = false;
+                    data.isLock = false;
                 }
             }else{
                 if (guanQia == 1 && PlayerData.Instance.xqHardTopRank[xingQu - 101] == PlayerData.Instance.xqTotalRank[xingQu -101])
                 {
-                    data1.isLock = false;
+                    data.isLock = false;
                 }
             }
 
@@ -137,78 +137,78 @@ public class GateButton : MonoBehaviour
 
             
 
-            if (data1.exNum.Equals("0"))
+            if (data.exNum.Equals("0"))
             {
 
-                if (data1.rank == 1) { // just for first section
+                if (data.rank == 1) { // just for first section
                     // if gate num == 1 && last section is not unlock, lock it
                     if (guanQia == 1)
                     {
                         if (xingQu == 1) { // first level
-                            data1.isLock = false;
+                            data.isLock = false;
                         }
                         else if (PlayerData.Instance.xqTopRank[xingQu - 1] >= 1) { 
-                            data1.isLock = false;
+                            data.isLock = false;
                         }else{
-                            data1.isLock = true;
+                            data.isLock = true;
                         }
                     }
                     else
                     {
-                        if (data1.rank > PlayerData.Instance.xqTopRank[xingQu - 1])
+                        if (data.rank > PlayerData.Instance.xqTopRank[xingQu - 1])
                         {
-                            data1.isLock = true;
+                            data.isLock = true;
                         }
                         else
                         {
-                            data1.isLock = false;
+                            data.isLock = false;
                         }
                     }
                 }else{
                     Debug.Log(num+",top rank:" + PlayerData.Instance.xqTopRank[xingQu - 1]);
-                    if (data1.rank > PlayerData.Instance.xqTopRank[xingQu - 1])
+                    if (data.rank > PlayerData.Instance.xqTopRank[xingQu - 1])
                     {
-                        if (data1.rank == PlayerData.Instance.xqTopRank[xingQu - 1] + 1)
+                        if (data.rank == PlayerData.Instance.xqTopRank[xingQu - 1] + 1)
                         {
-                            GateData[] temp = GateData.GetRankGates(xingQu,PlayerData.Instance.xqTopRank[xingQu - 1]);
-                            bool a = true;
-                            for ( int i = 0; i < temp.Length;i++ )
+                            GateData[] rankGates = GateData.GetRankGates(xingQu,PlayerData.Instance.xqTopRank[xingQu - 1]);
+                            bool rankCleared = true;
+                            for ( int i = 0; i < rankGates.Length;i++ )
                             {
-                                if(temp[i].isLock || temp[i].starCount == 0){
-                                    a = false;
+                                if(rankGates[i].isLock || rankGates[i].starCount == 0){
+                                    rankCleared = false;
                                     break;
                                 }
                             }
 
-                            if (a)
+                            if (rankCleared)
                             {
-                                data1.isLock = false;
+                                data.isLock = false;
                             }
                             else
                             {
-                                data1.isLock = true;
+                                data.isLock = true;
                             }
                         }
                         else {
-                            data1.isLock = true;
+                            data.isLock = true;
                         }
                     }else{
-                        data1.isLock = false;
+                        data.isLock = false;
                     }
                 }
             }
             else
             {
-                GateData gate = GateData.GetData(data1.exNum);
+                GateData gate = GateData.GetData(data.exNum);
                 if (gate.starCount > 0)
                 {
-                    data1.isLock  =false;
+                    data.isLock  =false;
                 }
                 else
                 {
-                    data1.isLock = true;
+                    data.isLock = true;
                 }
-                Debug.Log("num:" + num + ",pre star:" + gate.starCount + ",isLock:" + data1.isLock);
+                Debug.Log("num:" + num + ",pre star:" + gate.starCount + ",isLock:" + data.isLock);
             }
 
             

@@ -150,16 +150,16 @@ public class ZhuangbeiShengji : MonoBehaviour {
 	public void ShowEquip1(){
 		equipIndex=0;
 		HideGuide();
-		int cap=PlayerData.Instance.equip1Lv;
+		int equipLv=PlayerData.Instance.equip1Lv;
 		for (int i = 0; i < before.Length; i++) {
-			Equipment temp=Equipment.GetEquipment(PlayerData.Instance.equip1Lv,PlayerData.Instance.equip2Lv,PlayerData.Instance.equip3Lv);
-			Debug.Log(i+" before[i]:"+before[i]+","+temp.coreArgs);
-			before[i].text=((int)temp.coreArgs[i]).ToString();
+			Equipment current=Equipment.GetEquipment(PlayerData.Instance.equip1Lv,PlayerData.Instance.equip2Lv,PlayerData.Instance.equip3Lv);
+			Debug.Log(i+" before[i]:"+before[i]+","+current.coreArgs);
+			before[i].text=((int)current.coreArgs[i]).ToString();
 			Equipment next=Equipment.GetEquipment(PlayerData.Instance.equip1Lv+1,PlayerData.Instance.equip2Lv,PlayerData.Instance.equip3Lv);
 			after[i].text=((int)next.coreArgs[i]).ToString();
 		}
-		needItem=PlayerData.Instance.equipUpgradeItem[cap-1];
-		string[] strItems=PlayerData.Instance.equipUpgradeItem[cap-1].Split(',');
+		needItem=PlayerData.Instance.equipUpgradeItem[equipLv-1];
+		string[] strItems=PlayerData.Instance.equipUpgradeItem[equipLv-1].Split(',');
 		for (int i = 0; i < itemsSprite.Length; i++) {
 			if(i<strItems.Length){
 				string[] str=strItems[i].Split('-');
@@ -174,9 +174,9 @@ public class ZhuangbeiShengji : MonoBehaviour {
 			}
 		}
 
-		equip3lv[0].text=cap.ToString();
-		lv.text=cap.ToString();
-		lvBar.SetValue(cap/60f);
+		equip3lv[0].text=equipLv.ToString();
+		lv.text=equipLv.ToString();
+		lvBar.SetValue(equipLv/60f);
 		title.spriteName="title1";
 		des.spriteName="des1";
 		info1.spriteName="text1";
@@ -191,16 +191,16 @@ public class ZhuangbeiShengji : MonoBehaviour {
 	public void ShowEquip2(){
 		equipIndex=1;
 		HideGuide();
-		int cap=PlayerData.Instance.equip2Lv;
+		int equipLv=PlayerData.Instance.equip2Lv;
 		for (int i = 0; i < before.Length; i++) {
-			Equipment temp=Equipment.GetEquipment(PlayerData.Instance.equip1Lv,PlayerData.Instance.equip2Lv,PlayerData.Instance.equip3Lv);
-			before[i].text=((int)temp.capacityArgs[i]).ToString();
+			Equipment current=Equipment.GetEquipment(PlayerData.Instance.equip1Lv,PlayerData.Instance.equip2Lv,PlayerData.Instance.equip3Lv);
+			before[i].text=((int)current.capacityArgs[i]).ToString();
 			Equipment next=Equipment.GetEquipment(PlayerData.Instance.equip1Lv,PlayerData.Instance.equip2Lv+1,PlayerData.Instance.equip3Lv);
 			after[i].text=((int)next.capacityArgs[i]).ToString();
 		}
 
-		needItem=PlayerData.Instance.equipUpgradeItem[cap-1];
-		string[] strItems=PlayerData.Instance.equipUpgradeItem[cap-1].Split(',');
+		needItem=PlayerData.Instance.equipUpgradeItem[equipLv-1];
+		string[] strItems=PlayerData.Instance.equipUpgradeItem[equipLv-1].Split(',');
 		for (int i = 0; i < itemsSprite.Length; i++) {
 			if(i<strItems.Length){
 				string[] str=strItems[i].Split('-');
@@ -215,9 +215,9 @@ public class ZhuangbeiShengji : MonoBehaviour {
 			}
 		}
 
-		equip3lv[1].text=cap.ToString();
-		lv.text=cap.ToString();
-		lvBar.SetValue(cap/60f);
+		equip3lv[1].text=equipLv.ToString();
+		lv.text=equipLv.ToString();
+		lvBar.SetValue(equipLv/60f);
 		title.spriteName="title2";
 		des.spriteName="des2";
 		info1.spriteName="text2";
@@ -232,15 +232,15 @@ public class ZhuangbeiShengji : MonoBehaviour {
 	public void ShowEquip3(){
 		equipIndex=2;
 		HideGuide();
-		int cap=PlayerData.Instance.equip3Lv;
+		int equipLv=PlayerData.Instance.equip3Lv;
 		for (int i = 0; i < before.Length; i++) {
-			Equipment temp=Equipment.GetEquipment(PlayerData.Instance.equip1Lv,PlayerData.Instance.equip2Lv,PlayerData.Instance.equip3Lv);
-			before[i].text=((int)temp.shipArgs[i]).ToString();
+			Equipment current=Equipment.GetEquipment(PlayerData.Instance.equip1Lv,PlayerData.Instance.equip2Lv,PlayerData.Instance.equip3Lv);
+			before[i].text=((int)current.shipArgs[i]).ToString();
 			Equipment next=Equipment.GetEquipment(PlayerData.Instance.equip1Lv,PlayerData.Instance.equip2Lv,PlayerData.Instance.equip3Lv+1);
 			after[i].text=((int)next.shipArgs[i]).ToString();
 		}
-		needItem=PlayerData.Instance.equipUpgradeItem[cap-1];
-		string[] strItems=PlayerData.Instance.equipUpgradeItem[cap-1].Split(',');
+		needItem=PlayerData.Instance.equipUpgradeItem[equipLv-1];
+		string[] strItems=PlayerData.Instance.equipUpgradeItem[equipLv-1].Split(',');
 		for (int i = 0; i < itemsSprite.Length; i++) {
 			if(i<strItems.Length){
 				string[] str=strItems[i].Split('-');
@@ -255,9 +255,9 @@ public class ZhuangbeiShengji : MonoBehaviour {
 			}
 		}
 
-		equip3lv[2].text=cap.ToString();
-		lv.text=cap.ToString();
-		lvBar.SetValue(cap/60f);
+		equip3lv[2].text=equipLv.ToString();
+		lv.text=equipLv.ToString();
+		lvBar.SetValue(equipLv/60f);
 		title.spriteName="title3";
 		des.spriteName="des3";
 		info1.spriteName="text3";

@@ -383,8 +383,8 @@ public class ZhanShuController : MonoBehaviour {
                     pd.assistant5UpgradeItem, pd.assistant6UpgradeItem, pd.assistant7UpgradeItem, pd.assistant8UpgradeItem};
                 string one = upgradeItems[pd.assistant - 1][lv - 1];
                 string[] oneItem = one.Split('-');
-                uint durgID = uint.Parse(oneItem[0]);
-                assistantLvBar.SetValue(PlayerData.Instance.HasItem(durgID) / float.Parse(oneItem[1]));
+                uint itemId = uint.Parse(oneItem[0]);
+                assistantLvBar.SetValue(PlayerData.Instance.HasItem(itemId) / float.Parse(oneItem[1]));
             }
             assistantHead.spriteName = "item10" + PlayerData.Instance.assistant;
             assistantName.text = PlayerData.assistantNames[PlayerData.Instance.assistant - 1];

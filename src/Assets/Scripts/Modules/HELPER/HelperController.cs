@@ -183,7 +183,7 @@ public class HelperController : MonoBehaviour
 						Debug.Log ("friend zl rank:" + item + ",objName:" + objName);
 						if (trans == null) {
 								//create obj
-								GameObject obj = Instantiate (itemPrefab) as GameObject;
+								GameObject obj = Instantiate (itemPrefab);
 								obj.name = objName;
 								obj.transform.parent = friendGrid.transform;
 								obj.transform.localPosition = Vector3.zero;
@@ -210,7 +210,7 @@ public class HelperController : MonoBehaviour
 						Transform trans = strangerGrid.transform.FindChild ("item0" + (i + 1));
 						if (trans == null) {
 								//create obj
-								GameObject obj = Instantiate (itemPrefab) as GameObject;
+								GameObject obj = Instantiate (itemPrefab);
 								obj.name = "item0" + (i + 1);
 								obj.transform.parent = strangerGrid.transform;
 								obj.transform.localPosition = Vector3.zero;

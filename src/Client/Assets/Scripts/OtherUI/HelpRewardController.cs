@@ -114,7 +114,7 @@ public class HelpRewardController : MonoBehaviour {
 	IEnumerator ShowItem(int id,int count,float waitTime){
 		showing++;
 		yield return new WaitForSeconds(waitTime);
-		GameObject hr=Instantiate(helpRewardPrefab) as GameObject;
+		GameObject hr=Instantiate(helpRewardPrefab);
 		hr.transform.parent=MenuController.Instance.transform;
 		hr.transform.localScale=Vector3.one;
 		hr.transform.localPosition=Vector3.zero;

@@ -179,15 +179,15 @@ public class PlayerInfoController : MonoBehaviour {
 		}else {
 			aiLv.text = PlayerData.Instance.aiLevel.ToString();
 		}
-		string[] b = aiText[PlayerData.Instance.aiLevel].Split(',');
-		before1.text = b[0];
-		before2.text = b[1];		
+		string[] before = aiText[PlayerData.Instance.aiLevel].Split(',');
+		before1.text = before[0];
+		before2.text = before[1];		
 		
 		
 		if(PlayerData.Instance.aiLevel < 11){
-			string[] a = aiText[PlayerData.Instance.aiLevel+1].Split(',');
-			after1.text = a[0];
-			after2.text = a[1];			
+			string[] after = aiText[PlayerData.Instance.aiLevel+1].Split(',');
+			after1.text = after[0];
+			after2.text = after[1];			
 			string[] aiLvStr = PlayerData.Instance.aiUpgradeItem[PlayerData.Instance.aiLevel].Split('-');
 			uint itemId = uint.Parse(aiLvStr[0]);
 			aiLvPercent.text = PlayerData.Instance.HasItem(itemId)+"/"+aiLvStr[1];
