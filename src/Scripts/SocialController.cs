@@ -98,11 +98,11 @@ public class SocialController : MonoBehaviour {
 			lvBar.SetValue(1);
 		}else{
 			helpAfter.text = helpInfo[PlayerData.Instance.helpLevel+1];
-			string[] temp = PlayerData.Instance.helpUpgradeItem[PlayerData.Instance.helpLevel].Split('-');
-			UInt32 id = UInt32.Parse(temp[0]);
-			helpLvPercent.text = PlayerData.Instance.HasItem(id)+"/"+temp[1];
+			string[] idAndCount = PlayerData.Instance.helpUpgradeItem[PlayerData.Instance.helpLevel].Split('-');
+			UInt32 id = UInt32.Parse(idAndCount[0]);
+			helpLvPercent.text = PlayerData.Instance.HasItem(id)+"/"+idAndCount[1];
 			
-			lvBar.SetValue(PlayerData.Instance.HasItem(id)/float.Parse(temp[1]));
+			lvBar.SetValue(PlayerData.Instance.HasItem(id)/float.Parse(idAndCount[1]));
 		}
 	}
 	
@@ -326,9 +326,9 @@ public class SocialController : MonoBehaviour {
 				itemName = "item"+i;
 			}
 			
-			Transform taskItem = friendGrid.transform.FindChild(itemName);
-			if(taskItem==null){
-				GameObject go = (GameObject)GameObject.Instantiate(friendItemPrefab);
+			Transform item = friendGrid.transform.FindChild(itemName);
+			if(item==null){
+				GameObject go = GameObject.Instantiate(friendItemPrefab);
 				go.name = itemName;
 				go.transform.parent = friendGrid.transform;
 				go.layer = friendGrid.gameObject.layer;
@@ -339,9 +339,9 @@ public class SocialController : MonoBehaviour {
 				FriendItem fi = go.GetComponent<FriendItem>();
 				fi.SetData(PlayerData.Instance.friendList[key]);
 			}else{
-				taskItem.gameObject.SetActive(true);
+				item.gameObject.SetActive(true);
 				//更新战力
-				FriendItem fi = taskItem.GetComponent<FriendItem>();
+				FriendItem fi = item.GetComponent<FriendItem>();
 				fi.SetData(PlayerData.Instance.friendList[key]);
 			}
 			i++;
@@ -349,17 +349,16 @@ public class SocialController : MonoBehaviour {
 
 		//隐藏多余的元素
 		if(friendGrid.transform.childCount>PlayerData.Instance.friendList.Count){
-			int m = PlayerData.Instance.friendList.Count;
-			for(i=m;i<friendGrid.transform.childCount;i++){
+			for(i=PlayerData.Instance.friendList.Count;i<friendGrid.transform.childCount;i++){
 				string itemName;
 				if(i<10){
 					itemName = "item0"+i;
 				}else{
 					itemName = "item"+i;
 				}
-				Transform taskItem = friendGrid.transform.FindChild(itemName);
-				if(taskItem!=null){
-					taskItem.gameObject.SetActive(false);
+				Transform item = friendGrid.transform.FindChild(itemName);
+				if(item!=null){
+					item.gameObject.SetActive(false);
 				}
 			}
 		}
@@ -405,9 +404,9 @@ public class SocialController : MonoBehaviour {
 				itemName = "item"+i;
 			}
 			
-			Transform taskItem = rankGrid.transform.FindChild(itemName);
-			if(taskItem==null){
-				GameObject go = (GameObject)GameObject.Instantiate(rankItemPrefab);
+			Transform item = rankGrid.transform.FindChild(itemName);
+			if(item==null){
+				GameObject go = GameObject.Instantiate(rankItemPrefab);
 				go.name = itemName;
 				go.transform.parent = rankGrid.transform;
 				go.layer = rankGrid.gameObject.layer;
@@ -419,8 +418,8 @@ public class SocialController : MonoBehaviour {
 				ri.SetData(PlayerData.Instance.allPowerRank[key]);
 			}else{
 				//更新战力
-				RankItem fi = taskItem.GetComponent<RankItem>();
-				fi.SetData(PlayerData.Instance.allPowerRank[key]);
+				RankItem ri = item.GetComponent<RankItem>();
+				ri.SetData(PlayerData.Instance.allPowerRank[key]);
 			}
 			i++;
 		}

@@ -462,28 +462,28 @@ public class DrawMap : MonoBehaviour
     }
     #endregion 
 
-    void BeforeMove(float world_x)
+    void BeforeMove(float offsetX)
     {
-        if (Mathf.Abs(world_x) > delta)
+        if (Mathf.Abs(offsetX) > delta)
         {
-            int distance = (int)(Mathf.Abs(world_x) / delta);
+            int distance = (int)(Mathf.Abs(offsetX) / delta);
             for (int index = 0; index < distance; index++)
             {
-                if (world_x > 0)
+                if (offsetX > 0)
                 {
                     Move(delta);
-                    world_x -= delta;
+                    offsetX -= delta;
                 }
                 else
                 {
                     Move(-delta);
-                    world_x += delta;
+                    offsetX += delta;
                 }
 
             }
 
         }
-        Move(world_x);
+        Move(offsetX);
         AfterMoveHigh();
     }
 
@@ -529,18 +529,17 @@ public class DrawMap : MonoBehaviour
         }
     }
 
-    void Move(float world_x)
+    void Move(float offsetX)
     {
-        float totalDelta = dragTotalDelta + world_x;
         if (scores.Count <= 10)
         {
-            world_x = 0;
+            offsetX = 0;
             dragTotalDelta = 0;
             Debug.Log("少于10个分数不能向右移,左边没有了");
             return;
         }
 
-        if (world_x >= 0)
+        if (offsetX >= 0)
         {
             if ((scores.Count - 10 - rightMoveCount) <= 0)
             {
@@ -636,33 +635,33 @@ public class DrawMap : MonoBehaviour
             }
         }
 
-        dragTotalDelta += world_x;
+        dragTotalDelta += offsetX;
 
         for (int i = 0; i < scorePoints.Length; i++)
         {
             Vector3 v = camera.WorldToScreenPoint(scorePoints[i].transform.position);
-            v.x += world_x;
+            v.x += offsetX;
             scorePoints[i].transform.position = camera.ScreenToWorldPoint(v);
 
         }
 
         for (int i = moveYBeinIndex; i <= moveYEndIndex; i++)
         {
-            linePoints[i].x += world_x;
+            linePoints[i].x += offsetX;
         }
         line.Resize(linePoints);
         line.Draw();
 
         for (int i = 0; i < line2Points.Length; i++)
         {
-            line2Points[i].x += world_x;
+            line2Points[i].x += offsetX;
         }
         line2.Resize(line2Points);
         line2.Draw();
 
         for (int i = 0; i < dotPoints.Length; i++)
         {
-            dotPoints[i].x += world_x;
+            dotPoints[i].x += offsetX;
         }
         dots.Resize(dotPoints);
         dots.Draw();
@@ -726,14 +725,8 @@ public class DrawMap : MonoBehaviour
             else      //没有点击列表继续查找
             {
                 int distance = 0;
-                float shengyu = 0;
                 if (showIndex < showPoints[minShowIndex].showIndex)
                 {
-                    shengyu = xEnd - line2Points[endIndexLine2].x - delta;
-                    if (shengyu < 0)
-                    {
-                        shengyu = 0;
-                    }
                     distance = showPoints[minShowIndex].showIndex - showIndex;
                     afterMoveHigh = true;
                     if (showIndex > 4)
@@ -747,22 +740,17 @@ public class DrawMap : MonoBehaviour
                 }
                 else if (showIndex > showPoints[maxShowIndex].showIndex)
                 {
-                    shengyu = line2Points[beginIndexLine2].x - xBegin - delta;
-                    if (shengyu < 0)
-                    {
-                        shengyu = 0;
-                    }
                     distance = showIndex - showPoints[maxShowIndex].showIndex;
-                    int last10 = allShowIndex.Count - 1 - showIndex;
+                    int afterCount = allShowIndex.Count - 1 - showIndex;
                     afterMoveHigh = true;
-                    if (last10 > 4)
+                    if (afterCount > 4)
                     {
                         BeforeMove((5 + distance) * -delta);
                     }
                     else
                     {
                         Debug.Log("pass-----------------------------");
-                        BeforeMove((last10 + distance) * -delta);
+                        BeforeMove((afterCount + distance) * -delta);
                     }
                 }
             }
@@ -828,18 +816,18 @@ public class DrawMap : MonoBehaviour
 
     int GetHighScore()
     {
-        int tempDatgen = -1;
+        int tempScore = -1;
         int tempIndex = -1;
         for (int i = 0; i < allShowIndex.Count; i++)
         {
             int index = allShowIndex[i];
-            if (int.Parse(allInfo[index][2]) > tempDatgen)
+            if (int.Parse(allInfo[index][2]) > tempScore)
             {
-                tempDatgen = int.Parse(allInfo[index][2]);
+                tempScore = int.Parse(allInfo[index][2]);
                 tempIndex = i;
             }
         }
-        topScore = tempDatgen;
+        topScore = tempScore;
         return tempIndex;
     }
 

@@ -40,7 +40,7 @@ public class ShopController : MonoBehaviour {
 	Transform oldParent;
 
 	int baseM;
-	float[] a = new float[]{1f, 5.2f, 11f, 55f, 110f};
+	float[] moneyRates = new float[]{1f, 5.2f, 11f, 55f, 110f};
 	int[] moneys = new int[5];
 	int[] gems = new int[]{10, 50, 100, 500, 1000, 880, 680};
 
@@ -73,7 +73,7 @@ public class ShopController : MonoBehaviour {
 		baseM = playerLevel * playerLevel + 120 * playerLevel + 40;
 
 		for(int i = 0; i < m5.Length; i++){
-			moneys[i] = (int)(a[i] * baseM);
+			moneys[i] = (int)(moneyRates[i] * baseM);
 			m5[i].text = moneys[i].ToString();
 		}
 
@@ -314,23 +314,23 @@ public class ShopController : MonoBehaviour {
 
 	int InitItems(){
 		Debug.Log("InitItems()");
-		int earlyIndex = 0;
+		int rowCount = 0;
 		foreach(uint key in PlayerData.Instance.hasItems.Keys){
 			if(key == 1 || key == 2 || key == 201 || key == 202){
 				continue;
 			}
-			string index = null;
-			if(earlyIndex < 10){
-				index = "item0" + earlyIndex;	
+			string rowName = null;
+			if(rowCount < 10){
+				rowName = "item0" + rowCount;	
 			}else{
-				index = "item" + earlyIndex;
+				rowName = "item" + rowCount;
 			}
-			Transform child = grid.transform.FindChild(index);
+			Transform child = grid.transform.FindChild(rowName);
 			if(child == null){
-				GameObject obj = Instantiate(saleItemPrefab) as GameObject;
-				obj.name = index;
+				GameObject obj = Instantiate(saleItemPrefab);
+				obj.name = rowName;
 				obj.transform.parent = grid.transform;
-				obj.transform.localPosition = new Vector3(0, -175 * earlyIndex, 0);
+				obj.transform.localPosition = new Vector3(0, -175 * rowCount, 0);
 				obj.transform.localScale = Vector3.one;
 				obj.GetComponent<UIDragScrollView>().scrollView = scrollPanel;
 
@@ -342,14 +342,14 @@ public class ShopController : MonoBehaviour {
 				si.SetData(key);
 			}
 
-			earlyIndex++;
+			rowCount++;
 		}
-		for(int i = earlyIndex; i < grid.transform.childCount; i++){
+		for(int i = rowCount; i < grid.transform.childCount; i++){
 			grid.transform.GetChild(i).gameObject.SetActive(false);
 		}
 		scrollPanel.ResetPosition();
 		grid.Reposition();
-		return earlyIndex;
+		return rowCount;
 	}
 
 	public void ShowSaleCount(uint id){
@@ -372,9 +372,7 @@ public class ShopController : MonoBehaviour {
 
 	void SaleResult(ushort id, ushort count){
 		Loom.QueueOnMainThread (() => {
-			uint itemId = (uint)id;
-			int itemCount = -(int)count;
-			PlayerData.Instance.AdjustItem(itemId, itemCount);
+			PlayerData.Instance.AdjustItem(id, -count);
 			InitItems();
 		});
 	}

@@ -373,13 +373,13 @@ public class YueQianController : MonoBehaviour
 	IEnumerator ShowItem (int id, int count, float waitTime)
 	{
 		yield return new WaitForSeconds (waitTime);
-		GameObject hr = Instantiate (helpRewardPrefab) as GameObject;
-		hr.transform.parent = transform;
-		hr.transform.localScale = Vector3.one;
-		hr.transform.localPosition = Vector3.zero;
-		HelpReward h = hr.GetComponent<HelpReward> ();
-		h.SetData (id, count);
-		h.Play ();
+		GameObject obj = Instantiate (helpRewardPrefab);
+		obj.transform.parent = transform;
+		obj.transform.localScale = Vector3.one;
+		obj.transform.localPosition = Vector3.zero;
+		HelpReward hr = obj.GetComponent<HelpReward> ();
+		hr.SetData (id, count);
+		hr.Play ();
 	}
 
 	IEnumerator ShowItem (GameObject obj, float waitTime)
@@ -398,20 +398,20 @@ public class YueQianController : MonoBehaviour
 		}
 	}
 
-	uint[] ChooseSet (int count, uint[] testDic)
+	uint[] ChooseSet (int count, uint[] ids)
 	{
-		uint[] dic = new uint[count];
-		int m = count;
-		for (int i=testDic.Length; i>0; i--) {
-			float rate = (float)m / i;
+		uint[] chosen = new uint[count];
+		int remaining = count;
+		for (int i=ids.Length; i>0; i--) {
+			float rate = (float)remaining / i;
 			if (UnityEngine.Random.value <= rate) {
-				m -= 1;
-				dic [m] = testDic [i - 1];
-				if (m == 0)
+				remaining -= 1;
+				chosen [remaining] = ids [i - 1];
+				if (remaining == 0)
 					break;
 			}
 		}
-		return dic;
+		return chosen;
 	}
 
 	List<KeyValuePair<uint, RankItemData>> DictionarySortByZl (Dictionary<uint,RankItemData> dic)
@@ -444,31 +444,31 @@ public class YueQianController : MonoBehaviour
 	{
 		Loom.QueueOnMainThread (() => {
 			int index = 0;
-			uint[] dicId = new uint[PlayerData.Instance.friendXLRank.Count];
+			uint[] friendIds = new uint[PlayerData.Instance.friendXLRank.Count];
 			foreach (uint item in PlayerData.Instance.friendXLRank.Keys) {
-				dicId [index] = item;
+				friendIds [index] = item;
 				index++;
 			}
-			Shuffle (dicId);
-			uint[] showId = null;
-			if (dicId.Length <= 3) {
-				showId = dicId;
+			Shuffle (friendIds);
+			uint[] showIds = null;
+			if (friendIds.Length <= 3) {
+				showIds = friendIds;
 			} else {
-				showId = ChooseSet (3, dicId);
+				showIds = ChooseSet (3, friendIds);
 			}
 			UnityEngine.Debug.Log ("PlayerData.Instance.lastPlane:" + PlayerData.Instance.lastPlane);
 			RankItemData self = PlayerData.Instance.myXLRankItemData;
-			Dictionary<uint,RankItemData> d = new Dictionary<uint, RankItemData> ();
-			for (int i = 0; i < showId.Length; i++) {
-				d.Add (showId [i], PlayerData.Instance.friendXLRank [showId [i]]);
+			Dictionary<uint,RankItemData> shown = new Dictionary<uint, RankItemData> ();
+			for (int i = 0; i < showIds.Length; i++) {
+				shown.Add (showIds [i], PlayerData.Instance.friendXLRank [showIds [i]]);
 			}
-			d.Add (self.rank, self);
-			List<KeyValuePair<uint, RankItemData>> l = DictionarySortByZl (d);
+			shown.Add (self.rank, self);
+			List<KeyValuePair<uint, RankItemData>> sorted = DictionarySortByZl (shown);
 			for (int i = 0; i < f4.Length; i++) {
 				if (f4 [i].gameObject == null)
 					continue;
-				if (i < l.Count) {
-					f4 [i].SetData (l [i].Value);
+				if (i < sorted.Count) {
+					f4 [i].SetData (sorted [i].Value);
 					f4 [i].gameObject.SetActive (true);
 				} else {
 					f4 [i].gameObject.SetActive (false);
@@ -554,27 +554,27 @@ public class YueQianController : MonoBehaviour
 
 	public void AddItem ()
 	{
-		List<KeyValuePair<uint,RankItemData>> l = DictionarySortByRank (PlayerData.Instance.allXLRank);
-		for (int i = 0; i < l.Count; i++) {
-			string s;
+		List<KeyValuePair<uint,RankItemData>> sorted = DictionarySortByRank (PlayerData.Instance.allXLRank);
+		for (int i = 0; i < sorted.Count; i++) {
+			string itemName;
 			if (i < 10) {
-				s = "item0" + i;
+				itemName = "item0" + i;
 			} else {
-				s = "item" + i;
+				itemName = "item" + i;
 			}
-			Transform item = grid.transform.FindChild (s);
+			Transform item = grid.transform.FindChild (itemName);
 			if (item == null) {
-				GameObject newItem = Instantiate (ItemPrefab) as GameObject;
-				newItem.name = s;
+				GameObject newItem = Instantiate (ItemPrefab);
+				newItem.name = itemName;
 				newItem.transform.parent = grid.transform;
 				newItem.transform.localPosition = Vector3.zero;
 				newItem.transform.localScale = Vector3.one;
 				newItem.GetComponent<UIDragScrollView> ().scrollView = scrollPanel.GetComponent<UIScrollView>();
 				RankItem ri = newItem.GetComponent<RankItem> ();
-				ri.SetData (PlayerData.Instance.allXLRank [l [i].Key]);
+				ri.SetData (PlayerData.Instance.allXLRank [sorted [i].Key]);
 			} else {
 				RankItem ri = item.GetComponent<RankItem> ();
-				ri.SetData (PlayerData.Instance.allXLRank [l [i].Key]);
+				ri.SetData (PlayerData.Instance.allXLRank [sorted [i].Key]);
 			}
 		}
 		grid.Reposition ();

@@ -38,14 +38,14 @@ public class BillingResult : MonoBehaviour {
 		PlayerData.Instance.onlyID=id;
 	}
 
-	public void SetName(string id)
+	public void SetName(string name)
 	{
-		PlayerData.Instance.productName=id;
+		PlayerData.Instance.productName=name;
 	}
 
-	public void SetNetwork(bool id)
+	public void SetNetwork(bool reachable)
 	{
-		PlayerData.Instance.networkReachable=id;
+		PlayerData.Instance.networkReachable=reachable;
 	}
 
 	public void ExitGame()

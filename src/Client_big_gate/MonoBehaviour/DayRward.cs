@@ -132,13 +132,13 @@ public class DayRward : MonoBehaviour {
 	private IEnumerator ShowItem(int id,int count,float waitTime)
 	{
 		yield return new WaitForSeconds(waitTime);
-		GameObject hr=Instantiate(this.helpRewardPrefab) as GameObject;
-		hr.transform.parent=this.transform.parent;
-		hr.transform.localScale=Vector3.one;
-		hr.transform.localPosition=Vector3.zero;
+		GameObject obj=Instantiate(this.helpRewardPrefab);
+		obj.transform.parent=this.transform.parent;
+		obj.transform.localScale=Vector3.one;
+		obj.transform.localPosition=Vector3.zero;
 
-		HelpReward h=hr.GetComponent<HelpReward>();
-		h.SetData(id,count);
-		h.Play();
+		HelpReward hr=obj.GetComponent<HelpReward>();
+		hr.SetData(id,count);
+		hr.Play();
 	}
 }

@@ -415,22 +415,22 @@ public class ActivityController : MonoBehaviour
         Debug.Log("get achieve id:" + getAchieveRewardId + ",state:" + PlayerData.Instance.achieveList[getAchieveRewardId].state);
     }
 
-    void GetAchieveRewardSuccess(int rewarId, string content)
+    void GetAchieveRewardSuccess(int rewardType, string content)
     {
         Loom.QueueOnMainThread(delegate ()
         {
-            if (rewarId == 1)
+            if (rewardType == 1)
             {
                 string[] strs = content.Split('-');
                 ShowItem(int.Parse(strs[0]), int.Parse(strs[1]), F5[achieveIndex].transform);
             }
-            else if (rewarId == 2)
+            else if (rewardType == 2)
             {
                 int equipId = int.Parse(content);
                 int itemId = (110 + equipId);
                 ShowItem(itemId, 1, F5[achieveIndex].transform);
             }
-            else if (rewarId == 3)
+            else if (rewardType == 3)
             {
                 ShowItem(250, int.Parse(content), F5[achieveIndex].transform);
             }
@@ -439,7 +439,7 @@ public class ActivityController : MonoBehaviour
 
     public void ShowItem(int id, int count, Transform parent)
     {
-        GameObject obj = Instantiate(rewardPrefab) as GameObject;
+        GameObject obj = Instantiate(rewardPrefab);
         obj.transform.parent = parent;
         obj.transform.localScale = Vector3.one;
         obj.transform.localPosition = Vector3.zero;
@@ -531,8 +531,8 @@ public class ActivityController : MonoBehaviour
             }
             Debug.Log("i=" + i + ",count:" + allRightF5[i].Count);
 
-            UInt16 showIndex = allRightF5[i][0];
-            if (PlayerData.Instance.achieveList[showIndex].state == 2)
+            UInt16 iconAchieveID = allRightF5[i][0];
+            if (PlayerData.Instance.achieveList[iconAchieveID].state == 2)
             {
                 allRightIcons[i].color = Color.gray;
             }
@@ -540,7 +540,7 @@ public class ActivityController : MonoBehaviour
             {
                 allRightIcons[i].color = Color.white;
             }
-            allRightIcons[i].spriteName = PlayerData.Instance.iconNames[showIndex - 1];
+            allRightIcons[i].spriteName = PlayerData.Instance.iconNames[iconAchieveID - 1];
         }
     }
 
@@ -704,7 +704,7 @@ public class ActivityController : MonoBehaviour
 
     string DateDiff(DateTime DateTime1, DateTime DateTime2)
     {
-        System.Text.StringBuilder t = new System.Text.StringBuilder();
+        System.Text.StringBuilder sb = new System.Text.StringBuilder();
         try
         {
             TimeSpan ts1 = new TimeSpan(DateTime1.Ticks);
@@ -713,27 +713,27 @@ public class ActivityController : MonoBehaviour
 
             if (ts.Hours < 10)
             {
-                t.Append("0");
+                sb.Append("0");
             }
-            t.Append(ts.Hours.ToString());
-            t.Append(":");
+            sb.Append(ts.Hours.ToString());
+            sb.Append(":");
             if (ts.Minutes < 10)
             {
-                t.Append("0");
+                sb.Append("0");
             }
-            t.Append(ts.Minutes.ToString());
-            t.Append(":");
+            sb.Append(ts.Minutes.ToString());
+            sb.Append(":");
             if (ts.Seconds < 10)
             {
-                t.Append("0");
+                sb.Append("0");
             }
-            t.Append(ts.Seconds.ToString());
+            sb.Append(ts.Seconds.ToString());
         }
         catch
         {
 
         }
-        return t.ToString();
+        return sb.ToString();
     }
 
     public void Back()
@@ -952,8 +952,7 @@ public class ActivityController : MonoBehaviour
         totalScore = PlayerData.Instance.taskTotalScore;
         foreach (UInt16 id in PlayerData.Instance.dayTask.Keys)
         {
-            float value = Mathf.Clamp01(PlayerData.Instance.dayTask[id] / taskFinishCount[id - 1]);
-            sixTaskBar[id - 1].value = value;
+            sixTaskBar[id - 1].value = Mathf.Clamp01(PlayerData.Instance.dayTask[id] / taskFinishCount[id - 1]);
         }
         taskTotalPercent.text = totalScore.ToString();
         taskTotalBar.value = Mathf.Clamp01(totalScore / 100f);

@@ -34,7 +34,7 @@ public class RankController : MonoBehaviour {
 			rightBn.enabled = false;
 			return;
 		}
-		gameMode = (ushort)1;
+		gameMode = 1;
 		leftBn.enabled = true;
 		rightBn.enabled = true;
 		FJSocket.Instance.SendRank(1,RankCount,gameMode);
@@ -77,8 +77,7 @@ public class RankController : MonoBehaviour {
 				scores[i].text = FJSocket.Instance.scoreData[i].score.ToString();
 				heads[i].gameObject.SetActive(true);
 				rankSprites[i].gameObject.SetActive(true);
-					int index = FJSocket.Instance.scoreData[i].planeType;
-					heads[i].spriteName = GeniusDescription.planeNames[index];
+					heads[i].spriteName = GeniusDescription.planeNames[FJSocket.Instance.scoreData[i].planeType];
 				if(FJSocket.Instance.scoreData[i].no <= 3){
 					rankSprites[i].spriteName = "no"+FJSocket.Instance.scoreData[i].no;
 					ranks[i].text = string.Empty;
@@ -98,7 +97,7 @@ public class RankController : MonoBehaviour {
 		ranks[lines.Length-1].text = FJSocket.Instance.scoreData[FJSocket.Instance.scoreData.Count-1].no.ToString();
 		scores[lines.Length-1].text = FJSocket.Instance.scoreData[FJSocket.Instance.scoreData.Count-1].score.ToString();
 		Debug.Log("index="+FJSocket.Instance.scoreData[FJSocket.Instance.scoreData.Count-1].planeType);
-		heads[lines.Length-1].spriteName = GeniusDescription.planeNames[(int)FJSocket.Instance.scoreData[FJSocket.Instance.scoreData.Count-1].planeType];
+		heads[lines.Length-1].spriteName = GeniusDescription.planeNames[FJSocket.Instance.scoreData[FJSocket.Instance.scoreData.Count-1].planeType];
 	
 	}
 	public void Back(){
