@@ -30,7 +30,7 @@ public class TaiJiShooter : SimpleShooter {
         {
             for (int j = 0; j < c; j++)
             {
-                tran.eulerAngles += new Vector3(0, 0, 120 / (float)c);
+                tran.eulerAngles += new Vector3(0, 0, 120 / c);
                 for (int i = 0; i < 2; i++)
                 {
                     bullet = bulletPool.Spawn(bulletPool.prefabs[bulletName]);

@@ -63,10 +63,10 @@ public class TypeShooter1 : SimpleShooter
         float total = 0;
         for (int i = 0; i < edgeList.Count - 1; i++)
         {
-            float f = edgeList[i][1];
-            float d = edgeList[i+1][0];
-            waysList.Add(new float[] { f, d });
-            total += d - f;
+            float start = edgeList[i][1];
+            float end = edgeList[i+1][0];
+            waysList.Add(new float[] { start, end });
+            total += end - start;
         }
 
         float rondomRes = Random.Range(0, total);

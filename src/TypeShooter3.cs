@@ -12,9 +12,9 @@ public class TypeShooter3 : SimpleShooter
     private Type3Bullet sm;
     
 
-    List<List<Transform>> dic = new List<List<Transform>>();
+    List<List<Transform>> mineGroups = new List<List<Transform>>();
     float lastY = 58;
-    int tmpID = -1;
+    int groupIndex = -1;
 
     protected override void Shoot()
     {
@@ -30,7 +30,7 @@ public class TypeShooter3 : SimpleShooter
         k = aType.k;
 
         speed = aType.s;
-        dic = new List<List<Transform>>();
+        mineGroups = new List<List<Transform>>();
         lastY = 58;
     }
 
@@ -54,34 +54,34 @@ public class TypeShooter3 : SimpleShooter
 
         List<List<Transform>> overlap = new List<List<Transform>>();
 
-        for (int i = 0; i < dic.Count; i++)
+        for (int i = 0; i < mineGroups.Count; i++)
         {
             float avY = 0;
-            for (int j = 0; j < dic[i].Count; j++)
+            for (int j = 0; j < mineGroups[i].Count; j++)
             {
-                avY += dic[i][j].position.y;
+                avY += mineGroups[i][j].position.y;
             }
-            avY /= (float)dic[i].Count;
+            avY /= (float)mineGroups[i].Count;
             if (newY < avY + b + 16*0.6f)
             {
-                overlap.Add(dic[i]);
+                overlap.Add(mineGroups[i]);
             }
         }
 
         
 
-        tmpID = GetOverlap(newPos, overlap);
+        groupIndex = GetOverlap(newPos, overlap);
         
-        if (tmpID == -1)
+        if (groupIndex == -1)
         {
             lastY = newY;
             tran.position = newPos;
         }
-        else if (CanOverlap(newPos, overlap[tmpID]))
+        else if (CanOverlap(newPos, overlap[groupIndex]))
         {
             lastY = newY;
             tran.position = newPos;
-            tmpID = dic.IndexOf(overlap[tmpID]);
+            groupIndex = mineGroups.IndexOf(overlap[groupIndex]);
         }
         else
         {
@@ -89,14 +89,14 @@ public class TypeShooter3 : SimpleShooter
         }
     }
 
-    int GetOverlap(Vector3 pos, List<List<Transform>> dic)
+    int GetOverlap(Vector3 pos, List<List<Transform>> groups)
     {
-        for (int i = 0; i < dic.Count; i++)
+        for (int i = 0; i < groups.Count; i++)
         {
-            for (int j = 0; j < dic[i].Count; j++)
+            for (int j = 0; j < groups[i].Count; j++)
             {
-                float tmp = Vector2.Distance(dic[i][j].position, pos);
-                if (tmp < 2 * b)
+                float distance = Vector2.Distance(groups[i][j].position, pos);
+                if (distance < 2 * b)
                 {//overlap
                     return i;
                 }
@@ -105,12 +105,12 @@ public class TypeShooter3 : SimpleShooter
         return -1;
     }
 
-    bool CanOverlap(Vector3 pos, List<Transform> dic)
+    bool CanOverlap(Vector3 pos, List<Transform> group)
     {
-        for (int i = 0; i < dic.Count; i++)
+        for (int i = 0; i < group.Count; i++)
         {
-            float dy = Mathf.Abs(dic[i].position.x - pos.x);
-            if (dy > b)
+            float dx = Mathf.Abs(group[i].position.x - pos.x);
+            if (dx > b)
             {
                 return false;
             }
@@ -120,11 +120,11 @@ public class TypeShooter3 : SimpleShooter
 
     public void Remove(Transform mine)
     {
-        for (int i = dic.Count - 1; i >= 0; i--)
+        for (int i = mineGroups.Count - 1; i >= 0; i--)
         {
-            if (dic[i].Contains(mine))
+            if (mineGroups[i].Contains(mine))
             {
-                dic[i].Remove(mine);
+                mineGroups[i].Remove(mine);
             }
         }
     }
@@ -132,8 +132,6 @@ public class TypeShooter3 : SimpleShooter
 
     IEnumerator ShootCoroutine()
     {
-        Transform player = Player.current.transform;
-        Vector3 target = new Vector3();
         for (int i = 0; i < a; i++)
         {
             switch ((int)o)
@@ -150,15 +148,15 @@ public class TypeShooter3 : SimpleShooter
             bullet.eulerAngles = tran.eulerAngles;
             if (o == 1)
             {
-                if (tmpID == -1)
+                if (groupIndex == -1)
                 {
-                    List<Transform> tmp = new List<Transform>();
-                    tmp.Add(bullet);
-                    dic.Add(tmp);
+                    List<Transform> group = new List<Transform>();
+                    group.Add(bullet);
+                    mineGroups.Add(group);
                 }
                 else
                 {
-                    dic[tmpID].Add(bullet);
+                    mineGroups[groupIndex].Add(bullet);
                 }
             }
             

@@ -37,7 +37,7 @@ public class SimpleMissile : MonoBehaviour
     }
 
     Transform tran;
-    float distance, deltaTime;
+    float sqrDistance, deltaTime;
     float cachedDelay;
     void OnSpawned()
     {
@@ -93,8 +93,8 @@ public class SimpleMissile : MonoBehaviour
         
         if (target)
         {
-            distance = Vector2.SqrMagnitude(tran.position - target.position);
-            if (distance <= 1f)
+            sqrDistance = Vector2.SqrMagnitude(tran.position - target.position);
+            if (sqrDistance <= 1f)
             {
                 PoolManager.Pools["Bullets"].Despawn(tran);
             }

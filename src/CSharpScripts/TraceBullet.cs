@@ -22,7 +22,6 @@ public class TraceBullet : MonoBehaviour
     {
         MediaPlayer.PlayLongSound("指向");
         bullet.speed = speed;
-        Vector3 v3 = tracePos;
-        transform.up = (Vector2)(v3 - transform.position);
+        transform.up = (Vector2)(tracePos - transform.position);
     }
 }

@@ -41,13 +41,11 @@ public class PointShooter : SimpleShooter
                 {
                     if(c == 3)
                     {
-                        Vector3[] deltaPos = deltaPos3;
-                        targetPoses[i] = tran.position + deltaPos[i];
+                        targetPoses[i] = tran.position + deltaPos3[i];
                     }
                     else if (c == 4)
                     {
-                        Vector3[] deltaPos = deltaPos4;
-                        targetPoses[i] = tran.position + deltaPos[i];
+                        targetPoses[i] = tran.position + deltaPos4[i];
                     }
                     else
                     {
@@ -93,8 +91,8 @@ public class PointShooter : SimpleShooter
     }
     
     float GetSpeedByAngle(float angle) {
-        int a = (int)(angle + 45) / 90;
-        if(a % 2 == 0)
+        int quadrant = (int)(angle + 45) / 90;
+        if(quadrant % 2 == 0)
         {
             return Random.Range(1, 4) * 6;
         }

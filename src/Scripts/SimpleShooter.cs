@@ -156,12 +156,12 @@ public class SimpleShooter : MonoBehaviour
         bullet.position = tran.position;
         bullet.eulerAngles = tran.eulerAngles;
         bullet.localScale = new Vector3(scale, scale, 1);
-        var b = bullet.GetComponent<SimpleBullet>();
-        b.damage = damage;
-        b.speed = speed;
-        b.countHit = countHit;
-        b.hitFXName = hitFXName;
-        b.hitId = bulletId;
+        var sb = bullet.GetComponent<SimpleBullet>();
+        sb.damage = damage;
+        sb.speed = speed;
+        sb.countHit = countHit;
+        sb.hitFXName = hitFXName;
+        sb.hitId = bulletId;
 
         if (soundTrigger)
             soundTrigger.Trig();

@@ -18,7 +18,7 @@ public class StarShooter : SimpleShooter
     {
         Transform bullet = bulletPool.Spawn(bulletPool.prefabs[bulletName]);
         bullet.position = tran.position + new Vector3(0, Random.Range(50, 68), 0);
-        var b = bullet.GetComponent<SimpleStar>();
-        b.damage = damage;
+        var star = bullet.GetComponent<SimpleStar>();
+        star.damage = damage;
     }
 }

@@ -54,13 +54,13 @@ public class LaserSpawner : MonoBehaviour {
 		myAttackType = LaserAttackType.GetList (type);
 		stepDic.Clear ();
 		List<LaserAttackType> list = new List<LaserAttackType> ();
-		string temp;
+		string step;
 		string nowStep = "error";
 		for (int i = 0; i < myAttackType.Count; i++) {
 			list.Add (myAttackType [i]);
-			temp = myAttackType [i].step;
-			if (temp != string.Empty) {
-				nowStep = temp;
+			step = myAttackType [i].step;
+			if (step != string.Empty) {
+				nowStep = step;
 			}
 			if (i + 1 >= myAttackType.Count) {
 				stepDic.Add (int.Parse (nowStep), list);
@@ -104,9 +104,9 @@ public class LaserSpawner : MonoBehaviour {
 	void UpdateState () {
 		state++;
 		if (state > stepDic.Count) {
-			int type = int.Parse (stepDic [stepDic.Count] [0].specialType);
+			int specialType = int.Parse (stepDic [stepDic.Count] [0].specialType);
 			float delay = 0f;
-			switch (type) {
+			switch (specialType) {
 			case 3:
 			case 4:
 				delay = 4f;

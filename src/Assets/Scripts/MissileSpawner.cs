@@ -61,13 +61,13 @@ public class MissileSpawner : MonoBehaviour {
 		myAttackType = MissileAttackType.GetList (type);
 		stepDic.Clear ();
 		List<MissileAttackType> list = new List<MissileAttackType> ();
-		string temp;
+		string step;
 		string nowStep = "error";
 		for (int i = 0; i < myAttackType.Count; i++) {
 			list.Add (myAttackType [i]);
-			temp = myAttackType [i].step;
-			if (temp != string.Empty) {
-				nowStep = temp;
+			step = myAttackType [i].step;
+			if (step != string.Empty) {
+				nowStep = step;
 			}
 			if (i + 1 >= myAttackType.Count) {
 				stepDic.Add (int.Parse (nowStep), list);
@@ -118,9 +118,8 @@ public class MissileSpawner : MonoBehaviour {
 
 	void UpdateState () {
 		state++;
-		float delay = 0f;
 		if (state > stepDic.Count) {
-			Invoke ("SwitchType", delay);
+			Invoke ("SwitchType", 0f);
 			return;
 		}
 		SpawnAttackType (stepDic [state]);

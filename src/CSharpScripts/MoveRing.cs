@@ -12,8 +12,8 @@ public class MoveRing : MonoBehaviour
     {
         deltaTime = 0f;
         tran = transform;
-        float kk = k * Mathf.Deg2Rad;
-        dir = new Vector3(-Mathf.Sin(kk), Mathf.Cos(kk));
+        float radians = k * Mathf.Deg2Rad;
+        dir = new Vector3(-Mathf.Sin(radians), Mathf.Cos(radians));
     }
 
     void Update()
