@@ -8,28 +8,28 @@ public class AI4 : SimpleAI {
 
 	public override void Init(){
 		base.Init();
-		int p = 0;
+		int count = 0;
 		paths[0] = StringToPos(p1);
 		paths[1] = StringToPos(p2);
 		Transform t;
-		Enemy s;
+		Enemy enemy;
 		float length = float.Parse(p3) * 60;
-		p = int.Parse(position);
-		cachedPlanes = new Transform[p];
-		Vector3 cached = paths[0] - paths[1];
+		count = int.Parse(position);
+		cachedPlanes = new Transform[count];
+		Vector3 direction = paths[0] - paths[1];
 		tran.position = paths[0];
 		tran.up = -paths[1] + tran.position;
-		for(int i = 0; i<p;i++){
+		for(int i = 0; i<count;i++){
 			t = pool.Spawn(pool.prefabs[GetPlane()]);
 			planes.Add(t);
 			t.parent=tran;
-			s = t.GetComponent<Enemy>();
-			s.ai = this;
-			s.canDropItem = canDrop && (i == p-1);
+			enemy = t.GetComponent<Enemy>();
+			enemy.ai = this;
+			enemy.canDropItem = canDrop && (i == count-1);
 			cachedPlanes[i] = t;
-			t.localPosition = cached*i*length/cached.magnitude;
+			t.localPosition = direction*i*length/direction.magnitude;
 			t.localEulerAngles = Vector3.zero;
-			s.SetHP();
+			enemy.SetHP();
 		}
 	}
 

@@ -59,9 +59,9 @@ public class DissolveFX : MonoBehaviour {
 			return 0;
 		}
 		int r = Random.Range(0,bLength);
-		int temp = blocks[r];
+		int block = blocks[r];
 		blocks[r] = blocks[--bLength];
-		return temp;
+		return block;
 	}
 
 	private void ShowBlock(int block){

@@ -12,7 +12,7 @@ public class DrawMesh : MonoBehaviour {
 
 	private Mesh[] meshes = new Mesh[5];
 	private Vector3[] position = new Vector3[5];
-	private Quaternion[] q = new Quaternion[5];
+	private Quaternion[] rotations = new Quaternion[5];
 
 	void Awake(){
 		tran = source.transform;
@@ -26,7 +26,7 @@ public class DrawMesh : MonoBehaviour {
 				if(meshes[index] == null) meshes[index] = new Mesh();
 				source.BakeMesh(meshes[index]);
 				position[index] = tran.position;
-				q[index] = tran.rotation;
+				rotations[index] = tran.rotation;
 				index++;
 				if(index>=meshes.Length){
 					index = 0;
@@ -34,7 +34,7 @@ public class DrawMesh : MonoBehaviour {
 			}
 			for(int i = 0 ; i<meshes.Length;i++){
 				if(meshes[i] != null){
-					Graphics.DrawMesh(meshes[i], position[i], q[i], source.sharedMaterial, 0);
+					Graphics.DrawMesh(meshes[i], position[i], rotations[i], source.sharedMaterial, 0);
 				}
 			}
 		}

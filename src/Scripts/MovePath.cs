@@ -13,11 +13,11 @@ public class MovePath : MonoBehaviour {
 		for(int i =0; i <path.Length;i++){
 			path[i]=tran.localPosition +path[i]*scale;
 		}
-		float f = speeds[speeds.Length-1];//speeds最后给第一个/temp
+		float lastSpeed = speeds[speeds.Length-1];//speeds最后给第一个/temp
 		for(int i =speeds.Length -1 ; i >0 ;i--){
 			speeds[i]=speeds[i-1]*60*scale;
 		}
-		speeds[0]=f*60*scale;
+		speeds[0]=lastSpeed*60*scale;
 		nowIndex = 1;
 	}
 	

@@ -12,14 +12,14 @@ public class PlayScore : MonoBehaviour {
 	private UILabel num;
 	private float value;
 	
-	public static PlayScore Play(UILabel n,int from, int to, float speed) {
-		PlayScore ab = n.gameObject.AddComponent<PlayScore>();
-		ab.num = n;
-		ab.from = from;
-		ab.to = to;
-		ab.speed = Mathf.Max((to - from)/8,speed);
-		ab.value = from;
-		return ab;
+	public static PlayScore Play(UILabel label,int from, int to, float speed) {
+		PlayScore playScore = label.gameObject.AddComponent<PlayScore>();
+		playScore.num = label;
+		playScore.from = from;
+		playScore.to = to;
+		playScore.speed = Mathf.Max((to - from)/8,speed);
+		playScore.value = from;
+		return playScore;
 	}
 	
 	void Update () {

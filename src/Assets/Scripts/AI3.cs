@@ -32,7 +32,6 @@ public class AI3 : SimpleAI {
 		tran.position = new Vector3 (0, 60, valueZ);
 		tran.eulerAngles = new Vector3 (0, 0, angle);
 
-		float disY = 0f;
 		switch(subType){
 		case 1:
 		case 2:
@@ -90,7 +89,6 @@ public class AI3 : SimpleAI {
 				sEnemy = temp.GetComponent<Enemy> ();
 				sEnemy.ai = this;
 				sEnemy.canDropItem = canDrop && i == count - 1;
-				disY = i * 2 * Mathf.PI / count;
 				temp.position = StringToPos (poses4[i].Split('#')[0]);
 				poses [i] = StringToPos (poses4[i].Split('#')[1]);
 				cachedPlanes [i] = temp;

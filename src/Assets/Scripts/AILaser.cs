@@ -78,8 +78,8 @@ public class AILaser : SimpleAI
 				case 8:
 					float px = 0;
 					float py = 0;
-					int nn = Random.Range(0, 4);
-					switch(nn)
+					int side = Random.Range(0, 4);
+					switch(side)
 					{
 					case 0:
 						px = Random.Range(-32, 32);

@@ -26,18 +26,18 @@ public class MoveType
             TextAsset text = Resources.Load("movetype", typeof(TextAsset)) as TextAsset;
             MoveType[] datas = JsonConvert.DeserializeObject<MoveType[]>(text.text);
             dic = new Dictionary<string, List<MoveType>>();
-            string ct = "error";
+            string currentType = "error";
             for (int i = 0; i < datas.Length; i++)
             {
                 if (!string.IsNullOrEmpty(datas[i].type))
                 {
-                    ct = datas[i].type;     // type 为空的行属于上一组
+                    currentType = datas[i].type;     // type 为空的行属于上一组
                 }
-                if (!dic.ContainsKey(ct))
+                if (!dic.ContainsKey(currentType))
                 {
-                    dic.Add(ct, new List<MoveType>());
+                    dic.Add(currentType, new List<MoveType>());
                 }
-                dic[ct].Add(datas[i]);
+                dic[currentType].Add(datas[i]);
             }
         }
         return dic[type];

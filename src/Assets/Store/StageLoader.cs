@@ -687,14 +687,12 @@ public class StageLoader : MonoBehaviour {
 			timeC = stopTime + 200;
 		}
 
-		float t4 = 2f - t1 + t2 + t3;
-		return t4;
+		return 2f - t1 + t2 + t3;
 	}
 
 	int GetAppearance(){
 		if (race == 0) {
-			int a = strong < 3 ? UnityEngine.Random.Range (1, 4) : (strong < 5 ? 5 : UnityEngine.Random.Range (7, 10));
-			return a;
+			return strong < 3 ? UnityEngine.Random.Range (1, 4) : (strong < 5 ? 5 : UnityEngine.Random.Range (7, 10));
 		} else {
 			int a = strong < 3 ? 1 : (strong < 5 ? 2 : UnityEngine.Random.Range(5, 8));
 			return race * 10 + a;
@@ -859,12 +857,12 @@ public class StageLoader : MonoBehaviour {
 			} else {
 				c = nowDlv < 7 ? 0 : nowDlv < 9 ? 1 : nowDlv < 13 ? 2 : nowDlv < 18 ? 3 : 4;
 			}
-			string[] strc = crystalData [c].Split (',');
+			string[] strongCrystals = crystalData [c].Split (',');
 			c = strong < 3 ? 0 : strong < 5 ? 1 : 2;
-			string[] stre = strc [c].Split ('-');
-			currentData.crystal = int.Parse (stre [0]);
-			currentData.crystal_utility = int.Parse (stre [1]);
-			currentData.crystal_restore = float.Parse (stre [2]);
+			string[] crystalArgs = strongCrystals [c].Split ('-');
+			currentData.crystal = int.Parse (crystalArgs [0]);
+			currentData.crystal_utility = int.Parse (crystalArgs [1]);
+			currentData.crystal_restore = float.Parse (crystalArgs [2]);
 		} else {
 			currentData.crystal = 0;
 			currentData.crystal_restore = 0;
@@ -931,8 +929,8 @@ public class StageLoader : MonoBehaviour {
     {
         yield return new WaitForSeconds(moveType.time);
         int aiMode = int.Parse(moveType.mode.Split('-')[0]);
-        Transform aiTran = pool.Spawn(pool.prefabs["AI" + aiMode]) as Transform;
-        SimpleAI ai = aiTran.GetComponent<SimpleAI>() as SimpleAI;
+        Transform aiTran = pool.Spawn(pool.prefabs["AI" + aiMode]);
+        SimpleAI ai = aiTran.GetComponent<SimpleAI>();
         ai.stageData = data;
         ai.moveType = moveType;
         ai.canDrop = canDrop;

@@ -395,7 +395,7 @@ public class GameControl : MonoBehaviour {
         {
 			switch(gameMode){
 			
-				case 3:
+				case GameMode.Survive:
 					break;
 
 				case 4:
@@ -618,7 +618,7 @@ public class GameControl : MonoBehaviour {
 	public void SwitchPlayer()
 	{
 		PlayerData.Instance.curPlane = index;
-		Transform player = playerPool.Spawn(playerPool.prefabs[playerNames[index]]) as Transform;
+		Transform player = playerPool.Spawn(playerPool.prefabs[playerNames[index]]);
 		player.position = cachedPos;
 		if(onPlayerChange != null)
 		{
@@ -633,7 +633,7 @@ public class GameControl : MonoBehaviour {
 		powerLevel = 3;
         exLevel = -1;
 		exp = 0;
-		Transform revived = playerPool.Spawn(playerPool.prefabs[playerNames[PlayerData.Instance.curPlane]]) as Transform;
+		Transform revived = playerPool.Spawn(playerPool.prefabs[playerNames[PlayerData.Instance.curPlane]]);
 		revived.position = cachedPos;
 		player.GetComponent<Player>().hp.statusEffects.SetInvincible(3f);   
 	}
@@ -684,15 +684,15 @@ public class GameControl : MonoBehaviour {
         }
         else
         {
-            int plane = metroriteGuide ? metroriteGuideStages[meteoriteWave] : Random.Range(0, 6);
-            MeteoriteSpawner.MeteoriteSpawnArgs[] argsArr = MeteoriteSpawner.argsList[plane];
+            int wave = metroriteGuide ? metroriteGuideStages[meteoriteWave] : Random.Range(0, 6);
+            MeteoriteSpawner.MeteoriteSpawnArgs[] argsArr = MeteoriteSpawner.argsList[wave];
             for (int i = 0; i < argsArr.Length; i++)
             {
                 Transform spawner = PoolManager.Pools["Items"].Spawn(PoolManager.Pools["Items"].prefabs["MeteoriteSpawner"]);
                 spawner.position = new Vector3(0, 0, i * 5);
                 MeteoriteSpawner ms = spawner.GetComponent<MeteoriteSpawner>();
                 ms.StartSpawn(argsArr[i]);
-                ms.waveIndex = plane + 1;
+                ms.waveIndex = wave + 1;
                 if (i == 0)
                 {
                     ms.notify = true;

@@ -159,8 +159,7 @@ public class Health : MonoBehaviour {
 			cri = Player.current.cri;
 			cdmg = Player.current.CDMG;
 		}
-		cdmg = Random.Range (0f, 1f) < cri ? cdmg:1;
-		return cdmg;
+		return Random.Range (0f, 1f) < cri ? cdmg:1;
 	}
 
 	bool recover;

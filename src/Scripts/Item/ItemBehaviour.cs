@@ -43,8 +43,8 @@ public class ItemBehaviour : MonoBehaviour
 		target = GameControl.instance.player.transform;
 		
 		speed = Random.Range(8,10)*6;
-		bool a = Random.Range(0,7) < 3;
-		angle = a ? Random.Range(-45,45) : Random.Range(120,240);
+		bool upward = Random.Range(0,7) < 3;
+		angle = upward ? Random.Range(-45,45) : Random.Range(120,240);
 		angle = UnityEngine.Mathf.Deg2Rad*angle;
 		movement = new Vector3( UnityEngine.Mathf.Sin(angle), UnityEngine.Mathf.Cos(angle) )*speed;
 		

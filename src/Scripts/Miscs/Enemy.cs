@@ -32,7 +32,7 @@ public class Enemy : MonoBehaviour
 	void OnSpawned()
 	{
 		this.isBoss = false;
-		this.cached = false;
+		this.movingStopped = false;
 		this.isDead = false;
 		backfire = 0;
 		if(Application.loadedLevelName.Equals("Main"))
@@ -165,28 +165,28 @@ public class Enemy : MonoBehaviour
 	
 	void OnDropItem()
 	{
-        bool flag = true;
+        bool drop = true;
 		if(ai.stageData.dropItem != string.Empty)
 		{
 			string[] items = ai.stageData.dropItem.Split(',');
 			for(int j = 0; j < items.Length; j++)
 			{
-				string[] item_article = items[j].Split('-');
-				int num = int.Parse(item_article[1]);
+				string[] itemArgs = items[j].Split('-');
+				int num = int.Parse(itemArgs[1]);
 				for(int i = 0; i < num; i++)
 				{
-					if(item_article.Length == 3)
+					if(itemArgs.Length == 3)
 					{
-						flag = Random.Range(0,100) < int.Parse(item_article[2]);
+						drop = Random.Range(0,100) < int.Parse(itemArgs[2]);
 					}
 					else
 					{
-						flag = true;
+						drop = true;
 					}
 
-					if(flag)
+					if(drop)
 					{
-						PoolManager.Pools["Items"].Spawn(PoolManager.Pools["Items"].prefabs["Item" + item_article[0]]).position = (Vector2)this.transform.position;
+						PoolManager.Pools["Items"].Spawn(PoolManager.Pools["Items"].prefabs["Item" + itemArgs[0]]).position = (Vector2)this.transform.position;
 					}
 				}
 
@@ -297,15 +297,15 @@ public class Enemy : MonoBehaviour
 		this.hp.FullHP();
 	}
 
-	bool cached;
+	bool movingStopped;
 
 	public void StopMoving(float duration)
 	{
 		CancelInvoke("ContinuedMoving");
-		if(!cached)
+		if(!movingStopped)
 		{
 			this.ai.SetState(0);
-			cached = true;
+			movingStopped = true;
 		}
 		Invoke("ContinuedMoving", duration);
 	}
@@ -313,7 +313,7 @@ public class Enemy : MonoBehaviour
 	void ContinuedMoving()
 	{
 		this.ai.ResetState();
-		cached = false;
+		movingStopped = false;
 	}
 	
 	public static string[] shooterNames = {"OneShooter", "ShotShooter", "MultiShooter", "ScatterShooter", "PointShooter", "DisappearShooter", "LaserShooter", "ShrapnelShooter", "CircleShooter", "MineShooter", "RegularShooter", "PartitionShooter", "ShapeShooter", "TaiJiShooter", "DoubleShooter", "BoomerangShooter", "DestroyableShooter", "WaveShooter", "CrawlShooter", "DeathShooter", "MessShooter", "RotateShooter", "SprayShooter", "KnifeShooter", "RingShooter", "TaiJiShooter2", "LaserShooter2", "MeteorShooter", "PhoenixShooter", "GreatShooter", "ArrangeShooter"};

@@ -45,11 +45,11 @@ public class TipsControl : MonoBehaviour {
 		gameObject.SetActive(true);
 	}
 
-    public void Show(string t1, string t2, Vector3 rPos)
+    public void Show(string tips2, string tips, Vector3 relativePos)
     {
-        label2.text = t1;
+        label2.text = tips2;
         label2.gameObject.SetActive(true);
-        ShowPositive(t2, rPos);
+        ShowPositive(tips, relativePos);
     }
 
     public void SetHighLight() { 

@@ -239,11 +239,11 @@ public class Player : MonoBehaviour {
 
 		float coopUp = 1f;
 		if (PlayerData.Instance.helperId != 0) {
-			float x = (float)(PlayerData.Instance.helpLevel + PlayerData.Instance.helperHelpLevel) * 0.5f;
-			float px = (float)(PlayerData.Instance.selfPower + PlayerData.Instance.helperPower) * 0.5f;
-			int z = PlayerData.Instance.playerLevel;
-			float py = px / (100 * (z*z+z+1)) - 1;
-			coopUp = (x*x+x+1f)*0.005f + Mathf.Clamp (py, 0, 0.2f) + 1;
+			float coopLevel = (float)(PlayerData.Instance.helpLevel + PlayerData.Instance.helperHelpLevel) * 0.5f;
+			float coopPower = (float)(PlayerData.Instance.selfPower + PlayerData.Instance.helperPower) * 0.5f;
+			int playerLevel = PlayerData.Instance.playerLevel;
+			float powerRate = coopPower / (100 * (playerLevel*playerLevel+playerLevel+1)) - 1;
+			coopUp = (coopLevel*coopLevel+coopLevel+1f)*0.005f + Mathf.Clamp (powerRate, 0, 0.2f) + 1;
 		}
 
 		atk_base = ((UserLevelData.Instance.atk + Equipment.Instance.coreArgs[1]) * runeCoe * coopUp * atkUp);

@@ -57,9 +57,9 @@ public class BombItem : MonoBehaviour
 			target.GetComponent<Player>().EatBomb(type);
             PathologicalGames.PoolManager.Pools["Items"].Despawn(transform);
 			var fxPool = PathologicalGames.PoolManager.Pools["FX"];
-			var bomb = fxPool.Spawn( fxPool.prefabs["EarnItemFX"] );
-			bomb.parent = target;
-			bomb.localPosition = Vector3.zero;
+			var fx = fxPool.Spawn( fxPool.prefabs["EarnItemFX"] );
+			fx.parent = target;
+			fx.localPosition = Vector3.zero;
             MediaPlayer.PlaySound("吃到道具");
 		}
 	}

@@ -44,8 +44,8 @@ public class JewelItem : MonoBehaviour
             PathologicalGames.PoolManager.Pools["Items"].Despawn(transform);
 
             var fxPool = PathologicalGames.PoolManager.Pools["FX"];
-            var bomb = fxPool.Spawn(fxPool.prefabs["EarnItemFX"]);
-            bomb.position = target.position;
+            var fx = fxPool.Spawn(fxPool.prefabs["EarnItemFX"]);
+            fx.position = target.position;
             MediaPlayer.PlaySound("吃到宝石");
 		}
 	}
