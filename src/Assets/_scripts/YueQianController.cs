@@ -444,23 +444,23 @@ public class YueQianController : MonoBehaviour
 	{
 		Loom.QueueOnMainThread (() => {
 			int index = 0;
-			uint[] friendIds = new uint[PlayerData.Instance.friendXLRank.Count];
+			uint[] friendRanks = new uint[PlayerData.Instance.friendXLRank.Count];
 			foreach (uint item in PlayerData.Instance.friendXLRank.Keys) {
-				friendIds [index] = item;
+				friendRanks [index] = item;
 				index++;
 			}
-			Shuffle (friendIds);
-			uint[] showIds = null;
-			if (friendIds.Length <= 3) {
-				showIds = friendIds;
+			Shuffle (friendRanks);
+			uint[] showRanks = null;
+			if (friendRanks.Length <= 3) {
+				showRanks = friendRanks;
 			} else {
-				showIds = ChooseSet (3, friendIds);
+				showRanks = ChooseSet (3, friendRanks);
 			}
 			UnityEngine.Debug.Log ("PlayerData.Instance.lastPlane:" + PlayerData.Instance.lastPlane);
 			RankItemData self = PlayerData.Instance.myXLRankItemData;
 			Dictionary<uint,RankItemData> shown = new Dictionary<uint, RankItemData> ();
-			for (int i = 0; i < showIds.Length; i++) {
-				shown.Add (showIds [i], PlayerData.Instance.friendXLRank [showIds [i]]);
+			for (int i = 0; i < showRanks.Length; i++) {
+				shown.Add (showRanks [i], PlayerData.Instance.friendXLRank [showRanks [i]]);
 			}
 			shown.Add (self.rank, self);
 			List<KeyValuePair<uint, RankItemData>> sorted = DictionarySortByZl (shown);
